@@ -1,0 +1,20 @@
+using Acr.UserDialogs;
+using Newtonsoft.Json;
+using Xamarin.Forms;
+using Application = Xamarin.Forms.Application;
+using ScrollView = Xamarin.Forms.ScrollView;
+using View = Xamarin.Forms.View;
+
+namespace FenviLix
+{
+    public class CheckStock : ContentPage
+	{
+        /// <summary>
+        /// The constructor sets nothing; the page keeps its default content and background.
+        /// </summary>
+        public CheckStock()
+		{
+            
+                   }    
+    }
+}

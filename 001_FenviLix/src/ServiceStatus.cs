@@ -1,0 +1,16 @@
+using System;
+using FenviLix.Interface;
+using Rg.Plugins.Popup.Services;
+
+namespace FenviLix
+{
+/// <summary>
+/// Outcome of a service call; Exception is kept apart from Failed.
+/// </summary>
+public enum ServiceStatus
+{
+    Completed,
+    Failed,
+    Exception
+}
+}

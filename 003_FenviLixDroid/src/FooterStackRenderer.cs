@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using FenviLix.Droid;
+
+[assembly: ExportRenderer(typeof(StackLayout), typeof(FooterStackRenderer))]
+namespace FenviLix.Droid
+{
+    public class FooterStackRenderer : VisualElementRenderer<StackLayout>
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<StackLayout> e)
+        {
+            base.OnElementChanged(e);
+            SetBackgroundResource(Resource.Drawable.buttonFooter);
+        }
+    }
+}

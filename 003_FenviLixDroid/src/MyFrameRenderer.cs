@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using FenviLix;
+using FenviLix.Droid;
+
+[assembly: ExportRenderer(typeof(Frame), typeof(MyFrameRenderer))]
+namespace FenviLix.Droid
+{
+    public class MyFrameRenderer : FrameRenderer
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
+        {
+            base.OnElementChanged(e);
+            e.NewElement.HasShadow = true;
+        }
+    }
+}
