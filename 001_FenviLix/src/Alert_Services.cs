@@ -1,4 +1,3 @@
-using FenviLix.CustomPage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

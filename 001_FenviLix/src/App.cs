@@ -40,9 +40,9 @@ namespace FenviLix
 				// Must run before any page is built, since pages reach the back end through
 				// SapClient.
 				_client.Create(
-					host: ApplicationSettings.HOST,
-					application: ApplicationSettings.Application,
-					security_profile: ApplicationSettings.SecurityProfile);
+					hostName: ApplicationSettings.HOST,
+					applicationName: ApplicationSettings.Application,
+					securityProfile: ApplicationSettings.SecurityProfile);
 			}
 
 			// Screen size is read through the platform service before any page is created, so

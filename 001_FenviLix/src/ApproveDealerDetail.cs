@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using System.Net.Http;
-using FenviLix.CustomClasses;
-using FenviLix.Utils;
 using Acr.UserDialogs;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;

@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FenviLix.Utils;
 using FenviLix.Models.HybrisDataModels;
-using FenviLix.CustomClasses;
 using Acr.UserDialogs;
 using FenviLix.Services;
 using System.Net.Http;
 using System.Collections.Generic;
-using FenviLix.ControlsUtils;
 
 namespace FenviLix
 { 

@@ -3,11 +3,8 @@ using Xamarin.Forms.Xaml;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;
 using Acr.UserDialogs;
-using FenviLix.Utils;
-using FenviLix.CustomClasses;
 using System.Net.Http;
 using SQLite;
-using FenviLix.ControlsUtils;
 
 namespace FenviLix
 {

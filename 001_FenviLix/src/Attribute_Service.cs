@@ -1,4 +1,3 @@
-using FenviLix.CPModel;
 using Newtonsoft.Json.Linq;
 using SQLite;
 using System;

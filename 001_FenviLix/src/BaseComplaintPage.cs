@@ -30,7 +30,7 @@ namespace FenviLix
                 Setters = {
                             new Setter { Property = WidthRequestProperty, Value = dp_1_wdt },
                             new Setter { Property = HeightRequestProperty, Value = dpHeight},
-                            new Setter { Property = VerticalOptionsProperty, Value = LayoutOptions.Center},
+                            new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center},
                 }
 
             };

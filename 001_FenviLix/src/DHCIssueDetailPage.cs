@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using FenviLix.Pages;
 
 namespace FenviLix
 {

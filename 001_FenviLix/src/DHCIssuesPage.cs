@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using FenviLix.Models;
 using FenviLix.Services;
 using System.Collections.Generic;
-using FenviLix.Interfaces;
 
 namespace FenviLix
 {

@@ -1,5 +1,4 @@
 using System;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using System.Net.Http;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using FenviLix.ViewComponents;
 using FenviLix.Services;
 using SQLite;
 

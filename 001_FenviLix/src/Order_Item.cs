@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Pages;
-using FenviLix.Controls;
 using FenviLix.Services;
 
 namespace FenviLix

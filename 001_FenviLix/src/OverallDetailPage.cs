@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using FenviLix.Classes.DBModel;
 using Xamarin.Forms;
 
 namespace FenviLix

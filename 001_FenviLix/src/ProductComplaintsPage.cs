@@ -4,7 +4,6 @@ using System.Linq;
 using Plugin.Connectivity;
 
 using Xamarin.Forms;
-using FenviLix.Constants;
 using Newtonsoft.Json;
 
 namespace FenviLix

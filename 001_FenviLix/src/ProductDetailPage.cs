@@ -1,4 +1,3 @@
-using FenviLix.Constants;
 using Xamarin.Forms;
 
 namespace FenviLix

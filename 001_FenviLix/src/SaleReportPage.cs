@@ -25,7 +25,7 @@ namespace FenviLix
 
 			var GrowthLabel = new Label { WidthRequest = Values.screen_width / 6, Style = Styles.bodyText, XAlign = TextAlignment.Center };
 			// Growth is formatted with two decimals, so 12.345 shows as "12.35".
-			GrowthLabel.SetBinding(Label.TextProperty,new Binding("MtdGrowthVal_d","{0:0.00}"));
+			GrowthLabel.SetBinding(Label.TextProperty,new Binding("MtdGrowthVal_d",stringFormat:"{0:0.00}"));
 
 			var infoStack = new FooterStack {
 				Orientation = StackOrientation.Horizontal,
@@ -86,7 +86,7 @@ namespace FenviLix
 			YtdTYLabel.SetBinding(Label.TextProperty, "YtdTy");
 
 			var GrowthLabel = new Label { WidthRequest = Values.screen_width / 6, Style = Styles.bodyText, XAlign = TextAlignment.Center };
-			GrowthLabel.SetBinding(Label.TextProperty,new Binding("YtdGrowth_d","{0:0.00}"));
+			GrowthLabel.SetBinding(Label.TextProperty,new Binding("YtdGrowth_d",stringFormat:"{0:0.00}"));
 
 			var infoStack = new FooterStack {
 				Orientation = StackOrientation.Horizontal,
@@ -141,7 +141,7 @@ namespace FenviLix
 			YtdTYLabel.SetBinding(Label.TextProperty, "YtdTyVal");
 
 			var GrowthLabel = new Label { WidthRequest = Values.screen_width / 6, Style = Styles.bodyText, XAlign = TextAlignment.Center };
-			GrowthLabel.SetBinding(Label.TextProperty,new Binding("YtdGrowthVal_d","{0:0.00}"));
+			GrowthLabel.SetBinding(Label.TextProperty,new Binding("YtdGrowthVal_d",stringFormat:"{0:0.00}"));
 
 			var infoStack = new FooterStack {
 				Orientation = StackOrientation.Horizontal,

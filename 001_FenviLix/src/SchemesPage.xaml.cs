@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using FenviLix.Services;
 using Xamarin.Forms.Xaml;
 using SQLite;
-using Rg.Plugins.Popup.Contracts;
 using System.Text.RegularExpressions;
 
 namespace FenviLix
@@ -269,7 +268,7 @@ namespace FenviLix
                 Setters = {
                     new Setter { Property = VisualElement.WidthRequestProperty, Value = pickerWidth },
                     new Setter { Property = VisualElement.HeightRequestProperty, Value = 30 },
-                    new Setter { Property = VerticalOptionsProperty, Value = LayoutOptions.Center }
+                    new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center }
                 }
             };
 

@@ -1,6 +1,5 @@
 using System;
 using FenviLix.Interface;
-using Rg.Plugins.Popup.Services;
 
 namespace FenviLix
 {

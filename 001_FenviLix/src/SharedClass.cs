@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using FenviLix.CustomViews;
-using FenviLix.Helpers;
 using Xamarin.Forms;
 using SQLite;
 using Xamarin.Forms.Xaml;

@@ -16,6 +16,13 @@ namespace FenviLix
         public const string COMPLAINT_COLORWORLD = "Colour World Complaints";
         public const string COMPLAINT_PRODUCT = "Product Complaints";
         public const string COMPLAINT_DHC = "DHC Issues";
+        public const string COMPLAINT_NO_TITLE = "Complaint No.";
+        public const string DATE_TITLE = "Date";
+        public const string CATEGORY_TITLE = "Category";
+        public const string SUB_CATEGORY_TITLE = "Sub Category";
+        public const string COMPLAINT_STATUS_TITLE = "Status";
+        public const string BM_CLOSURE_DATE_TITLE = "Benchmark Closure";
+        public const string ACT_CLOSURE_DATE_TITLE = "Actual Closure";
 
 
 

@@ -1,14 +1,12 @@
 using FenviLix.Models.HybrisDataModels;
-using FenviLix.Resources;
 using FenviLix.Services;
-using FenviLix.Views.OfflineOrder;
-using FenviLix.Views.Orders;
 using FenviLix.Views.Password;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Entry = Xamarin.Forms.Entry;
 
 namespace FenviLix
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using FenviLix.Models.Password;
 using Plugin.Connectivity;
-using Plugin.Connectivity.Abstractions;
 using SQLite;
 
 namespace FenviLix.Services

@@ -4,9 +4,7 @@ using Acr.UserDialogs;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;
 using Xamarin.Forms;
-using FenviLix.CustomClasses;
 using SQLite;
-using FenviLix.Utils;
 
 namespace FenviLix.Models.HybrisDataModels
 {

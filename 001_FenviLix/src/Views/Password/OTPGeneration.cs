@@ -5,7 +5,6 @@ using FenviLix.Models.Password;
 using FenviLix.Services;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
-using Plugin.Connectivity.Abstractions;
 using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,0 +1,448 @@
+// Stand-in for the Android.App, Android.Content, Android.OS and related bindings of Xamarin.Android (Mono.Android):
+// only the members FenviLix.Droid calls, plus ActivityHost, which does the part of Android that starts activities.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.OS;
+using Android.Util;
+using Android.Views;
+
+namespace Android.App
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+        public string DataScheme { get; set; }
+        public string DataHost { get; set; }
+    }
+
+    public class Application : ContextWrapper
+    {
+        public static Context Context => ActivityHost.Application;
+    }
+
+    public class Activity : ContextWrapper
+    {
+        LayoutInflater inflater;
+        public Intent Intent { get; set; }
+        public bool IsFinishing { get; private set; }
+        public bool IsDestroyed { get; private set; }
+        public LayoutInflater LayoutInflater => inflater ??= new LayoutInflater(this);
+        public View ContentView { get; private set; }
+        public virtual void SetContentView(View view) => ContentView = view;
+        public virtual void SetContentView(int layoutResId) => ContentView = LayoutInflater.Inflate(layoutResId, null);
+        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById<T>(id);
+        public View FindViewById(int id) => ContentView?.FindViewById(id);
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
+        public virtual void Finish() { IsFinishing = true; ActivityHost.Finished(this); }
+        internal void Perform(string step)
+        {
+            switch (step)
+            {
+                case "create": OnCreate(null); break;
+                case "start": OnStart(); break;
+                case "resume": OnResume(); break;
+                case "pause": OnPause(); break;
+                case "stop": OnStop(); break;
+                case "destroy": OnDestroy(); IsDestroyed = true; break;
+            }
+        }
+    }
+
+    public class Dialog : Java.Lang.Object
+    {
+        public Dialog(Context context) { Context = context; }
+        public Context Context { get; }
+        public bool IsShowing { get; private set; }
+        public virtual void Show() { IsShowing = true; ActivityHost.AddDialog(this); }
+        public virtual void Dismiss() { IsShowing = false; ActivityHost.RemoveDialog(this); }
+    }
+
+    /// <summary>Does Android's part of running the app: creates activities and runs their lifecycle in order.</summary>
+    public static class ActivityHost
+    {
+        static readonly List<Activity> stack = new List<Activity>();
+        static readonly Queue<Intent> pending = new Queue<Intent>();
+        static readonly List<Dialog> dialogs = new List<Dialog>();
+        static bool pumping;
+
+        public static Application Application { get; private set; }
+        public static Assembly AppAssembly { get; private set; }
+        public static string DataDir { get; private set; }
+        public static bool ProcessKilled { get; internal set; }
+        public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToArray(); } }
+        public static Activity Current { get { lock (stack) return stack.LastOrDefault(); } }
+        /// <summary>Dialogs on screen (AlertDialog, DatePickerDialog), oldest first; each waits for the user.</summary>
+        public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToArray(); } }
+
+        /// <summary>The activity marked [Activity(MainLauncher = true)] in the app assembly.</summary>
+        public static Type FindLauncher(Assembly appAssembly) =>
+            appAssembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+            ?? throw new InvalidOperationException("No activity with MainLauncher = true in " + appAssembly.GetName().Name);
+
+        /// <summary>Starts the app as the home screen does: the launcher activity with a MAIN intent.</summary>
+        public static Activity Launch(Assembly appAssembly)
+        {
+            Start(new Intent(null, FindLauncher(appAssembly)) { Action = Intent.ActionMain });
+            return Current;
+        }
+
+        public static void Start(Intent intent)
+        {
+            lock (pending) pending.Enqueue(intent);
+            if (pumping) return; // Android starts the new activity after the running callback returns.
+            pumping = true;
+            try
+            {
+                while (true)
+                {
+                    Intent next;
+                    lock (pending) { if (pending.Count == 0) break; next = pending.Dequeue(); }
+                    Create(next);
+                }
+            }
+            finally { pumping = false; }
+        }
+
+        static void Create(Intent intent)
+        {
+            var type = intent.Component ?? throw new ArgumentException("Intent names no activity");
+            EnsureApplication(type.Assembly);
+            var previous = Current;
+            var activity = (Activity)Activator.CreateInstance(type);
+            activity.Intent = intent;
+            lock (stack) stack.Add(activity);
+            activity.Perform("create");
+            if (activity.IsFinishing) return;
+            if (previous != null && !previous.IsFinishing) { previous.Perform("pause"); previous.Perform("stop"); }
+            activity.Perform("start");
+            activity.Perform("resume");
+        }
+
+        internal static void Finished(Activity activity)
+        {
+            bool wasTop;
+            lock (stack) { wasTop = stack.LastOrDefault() == activity; if (!stack.Remove(activity)) return; }
+            activity.Perform("pause"); activity.Perform("stop"); activity.Perform("destroy");
+            var below = Current;
+            if (wasTop && below != null && !pumping) { below.Perform("start"); below.Perform("resume"); }
+        }
+
+        internal static void KillProcess()
+        {
+            ProcessKilled = true;
+            foreach (var a in Activities.Reverse()) a.Finish();
+        }
+
+        internal static void AddDialog(Dialog d) { lock (dialogs) if (!dialogs.Contains(d)) dialogs.Add(d); }
+        internal static void RemoveDialog(Dialog d) { lock (dialogs) dialogs.Remove(d); }
+
+        static void EnsureApplication(Assembly appAssembly)
+        {
+            if (Application != null) return;
+            AppAssembly = appAssembly;
+            var data = System.Environment.GetEnvironmentVariable("FENVILIX_DATA");
+            if (string.IsNullOrEmpty(data))
+                data = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".fenvilix");
+            DataDir = Path.GetFullPath(data);
+            Directory.CreateDirectory(DataDir);
+            // On a device the Personal/MyDocuments folder is the app's files folder; here it is the data folder.
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataDir);
+            Application = new Application();
+        }
+    }
+}
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        public const string ConnectivityService = "connectivity";
+        public const string LayoutInflaterService = "layout_inflater";
+        static readonly Resources resources = new Resources();
+        public virtual Resources Resources => resources;
+        public virtual string PackageName => App.ActivityHost.AppAssembly?.GetName().Name.ToLowerInvariant();
+        public virtual PackageManager PackageManager { get; } = new PackageManager();
+        public virtual Context ApplicationContext => App.ActivityHost.Application;
+        public virtual AssetManager Assets { get; } = new AssetManager();
+        public virtual Java.IO.File FilesDir => new Java.IO.File(App.ActivityHost.DataDir);
+        public virtual Java.Lang.Object GetSystemService(string name) => name switch
+        {
+            ConnectivityService => new Android.Net.ConnectivityManager(),
+            LayoutInflaterService => new LayoutInflater(this),
+            _ => null
+        };
+        public virtual void StartActivity(Intent intent) => App.ActivityHost.Start(intent);
+    }
+
+    public class ContextWrapper : Context { }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
+        readonly Dictionary<string, object> extras = new Dictionary<string, object>();
+        public Intent(Context packageContext, Type type) { Component = type; }
+        public Type Component { get; }
+        public string Action { get; set; }
+        public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
+        public Intent PutExtra(string name, int value) { extras[name] = value; return this; }
+        public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
+        public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v as string : null;
+        public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
+        public bool GetBooleanExtra(string name, bool defaultValue) => extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
+    }
+
+    public interface ISharedPreferences
+    {
+        ISharedPreferencesEditor Edit();
+        bool GetBoolean(string key, bool defValue);
+        string GetString(string key, string defValue);
+        int GetInt(string key, int defValue);
+        bool Contains(string key);
+    }
+
+    public interface ISharedPreferencesEditor
+    {
+        ISharedPreferencesEditor PutString(string key, string value);
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+        ISharedPreferencesEditor PutInt(string key, int value);
+        ISharedPreferencesEditor Remove(string key);
+        ISharedPreferencesEditor Clear();
+        void Apply();
+        bool Commit();
+    }
+
+    /// <summary>A preferences file as Android keeps it: shared_prefs/NAME.xml in the app's data folder.</summary>
+    sealed class SharedPreferences : ISharedPreferences
+    {
+        static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
+        readonly string path;
+        readonly Dictionary<string, object> map = new Dictionary<string, object>();
+
+        SharedPreferences(string path)
+        {
+            this.path = path;
+            if (!File.Exists(path)) return;
+            foreach (var e in XDocument.Load(path).Root.Elements())
+            {
+                var key = (string)e.Attribute("name");
+                var value = (string)e.Attribute("value");
+                map[key] = e.Name.LocalName switch { "boolean" => bool.Parse(value), "int" => int.Parse(value), _ => e.Value };
+            }
+        }
+
+        internal static ISharedPreferences Get(string name)
+        {
+            var path = Path.Combine(App.ActivityHost.DataDir, "shared_prefs", name + ".xml");
+            lock (open) return open.TryGetValue(path, out var p) ? p : open[path] = new SharedPreferences(path);
+        }
+
+        public ISharedPreferencesEditor Edit() => new Editor(this);
+        T Get<T>(string key, T defValue) { lock (map) return map.TryGetValue(key, out var v) && v is T t ? t : defValue; }
+        public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
+        public string GetString(string key, string defValue) => Get(key, defValue);
+        public int GetInt(string key, int defValue) => Get(key, defValue);
+        public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
+
+        void Save()
+        {
+            var root = new XElement("map", map.OrderBy(kv => kv.Key).Select(kv => kv.Value switch
+            {
+                bool b => new XElement("boolean", new XAttribute("name", kv.Key), new XAttribute("value", b ? "true" : "false")),
+                int i => new XElement("int", new XAttribute("name", kv.Key), new XAttribute("value", i)),
+                var v => new XElement("string", new XAttribute("name", kv.Key), v)
+            }));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            new XDocument(root).Save(path);
+        }
+
+        sealed class Editor : ISharedPreferencesEditor
+        {
+            readonly SharedPreferences prefs;
+            readonly Dictionary<string, object> changes = new Dictionary<string, object>();
+            bool clear;
+            public Editor(SharedPreferences prefs) { this.prefs = prefs; }
+            ISharedPreferencesEditor Put(string key, object value) { lock (changes) changes[key] = value; return this; }
+            public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
+            public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
+            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
+            public ISharedPreferencesEditor Remove(string key) => Put(key, null);
+            public ISharedPreferencesEditor Clear() { clear = true; return this; }
+            public void Apply() => Commit();
+            public bool Commit()
+            {
+                lock (prefs.map)
+                {
+                    if (clear) prefs.map.Clear();
+                    clear = false;
+                    lock (changes)
+                    {
+                        foreach (var kv in changes)
+                            if (kv.Value == null) prefs.map.Remove(kv.Key); else prefs.map[kv.Key] = kv.Value;
+                        changes.Clear();
+                    }
+                    prefs.Save();
+                }
+                return true;
+            }
+        }
+    }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) { Which = which; }
+        public int Which { get; }
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    [Flags] public enum PackageInfoFlags { None = 0 }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; internal set; }
+        public string VersionName { get; internal set; }
+        public int VersionCode { get; internal set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        /// <summary>versionName and versionCode come from the app assembly's version (major.minor, build).</summary>
+        public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            var v = App.ActivityHost.AppAssembly?.GetName().Version ?? new Version(1, 0, 0);
+            return new PackageInfo { PackageName = packageName, VersionName = v.Major + "." + v.Minor, VersionCode = Math.Max(v.Build, 0) };
+        }
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 2.75f };
+
+        /// <summary>Looks the name up in the app's generated Resource class (Resource.Drawable.name, ...); 0 when absent.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            var nested = ResourceClass(defType);
+            var f = nested?.GetField(name, BindingFlags.Public | BindingFlags.Static);
+            return f == null ? 0 : (int)f.GetValue(null);
+        }
+
+        internal static Type ResourceClass(string kind)
+        {
+            var asm = App.ActivityHost.AppAssembly;
+            var resource = asm?.GetTypes().FirstOrDefault(t => t.Name == "Resource" && !t.IsNested);
+            return resource?.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, kind, StringComparison.OrdinalIgnoreCase));
+        }
+
+        internal static string NameOf(string kind, int id) =>
+            ResourceClass(kind)?.GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id)?.Name;
+    }
+
+    public class AssetManager : Java.Lang.Object
+    {
+        public static string Root => Path.Combine(AppContext.BaseDirectory, "Assets");
+        public Stream Open(string fileName) => File.OpenRead(Path.Combine(Root, fileName));
+        public string[] List(string path) =>
+            Directory.Exists(Path.Combine(Root, path)) ? Directory.GetFileSystemEntries(Path.Combine(Root, path)).Select(Path.GetFileName).ToArray() : new string[0];
+    }
+}
+
+namespace Android.Util
+{
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels { get; set; }
+        public int HeightPixels { get; set; }
+        public float Density { get; set; }
+    }
+
+    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+}
+
+namespace Android.OS
+{
+    public sealed class Bundle : Java.Lang.Object { }
+
+    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
+
+    public static class Build
+    {
+        public static class VERSION { public static BuildVersionCodes SdkInt => BuildVersionCodes.P; }
+    }
+
+    public static class Process
+    {
+        public static int MyPid() => System.Environment.ProcessId;
+        /// <summary>Ends the app: every activity is finished (the test host itself keeps running).</summary>
+        public static void KillProcess(int pid) { if (pid == MyPid()) App.ActivityHost.KillProcess(); }
+    }
+
+    public static class Environment
+    {
+        public static string DirectoryPictures => "Pictures";
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type)
+        {
+            var dir = Path.Combine(App.ActivityHost.DataDir, "sdcard", type);
+            Directory.CreateDirectory(dir);
+            return new Java.IO.File(dir);
+        }
+    }
+}
+
+namespace Android.Preferences
+{
+    public static class PreferenceManager
+    {
+        public static ISharedPreferences GetDefaultSharedPreferences(Context context) =>
+            SharedPreferences.Get(context.PackageName + "_preferences");
+    }
+}
+
+namespace Android.Net
+{
+    public class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected { get; internal set; }
+    }
+
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        /// <summary>Set to force the network state; null reads the machine's network state.</summary>
+        public static bool? Connected { get; set; }
+        public NetworkInfo ActiveNetworkInfo =>
+            (Connected ?? System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable()) ? new NetworkInfo { IsConnected = true } : null;
+    }
+}
