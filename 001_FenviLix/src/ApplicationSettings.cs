@@ -9,7 +9,7 @@ namespace FenviLix
 
         public static string HOST
         {
-            get => environment.Equals(Environment.Production) ? PRODUCTION_HOST : DEVELOPMENT_HOST;
+            get => System.Environment.GetEnvironmentVariable("FENVILIX_HOST") ?? (environment.Equals(Environment.Production) ? PRODUCTION_HOST : DEVELOPMENT_HOST);
         }
         public static string Application
         {
@@ -28,7 +28,7 @@ namespace FenviLix
         private static string PRODUCTION_APP = "com.dealerapp";
         private static string PWDAPP = "com.fenvilix.changepassword";
         private static string PRODUCTION_PROFILE = "Dealer_AD";
-        public static string HYBRIS_SERVER = "https://shop.dealerportal.example";
+        public static string HYBRIS_SERVER = System.Environment.GetEnvironmentVariable("FENVILIX_HYBRIS_SERVER") ?? "https://shop.dealerportal.example";
 
         private static string AP_INSIGHT_KEY = "YOUR_PRODUCTION_INSIGHTS_KEY";
 

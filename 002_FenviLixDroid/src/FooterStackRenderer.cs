@@ -1,9 +1,10 @@
 using Android.Content;
+using FenviLix;
 using FenviLix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(FooterStackLayout), typeof(FooterStackRenderer))]
+[assembly: ExportRenderer(typeof(FooterStack), typeof(FooterStackRenderer))]
 namespace FenviLix.Droid
 {
     public class FooterStackRenderer : VisualElementRenderer<StackLayout>

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using FenviLix;
 using FenviLix.Droid;
 using Color = Android.Graphics.Color;
 using Android.Content;

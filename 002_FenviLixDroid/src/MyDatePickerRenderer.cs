@@ -1,3 +1,4 @@
+using FenviLix;
 using FenviLix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

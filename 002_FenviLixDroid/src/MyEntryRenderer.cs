@@ -2,7 +2,6 @@ using FenviLix;
 using FenviLix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Android.Runtime;
 using Color = Android.Graphics.Color;
 
 [assembly: ExportRenderer(typeof(MyEntry), typeof(MyEntryRenderer))]

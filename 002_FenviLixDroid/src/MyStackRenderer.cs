@@ -1,8 +1,9 @@
+using FenviLix;
 using FenviLix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(MyStackLayout), typeof(MyStackRenderer))]
+[assembly: ExportRenderer(typeof(MyStack), typeof(MyStackRenderer))]
 namespace FenviLix.Droid
 {
     /// <summary>

@@ -1,11 +1,9 @@
 namespace FenviLix.Droid
 {
 	using Android.Content;
-	using Android.Runtime;
 	using Android.Support.V7.App;
 	using Android.Views;
 	using Android.Widget;
-	using FenviLix.CustomClasses;
 	using SQLite;
 	using System;
 	using System.Collections.Generic;
@@ -14,7 +12,6 @@ namespace FenviLix.Droid
 	using System.Threading.Tasks;
 	using FenviLix.Services;
 	using Xamarin.Forms;
-	using FenviLix.DataAccess;
 	using Xamarin.Forms.Platform.Android;
 	using Button = Android.Widget.Button;
 	using ListView = Android.Widget.ListView;

@@ -1,5 +1,4 @@
 using Android.App;
-using FenviLix.Abstraction;
 using FenviLix.Models.OrderBooking;
 using System;
 using System.Collections.Generic;

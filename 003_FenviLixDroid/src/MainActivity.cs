@@ -9,7 +9,6 @@ using Xamarin.Forms.Platform.Android;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Acr.UserDialogs;
-using FenviLix.Droid.Activities;
 
 namespace FenviLix.Droid
 {

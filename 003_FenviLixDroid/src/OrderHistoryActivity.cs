@@ -9,11 +9,9 @@ using Xamarin.Forms.Platform.Android;
 using FenviLix.Droid;
 using Android.Support.V7.Widget;
 using Android.Support.V7.App;
-using Android.Runtime;
 using Android.Content;
 using Android.Util;
 using Android.Content.Res;
-using Android.Support.V4.Widget;
 using Android.Text;
 
 namespace FenviLix.Droid
@@ -78,7 +76,7 @@ namespace FenviLix.Droid
             var msh = MeasureSpec.MakeMeasureSpec(b - t, MeasureSpecMode.Exactly);
 
             historyView.Measure(msw, msh);
-            historyView.Layout(0, MainActivity.screenHeight/14, r - l, b - t);
+            historyView.Layout(0, Resources.DisplayMetrics.HeightPixels/14, r - l, b - t);
         }
 
         void SetupUserInterface()

@@ -3,8 +3,6 @@ using System.IO;
 using SQLite;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Models.OrderBooking;
-using FenviLix.Models.Payment;
-using FenviLix.Models.SAPDataModels;
 
 namespace FenviLix.Droid
 {
@@ -18,7 +16,7 @@ namespace FenviLix.Droid
 			try
 			{
 				var sqliteFilename = dbName + ".db3";
-				string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); // Documents folder
+				string documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments); // Documents folder
 				string path = Path.Combine(documentsPath, sqliteFilename);
 
 				if (dbName.Equals("dealerapp"))

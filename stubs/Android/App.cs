@@ -61,15 +61,17 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         public virtual void Finish() { IsFinishing = true; ActivityHost.Finished(this); }
+        internal bool Started, Resumed;
+        public void RunOnUiThread(Action action) => Looper.MainLooper.Post(action);
         internal void Perform(string step)
         {
             switch (step)
             {
                 case "create": OnCreate(null); break;
-                case "start": OnStart(); break;
-                case "resume": OnResume(); break;
-                case "pause": OnPause(); break;
-                case "stop": OnStop(); break;
+                case "start": Started = true; OnStart(); break;
+                case "resume": Resumed = true; OnResume(); break;
+                case "pause": Resumed = false; OnPause(); break;
+                case "stop": Started = false; OnStop(); break;
                 case "destroy": OnDestroy(); IsDestroyed = true; break;
             }
         }
@@ -84,13 +86,37 @@ namespace Android.App
         public virtual void Dismiss() { IsShowing = false; ActivityHost.RemoveDialog(this); }
     }
 
-    /// <summary>Does Android's part of running the app: creates activities and runs their lifecycle in order.</summary>
+    public class DatePickerDialog : Dialog
+    {
+        readonly IOnDateSetListener listener;
+        public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int monthOfYear, int dayOfMonth) : base(context)
+        {
+            this.listener = listener;
+            DatePicker = new Android.Widget.DatePicker(context);
+            DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
+        }
+        public Android.Widget.DatePicker DatePicker { get; }
+
+        /// <summary>The user sets the date (month from 0) and presses OK.</summary>
+        public void Pick(int year, int monthOfYear, int dayOfMonth) => Android.Views.UI.OnMain(() =>
+        {
+            DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
+            listener?.OnDateSet(DatePicker, year, monthOfYear, dayOfMonth);
+            Dismiss();
+        });
+
+        public interface IOnDateSetListener
+        {
+            void OnDateSet(Android.Widget.DatePicker view, int year, int month, int dayOfMonth);
+        }
+    }
+
+    /// <summary>Does Android's part of running the app: creates activities on the main thread and runs their lifecycle.</summary>
     public static class ActivityHost
     {
         static readonly List<Activity> stack = new List<Activity>();
-        static readonly Queue<Intent> pending = new Queue<Intent>();
         static readonly List<Dialog> dialogs = new List<Dialog>();
-        static bool pumping;
+        static readonly List<Exception> crashes = new List<Exception>();
 
         public static Application Application { get; private set; }
         public static Assembly AppAssembly { get; private set; }
@@ -100,35 +126,30 @@ namespace Android.App
         public static Activity Current { get { lock (stack) return stack.LastOrDefault(); } }
         /// <summary>Dialogs on screen (AlertDialog, DatePickerDialog), oldest first; each waits for the user.</summary>
         public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToArray(); } }
+        /// <summary>Exceptions that escaped a main-thread callback (on a device: "FATAL EXCEPTION: main").</summary>
+        public static IReadOnlyList<Exception> Crashes { get { lock (crashes) return crashes.ToArray(); } }
 
         /// <summary>The activity marked [Activity(MainLauncher = true)] in the app assembly.</summary>
         public static Type FindLauncher(Assembly appAssembly) =>
             appAssembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
             ?? throw new InvalidOperationException("No activity with MainLauncher = true in " + appAssembly.GetName().Name);
 
-        /// <summary>Starts the app as the home screen does: the launcher activity with a MAIN intent.</summary>
+        /// <summary>Starts the app as the home screen does (the launcher activity with a MAIN intent) and waits until the main thread is idle.</summary>
         public static Activity Launch(Assembly appAssembly)
         {
-            Start(new Intent(null, FindLauncher(appAssembly)) { Action = Intent.ActionMain });
+            Looper.MainLooper.Send(() => Create(new Intent(null, FindLauncher(appAssembly)) { Action = Intent.ActionMain }));
+            WaitForIdle();
             return Current;
         }
 
-        public static void Start(Intent intent)
-        {
-            lock (pending) pending.Enqueue(intent);
-            if (pumping) return; // Android starts the new activity after the running callback returns.
-            pumping = true;
-            try
-            {
-                while (true)
-                {
-                    Intent next;
-                    lock (pending) { if (pending.Count == 0) break; next = pending.Dequeue(); }
-                    Create(next);
-                }
-            }
-            finally { pumping = false; }
-        }
+        /// <summary>Android creates the new activity after the running callback returns.</summary>
+        public static void Start(Intent intent) => Looper.MainLooper.Post(() => Create(intent));
+
+        /// <summary>Runs the action on the main thread, as the user's touch would, then waits until the main thread is idle.</summary>
+        public static void Run(Action action) { Looper.MainLooper.Send(action); WaitForIdle(); }
+        public static T Run<T>(Func<T> func) { T result = default; Run(() => { result = func(); }); return result; }
+        /// <summary>Waits until the main thread has no queued work (work still waiting on the network is not queued).</summary>
+        public static void WaitForIdle() => Looper.MainLooper.WaitForIdle();
 
         static void Create(Intent intent)
         {
@@ -149,15 +170,23 @@ namespace Android.App
         {
             bool wasTop;
             lock (stack) { wasTop = stack.LastOrDefault() == activity; if (!stack.Remove(activity)) return; }
-            activity.Perform("pause"); activity.Perform("stop"); activity.Perform("destroy");
+            if (activity.Resumed) activity.Perform("pause");
+            if (activity.Started) activity.Perform("stop");
+            activity.Perform("destroy");
             var below = Current;
-            if (wasTop && below != null && !pumping) { below.Perform("start"); below.Perform("resume"); }
+            if (wasTop && below != null && !below.Started) { below.Perform("start"); below.Perform("resume"); }
         }
 
         internal static void KillProcess()
         {
             ProcessKilled = true;
             foreach (var a in Activities.Reverse()) a.Finish();
+        }
+
+        internal static void Crash(Exception e)
+        {
+            lock (crashes) crashes.Add(e);
+            Console.Error.WriteLine("FATAL EXCEPTION: main\n" + e);
         }
 
         internal static void AddDialog(Dialog d) { lock (dialogs) if (!dialogs.Contains(d)) dialogs.Add(d); }
@@ -366,6 +395,11 @@ namespace Android.Content.Res
             return resource?.GetNestedTypes().FirstOrDefault(t => string.Equals(t.Name, kind, StringComparison.OrdinalIgnoreCase));
         }
 
+        public class NotFoundException : Exception
+        {
+            public NotFoundException(string message) : base(message) { }
+        }
+
         internal static string NameOf(string kind, int id) =>
             ResourceClass(kind)?.GetFields(BindingFlags.Public | BindingFlags.Static)
                 .FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id)?.Name;
@@ -395,6 +429,79 @@ namespace Android.Util
 namespace Android.OS
 {
     public sealed class Bundle : Java.Lang.Object { }
+
+    /// <summary>The main (UI) thread's message loop. Its SynchronizationContext brings awaits back to it, as on Android.</summary>
+    public sealed class Looper : Java.Lang.Object
+    {
+        static readonly Lazy<Looper> main = new Lazy<Looper>(() => new Looper());
+        readonly System.Collections.Concurrent.BlockingCollection<Action> queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+        readonly System.Threading.Thread thread;
+        volatile bool busy;
+
+        Looper()
+        {
+            thread = new System.Threading.Thread(Loop) { IsBackground = true, Name = "main" };
+            thread.Start();
+        }
+
+        public static Looper MainLooper => main.Value;
+        public static Looper MyLooper() => main.IsValueCreated && MainLooper.IsCurrentThread ? MainLooper : null;
+        public System.Threading.Thread Thread => thread;
+        internal bool IsCurrentThread => System.Threading.Thread.CurrentThread == thread;
+
+        void Loop()
+        {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new MainContext(this));
+            foreach (var action in queue.GetConsumingEnumerable())
+            {
+                busy = true;
+                try { action(); } catch (Exception e) { App.ActivityHost.Crash(e); }
+                busy = false;
+            }
+        }
+
+        internal void Post(Action action) => queue.Add(action);
+
+        /// <summary>Runs the action on the main thread and waits for it; inline when already there.</summary>
+        internal void Send(Action action)
+        {
+            if (IsCurrentThread) { action(); return; }
+            Exception error = null;
+            using (var done = new System.Threading.ManualResetEventSlim())
+            {
+                Post(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+                done.Wait();
+            }
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        internal void WaitForIdle()
+        {
+            if (IsCurrentThread) return;
+            do Send(() => { }); while (queue.Count > 0 || busy);
+        }
+
+        sealed class MainContext : System.Threading.SynchronizationContext
+        {
+            readonly Looper looper;
+            public MainContext(Looper looper) { this.looper = looper; }
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => looper.Post(() => d(state));
+            public override void Send(System.Threading.SendOrPostCallback d, object state) => looper.Send(() => d(state));
+            public override System.Threading.SynchronizationContext CreateCopy() => this;
+        }
+    }
+
+    public class Handler : Java.Lang.Object
+    {
+        readonly Looper looper;
+        public Handler(Looper looper) { this.looper = looper; }
+        public bool Post(Action action) { looper.Post(action); return true; }
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => looper.Post(action));
+            return true;
+        }
+    }
 
     public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
 

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using Android.Provider;
 using Android.Graphics;
-using Android.Webkit;
-using Android.Renderscripts;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 
@@ -25,7 +21,6 @@ using FenviLix.Droid.Activities;
 using SQLite;
 using FenviLix.Models.HybrisDataModels;
 using Android.Text;
-using Org.Json;
 using FenviLix.Models;
 using Plugin.CurrentActivity;
 
@@ -48,9 +43,6 @@ namespace FenviLix.Droid.Activities
         private SQLiteConnection db;
         private List<string> orderNumbers;
         private string dealerCode;
-        private string dealerName;
-        private string stpDetails;
-        private string orderDate;
         private LinearLayout linearLayout2;
         private LinearLayout linearError;
         private string paymentTerm;
@@ -127,9 +119,6 @@ namespace FenviLix.Droid.Activities
                 // later.
                 orderNumbers = page.OrderNumbers;
                 dealerCode = page.DealerCode;
-                dealerName = page.dealerName;
-                stpDetails = page.stpDetails;
-                orderDate = page.orderDate;
                 // Only an empty string hides the banner. A null ErrorMsg counts as different from
                 // "" and shows an empty banner.
                 if (page.ErrorMsg != "")
@@ -175,7 +164,7 @@ namespace FenviLix.Droid.Activities
         {
             var action = (TextView)sender;
 
-            ((NavigableElement)Xamarin.Forms.Application.Current.MainPage).Navigation.PushModalAsync(new OrderDetail(action.Text.Trim(), dealerCode, dealerName, stpDetails, orderDate));
+            ((NavigableElement)Xamarin.Forms.Application.Current.MainPage).Navigation.PushModalAsync(new OrderDetail(action.Text.Trim(), dealerCode));
         }
 
         /// <summary>

@@ -10,24 +10,16 @@ using Xamarin.Forms;
 using FenviLix.Droid.Adapters;
 using FenviLix.Models;
 using System.Threading.Tasks;
-using FenviLix.Droid.CustomView;
 using FenviLix.Models.HybrisDataModels;
-using FenviLix.Droid.Helper;
-using Java.Net;
-using Android.Webkit;
 using Android.Graphics;
 using Android.Content;
 using Android.Content.PM;
-using Android.Media;
 using System.IO;
 using Java.IO;
 using File = Java.IO.File;
 using Path = System.IO.Path;
-using AndroidX.Core.Content;
-using AndroidX.RecyclerView.Widget;
 using System;
 using System.ComponentModel;
-using FenviLix.XamarinForms;
 
 namespace FenviLix.Droid.Activities
 {
@@ -105,9 +97,9 @@ namespace FenviLix.Droid.Activities
 
                 orderNumber = page.orderID;
                 dealerCode = page.dealerCode;
-                dealerName = page.dealerName;
-                stpDetails = page.stpDetails;
-                orderDate = page.orderDate;
+                dealerName = DealerInfo.displayName;
+                stpDetails = "";
+                orderDate = "";
 
                 // The loading dialog must be hidden on every exit path. Both the null return and
                 // the normal end call HideLoading.

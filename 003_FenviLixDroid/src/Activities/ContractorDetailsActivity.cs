@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;
-using FenviLix.Droid.Renderers;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Android.App;
@@ -23,7 +22,6 @@ using Button = Android.Widget.Button;
 using ImageButton = Android.Widget.ImageButton;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using Plugin.CurrentActivity;
-using FenviLix.Utilities;
 using Acr.UserDialogs;
 
 namespace FenviLix.Droid.Activities
@@ -125,7 +123,7 @@ namespace FenviLix.Droid.Activities
             var contractorfilter = contractor.GroupBy(p => p.code)
                 .Select(g => g.First());
 
-            txtContractorName.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleDropDownItemLine, contractorfilter.Select(p => p.ToString()).ToList());
+            txtContractorName.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleDropDownItem1Line, contractorfilter.Select(p => p.ToString()).ToList());
             txtContractorName.ItemClick += TxtContractor_ItemClick;
             // A tap released over the right-hand compound drawable opens the full dropdown without
             // any typed text; index 2 of GetCompoundDrawables is the right drawable.

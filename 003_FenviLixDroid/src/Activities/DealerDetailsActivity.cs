@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Android;
-using Android.Animation;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
@@ -18,7 +16,6 @@ using Android.Support.V7.Widget;
 using Android.Support.V7.App;
 using Java.IO;
 using Java.Lang;
-using Java.Text;
 using SQLite;
 using Exception = System.Exception;
 using String = System.String;
@@ -29,10 +26,8 @@ using Button = Android.Widget.Button;
 using ImageButton = Android.Widget.ImageButton;
 using ListView = Android.Widget.ListView;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
-using Android.Views.InputMethods;
 using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;
-using FenviLix.Droid.Renderers;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 namespace FenviLix.Droid.Activities
@@ -131,7 +126,7 @@ namespace FenviLix.Droid.Activities
                 .Select(g => g.First());
 
 
-            txtSTP.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleDropDownItemLine, stpfilter.Select(p => p.ToString()).ToList());
+            txtSTP.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleDropDownItem1Line, stpfilter.Select(p => p.ToString()).ToList());
             txtSTP.ItemClick += TxtSTP_ItemClick;
             // Opens the dropdown when the tap is released over the right-hand drawable; the event
             // is then set back to unhandled, so normal touch handling still runs.

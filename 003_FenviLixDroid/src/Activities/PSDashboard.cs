@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Text;
@@ -21,7 +20,7 @@ using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
 using ImageButton = Android.Widget.ImageButton;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
-[assembly: ExportRenderer(typeof(PS_Dashboard), typeof(PSDashboard))]
+[assembly: ExportRenderer(typeof(PSDashboardDetail), typeof(PSDashboard))]
 namespace FenviLix.Droid.Activities
 {
   /// <summary>

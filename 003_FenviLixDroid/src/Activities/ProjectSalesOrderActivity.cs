@@ -22,7 +22,6 @@ using FenviLix.Models.HybrisDataModels;
 using FenviLix.Services;
 using Android.Support.V7.Widget;
 using FenviLix.Droid.Adapters;
-using FenviLix.Models.Synchronization;
 
 
 namespace FenviLix.Droid.Activities

@@ -22,7 +22,7 @@ using ImageButton = Android.Widget.ImageButton;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using TextChangedEventArgs = Android.Text.TextChangedEventArgs;
 
-[assembly: ExportRenderer(typeof(STPDetailPage), typeof(STPDetailsActivity))]
+[assembly: ExportRenderer(typeof(STPDetails), typeof(STPDetailsActivity))]
 
 namespace FenviLix.Droid.Activities
 {

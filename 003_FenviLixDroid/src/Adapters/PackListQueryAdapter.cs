@@ -6,7 +6,6 @@ using Android.Views;
 using FenviLix.Services;
 using Android.Content;
 using Android.Graphics;
-using FenviLix.CustomStyles;
 using Xamarin.Forms.Platform.Android;
 
 namespace FenviLix.Droid.Adapters
