@@ -1,23 +1,17 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V7.App;
-using FenviLix.Droid.Presentation.Helpers;
 using Android.Content;
-using FenviLix.CustomStyles;
 using FenviLix;
 using FenviLix.Models;
 using FenviLix.Droid.Adapters;
 using FenviLix.Services;
 using Acr.UserDialogs;
-using Android.Support.V7.RecyclerView;
 using Android.Content.Res;
-using FenviLix.Droid.Services;
 using Android.Graphics;
-using FenviLix.DataRepository;
 using Android.Graphics.Drawables;
 
 

@@ -62,7 +62,6 @@ namespace Android.App
         protected virtual void OnDestroy() { }
         public virtual void Finish() { IsFinishing = true; ActivityHost.Finished(this); }
         internal bool Started, Resumed;
-        public void RunOnUiThread(Action action) => Looper.MainLooper.Post(action);
         internal void Perform(string step)
         {
             switch (step)
@@ -213,18 +212,15 @@ namespace Android.Content
     public abstract class Context : Java.Lang.Object
     {
         public const string ConnectivityService = "connectivity";
-        public const string LayoutInflaterService = "layout_inflater";
         static readonly Resources resources = new Resources();
         public virtual Resources Resources => resources;
         public virtual string PackageName => App.ActivityHost.AppAssembly?.GetName().Name.ToLowerInvariant();
         public virtual PackageManager PackageManager { get; } = new PackageManager();
         public virtual Context ApplicationContext => App.ActivityHost.Application;
         public virtual AssetManager Assets { get; } = new AssetManager();
-        public virtual Java.IO.File FilesDir => new Java.IO.File(App.ActivityHost.DataDir);
         public virtual Java.Lang.Object GetSystemService(string name) => name switch
         {
             ConnectivityService => new Android.Net.ConnectivityManager(),
-            LayoutInflaterService => new LayoutInflater(this),
             _ => null
         };
         public virtual void StartActivity(Intent intent) => App.ActivityHost.Start(intent);
@@ -235,17 +231,9 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionView = "android.intent.action.VIEW";
-        readonly Dictionary<string, object> extras = new Dictionary<string, object>();
         public Intent(Context packageContext, Type type) { Component = type; }
         public Type Component { get; }
         public string Action { get; set; }
-        public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
-        public Intent PutExtra(string name, int value) { extras[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
-        public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v as string : null;
-        public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
     }
 
     public interface ISharedPreferences
@@ -253,19 +241,13 @@ namespace Android.Content
         ISharedPreferencesEditor Edit();
         bool GetBoolean(string key, bool defValue);
         string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
-        bool Contains(string key);
     }
 
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         void Apply();
-        bool Commit();
     }
 
     /// <summary>A preferences file as Android keeps it: shared_prefs/NAME.xml in the app's data folder.</summary>
@@ -283,7 +265,7 @@ namespace Android.Content
             {
                 var key = (string)e.Attribute("name");
                 var value = (string)e.Attribute("value");
-                map[key] = e.Name.LocalName switch { "boolean" => bool.Parse(value), "int" => int.Parse(value), _ => e.Value };
+                map[key] = e.Name.LocalName == "boolean" ? bool.Parse(value) : (object)e.Value;
             }
         }
 
@@ -297,15 +279,12 @@ namespace Android.Content
         T Get<T>(string key, T defValue) { lock (map) return map.TryGetValue(key, out var v) && v is T t ? t : defValue; }
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
         public string GetString(string key, string defValue) => Get(key, defValue);
-        public int GetInt(string key, int defValue) => Get(key, defValue);
-        public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
 
         void Save()
         {
             var root = new XElement("map", map.OrderBy(kv => kv.Key).Select(kv => kv.Value switch
             {
                 bool b => new XElement("boolean", new XAttribute("name", kv.Key), new XAttribute("value", b ? "true" : "false")),
-                int i => new XElement("int", new XAttribute("name", kv.Key), new XAttribute("value", i)),
                 var v => new XElement("string", new XAttribute("name", kv.Key), v)
             }));
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -316,30 +295,21 @@ namespace Android.Content
         {
             readonly SharedPreferences prefs;
             readonly Dictionary<string, object> changes = new Dictionary<string, object>();
-            bool clear;
             public Editor(SharedPreferences prefs) { this.prefs = prefs; }
             ISharedPreferencesEditor Put(string key, object value) { lock (changes) changes[key] = value; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor Remove(string key) => Put(key, null);
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
-            public void Apply() => Commit();
-            public bool Commit()
+            public void Apply()
             {
                 lock (prefs.map)
                 {
-                    if (clear) prefs.map.Clear();
-                    clear = false;
                     lock (changes)
                     {
-                        foreach (var kv in changes)
-                            if (kv.Value == null) prefs.map.Remove(kv.Key); else prefs.map[kv.Key] = kv.Value;
+                        foreach (var kv in changes) prefs.map[kv.Key] = kv.Value;
                         changes.Clear();
                     }
                     prefs.Save();
                 }
-                return true;
             }
         }
     }
@@ -409,8 +379,6 @@ namespace Android.Content.Res
     {
         public static string Root => Path.Combine(AppContext.BaseDirectory, "Assets");
         public Stream Open(string fileName) => File.OpenRead(Path.Combine(Root, fileName));
-        public string[] List(string path) =>
-            Directory.Exists(Path.Combine(Root, path)) ? Directory.GetFileSystemEntries(Path.Combine(Root, path)).Select(Path.GetFileName).ToArray() : new string[0];
     }
 }
 
@@ -488,18 +456,6 @@ namespace Android.OS
             public override void Post(System.Threading.SendOrPostCallback d, object state) => looper.Post(() => d(state));
             public override void Send(System.Threading.SendOrPostCallback d, object state) => looper.Send(() => d(state));
             public override System.Threading.SynchronizationContext CreateCopy() => this;
-        }
-    }
-
-    public class Handler : Java.Lang.Object
-    {
-        readonly Looper looper;
-        public Handler(Looper looper) { this.looper = looper; }
-        public bool Post(Action action) { looper.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => looper.Post(action));
-            return true;
         }
     }
 

@@ -61,14 +61,12 @@ namespace Android.Support.V7.App
     {
         internal AlertDialog(Context context) : base(context) { }
         public string Title { get; private set; }
-        public string Message { get; private set; }
         public View View { get; private set; }
         public bool Cancelable { get; internal set; } = true;
         public string PositiveText { get; internal set; }
         public string NegativeText { get; internal set; }
         internal System.EventHandler<DialogClickEventArgs> Positive, Negative;
         public void SetTitle(string title) => Title = title;
-        public void SetMessage(string message) => Message = message;
         public void SetView(View view) => View = view;
 
         /// <summary>The user presses the positive button: its handler runs and the dialog closes.</summary>
@@ -83,14 +81,13 @@ namespace Android.Support.V7.App
             Dismiss();
         });
 
-        public override string ToString() => "AlertDialog: " + Title + (Message == null ? "" : " / " + Message);
+        public override string ToString() => "AlertDialog: " + Title;
 
         public class Builder : Java.Lang.Object
         {
             readonly AlertDialog dialog;
             public Builder(Context context) { dialog = new AlertDialog(context); }
             public Builder SetTitle(string title) { dialog.SetTitle(title); return this; }
-            public Builder SetMessage(string message) { dialog.SetMessage(message); return this; }
             public Builder SetView(View view) { dialog.SetView(view); return this; }
             public Builder SetCancelable(bool cancelable) { dialog.Cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, System.EventHandler<DialogClickEventArgs> handler) { dialog.PositiveText = text; dialog.Positive = handler; return this; }

@@ -33,7 +33,6 @@ namespace Xamarin.Forms
     {
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static AContext Context { get; private set; }
-        public static bool IsInitialized { get; private set; }
         public static AndroidTitleBarVisibility TitleBarVisibility { get; private set; }
 
         public static void Init(AContext activity, global::Android.OS.Bundle bundle)
@@ -45,7 +44,6 @@ namespace Xamarin.Forms
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Platform.Android.Platform.ListenForAlerts();
-            IsInitialized = true;
         }
 
         public static void SetTitleBarVisibility(AndroidTitleBarVisibility visibility) => TitleBarVisibility = visibility;
@@ -459,16 +457,10 @@ namespace Xamarin.Forms.Platform.Android
         public TElement NewElement { get; }
     }
 
-    public class VisualElementChangedEventArgs : ElementChangedEventArgs<VisualElement>
-    {
-        public VisualElementChangedEventArgs(VisualElement oldElement, VisualElement newElement) : base(oldElement, newElement) { }
-    }
-
     public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         VisualElement Element { get; }
         global::Android.Views.View View { get; }
-        event EventHandler<VisualElementChangedEventArgs> ElementChanged;
         void SetElement(VisualElement element);
     }
 
@@ -487,9 +479,6 @@ namespace Xamarin.Forms.Platform.Android
         public TElement Element { get; private set; }
         VisualElement IVisualElementRenderer.Element => Element;
         global::Android.Views.View IVisualElementRenderer.View => this;
-        public event EventHandler<VisualElementChangedEventArgs> ElementChanged;
-        public event EventHandler<ElementChangedEventArgs<TElement>> ElementChangedGeneric;
-        public event EventHandler<PropertyChangedEventArgs> ElementPropertyChanged;
 
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
@@ -504,13 +493,8 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnPropertyChanged(object sender, PropertyChangedEventArgs e) => OnElementPropertyChanged(sender, e);
 
-        protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
-        {
-            ElementChanged?.Invoke(this, new VisualElementChangedEventArgs(e.OldElement, e.NewElement));
-            ElementChangedGeneric?.Invoke(this, e);
-        }
-
-        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) => ElementPropertyChanged?.Invoke(this, e);
+        protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
+        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e) { }
 
         public override void Dispose()
         {
@@ -741,41 +725,6 @@ namespace Xamarin.Forms.Platform.Android
         {
             var id = resource.GetIdentifier(Path.GetFileNameWithoutExtension(name), "drawable", null);
             return id == 0 ? null : new global::Android.Graphics.Drawables.Drawable(id, resource.DisplayMetrics.Density);
-        }
-    }
-}
-
-namespace Xamarin.Forms.Platform.Android.AppLinks
-{
-    public static class AndroidAppLinks
-    {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(global::Android.App.Activity activity) => IsInitialized = true;
-    }
-}
-
-namespace Plugin.CurrentActivity
-{
-    public interface ICurrentActivity
-    {
-        global::Android.App.Activity Activity { get; set; }
-        void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle);
-    }
-
-    public static class CrossCurrentActivity
-    {
-        public static ICurrentActivity Current { get; } = new CurrentActivityImplementation();
-
-        sealed class CurrentActivityImplementation : ICurrentActivity
-        {
-            global::Android.App.Activity activity;
-            /// <summary>The activity given to Init, until it finishes; then the activity on top.</summary>
-            public global::Android.App.Activity Activity
-            {
-                get => activity != null && !activity.IsFinishing ? activity : global::Android.App.ActivityHost.Current;
-                set => activity = value;
-            }
-            public void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle) => this.activity = activity;
         }
     }
 }

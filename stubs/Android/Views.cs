@@ -45,7 +45,6 @@ namespace Android.Graphics
         public byte R => (byte)(argb >> 16);
         public byte G => (byte)(argb >> 8);
         public byte B => (byte)argb;
-        public int ToArgb() => (int)argb;
         public static Color Black => new Color(0, 0, 0);
         public static Color White => new Color(255, 255, 255);
         public static Color Gray => new Color(128, 128, 128);
@@ -72,10 +71,7 @@ namespace Android.Graphics
 
     public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
 
-    public class Typeface : Java.Lang.Object
-    {
-        public static Typeface Default { get; } = new Typeface();
-    }
+    public class Typeface : Java.Lang.Object { }
 }
 
 namespace Android.Graphics.Drawables
@@ -86,14 +82,10 @@ namespace Android.Graphics.Drawables
         public Drawable(int resourceId, float density)
         {
             ResourceId = resourceId;
-            IntrinsicWidth = IntrinsicHeight = (int)(24 * density);
-            Bounds = new Rect(0, 0, IntrinsicWidth, IntrinsicHeight);
+            Bounds = new Rect(0, 0, (int)(24 * density), (int)(24 * density));
         }
         public int ResourceId { get; }
-        public int IntrinsicWidth { get; }
-        public int IntrinsicHeight { get; }
-        public Rect Bounds { get; set; }
-        public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
+        public Rect Bounds { get; }
     }
 }
 
@@ -137,10 +129,9 @@ namespace Android.Views
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        public MotionEvent(MotionEventActions action, float rawX, float rawY) { Action = action; RawX = rawX; RawY = rawY; }
+        public MotionEvent(MotionEventActions action, float rawX) { Action = action; RawX = rawX; }
         public MotionEventActions Action { get; }
         public float RawX { get; }
-        public float RawY { get; }
     }
 
     public interface IViewParent { }
@@ -157,7 +148,6 @@ namespace Android.Views
         public IViewParent Parent { get; internal set; }
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
-        public bool Clickable { get; set; } = true;
         public float Elevation { get; set; }
         public TextAlignment TextAlignment { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -192,17 +182,11 @@ namespace Android.Views
         public void SetBackgroundColor(Color color) { BackgroundColor = color; BackgroundResource = 0; }
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public virtual void RequestLayout() { }
-        public virtual void Invalidate() { }
 
         public bool RequestFocus()
         {
             if (!IsFocused) { IsFocused = true; FocusChange?.Invoke(this, new FocusChangeEventArgs(true)); }
             return true;
-        }
-
-        public void ClearFocus()
-        {
-            if (IsFocused) { IsFocused = false; FocusChange?.Invoke(this, new FocusChangeEventArgs(false)); }
         }
 
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
@@ -244,12 +228,12 @@ namespace Android.Views
         }
 
         /// <summary>A touch by the user at the given screen x (e.g. Right - 1 hits a right-hand compound drawable).</summary>
-        public bool PerformTouch(MotionEventActions action, float rawX, float rawY = 0)
+        public bool PerformTouch(MotionEventActions action, float rawX)
         {
             bool handled = false;
             UI.OnMain(() =>
             {
-                var args = new TouchEventArgs(true, new MotionEvent(action, rawX, rawY));
+                var args = new TouchEventArgs(true, new MotionEvent(action, rawX));
                 if (Touch != null) { Touch(this, args); handled = args.Handled; }
             });
             return handled;
@@ -259,7 +243,17 @@ namespace Android.Views
         {
             var name = Id > 0 ? Content.Res.Resources.NameOf("Id", Id) : null;
             var text = this is TextView t && !string.IsNullOrEmpty(t.Text) ? " \"" + t.Text + "\"" : "";
-            return GetType().Name + (name != null ? "#" + name : "") + text + (Visibility != ViewStates.Visible ? " (" + Visibility + ")" : "");
+            var image = this is ImageView i && i.ImageResource != 0 ? " [" + Content.Res.Resources.NameOf("Drawable", i.ImageResource) + "]" : "";
+            return GetType().Name + (name != null ? "#" + name : "") + text + image + (Visibility != ViewStates.Visible ? " (" + Visibility + ")" : "");
+        }
+
+        /// <summary>This view and its descendants, one per line, indented by depth.</summary>
+        public string DescribeTree()
+        {
+            var lines = new List<string>();
+            void Walk(View v, string indent) { lines.Add(indent + v); foreach (var c in v.Children) Walk(c, indent + "  "); }
+            Walk(this, "");
+            return string.Join(System.Environment.NewLine, lines);
         }
 
         public static class MeasureSpec
@@ -291,7 +285,6 @@ namespace Android.Views
         public int ChildCount => children.Count;
         internal override IEnumerable<View> Children => children.ToArray();
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-        public int IndexOfChild(View child) => children.IndexOf(child);
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, int index)
         {
@@ -300,9 +293,7 @@ namespace Android.Views
             child.Parent = this;
             if (child.LayoutParameters == null) child.LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
         }
-        public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child); }
         public virtual void RemoveView(View child) { if (children.Remove(child)) child.Parent = null; }
-        public virtual void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
         public virtual void RemoveAllViews() { foreach (var c in children) c.Parent = null; children.Clear(); }
         internal override View Find(int id)
         {
@@ -331,15 +322,6 @@ namespace Android.Views
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
             public int Height { get; set; }
-        }
-
-        public class MarginLayoutParams : LayoutParams
-        {
-            public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
         }
     }
 
@@ -394,7 +376,7 @@ namespace Android.Views
             string A(string name) => (string)e.Attribute(XName.Get(name, AndroidNs));
             var id = A("id");
             if (id != null) view.Id = IdOf(id);
-            view.LayoutParameters = new ViewGroup.MarginLayoutParams(Dimension(A("layout_width")), Dimension(A("layout_height")));
+            view.LayoutParameters = new ViewGroup.LayoutParams(Dimension(A("layout_width")), Dimension(A("layout_height")));
             switch (A("visibility")) { case "invisible": view.Visibility = ViewStates.Invisible; break; case "gone": view.Visibility = ViewStates.Gone; break; }
             if (A("enabled") == "false") view.Enabled = false;
             if (A("background") is string bg && bg.StartsWith("@drawable/")) view.SetBackgroundResource(Drawable(bg));
@@ -539,7 +521,7 @@ namespace Android.Widget
             set { adapter = value; IsPopupShowing = false; }
         }
 
-        public int Threshold { get; set; } = 2;
+        const int Threshold = 2;
         public bool IsPopupShowing { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 
@@ -551,7 +533,6 @@ namespace Android.Widget
             (adapter as IFilterable)?.Filter?.ConvertResultToStringFormatted(item)?.ToString() ?? item?.ToString();
 
         public void ShowDropDown() { if (adapter != null) IsPopupShowing = true; }
-        public void DismissDropDown() => IsPopupShowing = false;
 
         internal override void OnTextChanged(string old)
         {
@@ -596,7 +577,6 @@ namespace Android.Widget
     {
         bool isChecked;
         public CompoundButton(Context context) : base(context) { }
-        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         public bool Checked
         {
             get => isChecked;
@@ -605,25 +585,13 @@ namespace Android.Widget
                 if (isChecked == value) return;
                 isChecked = value;
                 if (value && Parent is RadioGroup g) g.Checked(this);
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
             }
-        }
-
-        public class CheckedChangeEventArgs : EventArgs
-        {
-            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
         }
     }
 
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context) { Click += (s, e) => Checked = true; }
-    }
-
-    public class CheckBox : CompoundButton
-    {
-        public CheckBox(Context context) : base(context) { Click += (s, e) => Checked = !Checked; }
     }
 
     public class ImageView : View
@@ -668,10 +636,8 @@ namespace Android.Widget
     public class RadioGroup : LinearLayout
     {
         public RadioGroup(Context context) : base(context) { }
-        public int CheckedRadioButtonId { get; private set; } = -1;
         internal void Checked(CompoundButton button)
         {
-            CheckedRadioButtonId = button.Id;
             for (int i = 0; i < ChildCount; i++)
                 if (GetChildAt(i) is CompoundButton other && other != button) other.Checked = false;
         }
@@ -684,7 +650,6 @@ namespace Android.Widget
         public NumberPicker(Context context) : base(context) { }
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
-        public bool WrapSelectorWheel { get; set; } = true;
         public int Value { get => value; set => this.value = Math.Max(MinValue, Math.Min(MaxValue, value)); }
         public void SetDisplayedValues(string[] values) => displayed = values;
         public string[] GetDisplayedValues() => displayed;
@@ -724,7 +689,7 @@ namespace Android.Widget
     }
 
     public interface IListAdapter : IAdapter { }
-    public interface ISpinnerAdapter : IAdapter { View GetDropDownView(int position, View convertView, ViewGroup parent); }
+    public interface ISpinnerAdapter : IAdapter { }
     public interface IFilterable { Filter Filter { get; } }
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
@@ -734,9 +699,6 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-        public virtual bool HasStableIds => false;
-        public virtual bool IsEmpty => Count == 0;
         public void RegisterDataSetObserver(Database.DataSetObserver observer) { if (!observers.Contains(observer)) observers.Add(observer); }
         public void UnregisterDataSetObserver(Database.DataSetObserver observer) => observers.Remove(observer);
         public void NotifyDataSetChanged() { foreach (var o in observers.ToArray()) o.OnChanged(); }
@@ -759,11 +721,9 @@ namespace Android.Widget
         internal ArrayAdapter(Context context, int resource, List<object> items) { Context = context; this.resource = resource; this.items = items; }
 
         public Context Context { get; }
-        public int DropDownViewResource { get; private set; }
         public override int Count => items.Count;
         public override Java.Lang.Object GetItem(int position) => Wrap(items[position]);
         public override long GetItemId(int position) => position;
-        public void SetDropDownViewResource(int resource) => DropDownViewResource = resource;
         public virtual Filter Filter => new ArrayFilter(this);
 
         public override View GetView(int position, View convertView, ViewGroup parent)
@@ -842,7 +802,6 @@ namespace Android.Widget
         public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
 
         /// <summary>The user taps the row at the position: raises ItemClick.</summary>
@@ -855,8 +814,7 @@ namespace Android.Widget
 
         internal void RaiseItemSelected(int position)
         {
-            if (position < 0) NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
-            else ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, RawAdapter.GetItemId(position)));
+            if (position >= 0) ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, RawAdapter.GetItemId(position)));
         }
 
         public class ItemClickEventArgs : EventArgs
@@ -875,12 +833,6 @@ namespace Android.Widget
             public View View { get; }
             public int Position { get; }
             public long Id { get; }
-        }
-
-        public class NothingSelectedEventArgs : EventArgs
-        {
-            public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
-            public AdapterView Parent { get; }
         }
     }
 
