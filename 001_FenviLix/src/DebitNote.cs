@@ -30,5 +30,6 @@ namespace FenviLix
 		/// Records when this row was last refreshed.
 		/// </summary>
 		public DateTime LastUpdated { get; set; }
+		public string GST_INV_NO { get; set; }
 	}
 }

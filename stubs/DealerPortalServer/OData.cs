@@ -140,14 +140,14 @@ static partial class Api
                 return ds.SelectMany(d => Db.Schemes(d).SelectMany(s => s.Details.Select(x => R("SCHEME_ID", s.Id, "DEALER_CODE", d.Code, "SCHEME_TERM", (string)x[0],
                     "SCHEME_TYPE", (string)x[1], "SCH_UPDATED_DATE", Db.Od(s.CnDate), "EARNED", Db.Money((double)x[2]), "CONDONE", Db.Money((double)x[3])))));
             case "ADJDOCDATA":
-                Row Note(Dealer d, string cat, string doc, string gst, string reason, DateTime date, string refNo, DateTime refDate, double net, double tax) =>
+                Row Note(Dealer d, string cat, string doc, string gst, string reason, DateTime date, string refNo, DateTime? refDate, double net, double tax) =>
                     !In(span, date) ? null : R("KUNNR", d.Code, "SKU_CODE", "", "SD_DOC_CAT", cat, "PARTNER_ROLE", "RG", "BILLCATEG", "A", "ADJ_REASON", reason,
-                        "ADJ_TYPE", cat == "O" ? "Credit Note" : "Debit Note", "REFERENCE_DT", Db.Od(refDate), "REFERENCE_NO", refNo, "DISTR_CHAN", "10",
+                        "ADJ_TYPE", cat == "O" ? "Credit Note" : "Debit Note", "REFERENCE_DT", refDate == null ? null : Db.Od(refDate.Value), "REFERENCE_NO", refNo, "DISTR_CHAN", "10",
                         "DOC_AMOUNT", Db.Money(net + tax), "KDGRP", "01", "BILLINGDOC", doc, "BILLTYPE", cat == "O" ? "ZCR" : "ZDR", "TAX_AMOUNT", Db.Money(tax),
                         "BILLDATE", Db.Od(date), "PAYMENT_TERM", d.Pt, "NETVALUE", Db.Money(net), "GST_INV_NO", gst,
                         "DATE_FROM", span == null ? null : Db.Od(span.Value.From), "DATE_TO", span == null ? null : Db.Od(span.Value.To));
                 return ds.SelectMany(d => d.Notes.Select(n => Note(d, (string)n["cat"], (string)n["doc"], (string)n["gst"] ?? "", (string)n["reason"], Dp(n["date"]),
-                        (string)n["ref"], Dp(n["refDate"]), (double)n["net"], (double)n["tax"]))
+                        (string)n["ref"], Dq(n["refDate"]), (double)n["net"], (double)n["tax"]))
                     .Concat(Db.Schemes(d).Select(s => Note(d, "O", s.CnNo, "", "Scheme", s.CnDate, s.Id, s.CnDate, s.Amount, 0))));
             case "ADJDOCDETAILS":
                 return ds.SelectMany(d => d.Returns.Where(x => In(span, Dp(x["date"]))).Select(x =>
@@ -190,8 +190,8 @@ static partial class Api
                 return ds.SelectMany(d => d.Dhc.Where(x => In(span, Dp(x["date"]))).Select(x =>
                 {
                     DateTime? visit = Dq(x["visit"]), bm = Dq(x["bm"]), close = Dq(x["close"]);
-                    return Copy(x, R("DEALER", d.Code, "NO_OF_RECORDS", 0, "DATE", "", "RAISEDON", Db.Od(Dp(x["date"])), "VISIT_DATE", visit == null ? null : Db.Od(visit.Value),
-                        "BM_CLOSURE_DATE", bm == null ? null : Db.Od(bm.Value), "CLOSURE_DATE", close == null ? null : Db.Od(close.Value)));
+                    return Copy(x, R("DEALER", d.Code, "NO_OF_RECORDS", 0, "DATE", "", "RAISEDON", Db.Iso(Dp(x["date"])), "VISIT_DATE", visit == null ? null : Db.Iso(visit.Value),
+                        "BM_CLOSURE_DATE", bm == null ? null : Db.Iso(bm.Value), "CLOSURE_DATE", close == null ? null : Db.Iso(close.Value)));
                 }));
             case "SKUCONVERSION": return Db.AllSkus.Select(Pack);
             case "ET_DETAILSET":
