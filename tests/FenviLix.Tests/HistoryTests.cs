@@ -233,6 +233,29 @@ namespace FenviLix.Tests
         }
 
         [Fact]
+        public void GoWhileLoadingOnlySaysWait()
+        {
+            var main = Session.SignIn(device, "123456", "pass@123");
+            foreach (var (category, item, message) in new[] {
+                ("My Transaction History", "CREDIT NOTES", "Please wait, Loading in progress..."),
+                ("My Transaction History", "DEBIT NOTES", "Please wait, Loading in progress..."),
+                ("My Transaction History", "MATERIAL RETURN", "Please wait, Loading in progress..."),
+                ("My Complaints", "Product Complaints", "Please wait, another task in progress..."),
+                ("My Complaints", "Colour World Complaints", "Please wait, another task in progress..."),
+                ("My Complaints", "DHC Issues", "Please wait, another task in progress...") })
+            {
+                var page = Open(main, category, item);
+                Go(page, DateTime.Today.AddDays(-20), DateTime.Today);
+                var go = (IButtonController)Device.Find<Button>(page, b => b.Text == "GO");
+                int since = Device.ToastCount;
+                ActivityHost.Run(() => { go.SendClicked(); go.SendClicked(); });
+                Assert.True(Device.Toasted(since, message), item);
+                Loaded(page);
+                Assert.NotEmpty(Rows(page));
+            }
+        }
+
+        [Fact]
         public void PlainDealerSeesOnlyHisOwnHistory()
         {
             var main = Session.SignIn(device, "234567", "demo@123");
