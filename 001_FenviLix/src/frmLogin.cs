@@ -386,7 +386,7 @@ namespace FenviLix
             frgtPwd.Tapped += async (sender, e) =>
             {
 
-                await Navigation.PushAsync(new NavigationPage(new OTPGeneration()));
+                await Navigation.PushAsync(new OTPGeneration());
             };
 
             forgotPwd.GestureRecognizers.Add(frgtPwd);

@@ -1,4 +1,5 @@
 using System.Reflection;
+using Android.App;
 using Xamarin.Forms;
 using Xunit;
 
@@ -33,17 +34,20 @@ namespace FenviLix.Tests
         {
             var page = device.Launch();
             if (page is TermsAndConditions) { AcceptTerms(page); page = Device.WaitForPage<frmLogin>(); }
-            if (page is frmMain main && DealerInfo.dealerCode == user.PadLeft(10, '0')) return main;
-            if (page is frmMain) { Logout(); page = Device.WaitForPage<frmLogin>(); }
+            if (page is DetailPage && DealerInfo.dealerCode == user.PadLeft(10, '0')) return Main;
+            if (page is DetailPage) { Logout(); page = Device.WaitForPage<frmLogin>(); }
             Login((frmLogin)page, user, password);
-            return Device.WaitForPage<frmMain>(30000);
+            Device.WaitForPage<DetailPage>(30000);
+            return Main;
         }
+
+        /// <summary>The flyout page on screen; the visible page is its DetailPage.</summary>
+        public static frmMain Main => ActivityHost.Run(() => (frmMain)Xamarin.Forms.Application.Current.MainPage);
 
         /// <summary>Taps Logout on the home toolbar and confirms it.</summary>
         public static void Logout()
         {
-            var home = (frmMain)Xamarin.Forms.Application.Current.MainPage;
-            Device.Tap(ImageOf(home, "logout.png"));
+            Device.Tap(ImageOf(Main, "logout.png"));
             var alert = Xamarin.Forms.Platform.Android.Platform.WaitForAlert();
             Assert.NotNull(alert);
             alert.Answer(true);
