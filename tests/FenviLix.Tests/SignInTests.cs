@@ -1,10 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using Newtonsoft.Json.Linq;
 using Android.App;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -28,12 +29,25 @@ namespace FenviLix.Tests
             return (frmLogin)page;
         }
 
+        /// <summary>As "Clear storage" in the phone's app settings: preferences and cached dealer rows go, the next start is a first launch.</summary>
+        void ClearStorage()
+        {
+            device.Launch();
+            ActivityHost.Run(() =>
+            {
+                Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Commit();
+                var db = DependencyService.Get<ISQLite>().GetConnection("dealerapp");
+                db.DeleteAll<FenviLix.Models.HybrisDataModels.DealerAttributes>();
+            });
+        }
+
+        static List<string> Menu() => ActivityHost.Run(() =>
+            ((IEnumerable<MenuCategory>)((MasterPage)Session.Main.Master).Menu.ItemsSource).Select(c => c.Title).ToList());
 
         [Fact]
         public void FirstLaunchAsksToAcceptTheTermsThenShowsLogin()
         {
-            // As "Clear storage" in the phone's app settings: the next start is a first launch.
-            Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Commit();
+            ClearStorage();
             var terms = Assert.IsType<TermsAndConditions>(device.Launch());
             int toasts = Device.ToastCount;
             Device.Tap(Session.ImageOf(terms, "accept.png"));
@@ -57,13 +71,40 @@ namespace FenviLix.Tests
             Device.WaitForPage<DetailPage>(30000);
             Assert.NotNull(Device.Label(Session.Main, "Sample Paints"));
         }
-    
+
         [Fact]
         public void NextStartWithTheSavedSessionOpensMainDirectly()
         {
             Session.SignIn(device, "123456", "pass@123");
+            // A new process on the same data folder, as the next start of the phone's app.
+            var launch = Device.Start("examples/Launch", "", new Dictionary<string, string> { ["FENVILIX_DATA"] = ActivityHost.DataDir });
+            string output = launch.StandardOutput.ReadToEnd();
+            Assert.True(launch.WaitForExit(60000) && launch.ExitCode == 0, output);
+            Assert.StartsWith("Page: FenviLix.DetailPage", output);
+            Assert.Contains("Label: Sample Paints", output);
+        }
+
+        [Fact]
+        public void WithoutRememberMeTheNextStartAsksToSignInAgain()
+        {
+            var login = ToLogin();
+            Device.Tap(Device.Label(login, "Remember Me").Parent as View);
+            Session.Login(login, "234567", "demo@123");
+            Device.WaitForPage<DetailPage>(30000);
+            var again = Assert.IsType<frmLogin>(device.Launch());
+            Assert.Equal("", Session.Field<Entry>(again, "edtUsername").Text);
+        }
+
+        [Fact]
+        public void APlainDealerSignedInAfterAProjectSalesOneIsNotOfferedProjectSalesAfterARestart()
+        {
+            ClearStorage();
+            Session.SignIn(device, "123456", "pass@123");
+            Assert.Contains("Project Sales Order", Menu());
+            Session.SignIn(device, "123457", "annex@123");
+            Assert.DoesNotContain("Project Sales Order", Menu());
             Assert.IsType<DetailPage>(device.Launch());
-            Assert.Equal("0000123456", DealerInfo.dealerCode);
+            Assert.DoesNotContain("Project Sales Order", Menu());
         }
 
         [Fact]
@@ -71,29 +112,31 @@ namespace FenviLix.Tests
         {
             Session.SignIn(device, "123456", "pass@123");
             string id = ActivityHost.Run(() => DependencyService.Get<ISQLite>().GetConnection("dealerapp").ExecuteScalar<string>("select APPCID from RegistraionInfo"));
-            Assert.Equal(HttpStatusCode.OK, Connection(id, "123456", "pass@123"));
+            Assert.Equal(HttpStatusCode.OK, Connection(id, "123456:pass@123"));
             int toasts = Device.ToastCount;
             Session.Logout();
             Device.WaitForPage<frmLogin>();
             Assert.True(Device.Toasted(toasts, "Logout successful"));
-            Assert.Equal(HttpStatusCode.NotFound, Connection(id, "123456", "pass@123"));
+            Assert.Equal(HttpStatusCode.NotFound, Connection(id, "123456:pass@123"));
             Assert.IsType<frmLogin>(device.Launch());
         }
 
-        HttpStatusCode Connection(string id, string user, string password)
+        HttpStatusCode Connection(string id, string credentials)
         {
             var req = new HttpRequestMessage(HttpMethod.Get, $"{device.Url}/odata/applications/latest/com.dealerapp/Connections('{id}')");
-            req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password)));
+            req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
             return http.Send(req).StatusCode;
         }
 
         /// <summary>Opens OTPGeneration from frmLogin's link.</summary>
-        static Page OpenOtpPage(frmLogin login)
+        Page OtpPage()
         {
-            Device.Tap(Device.Label(login, "Change / Forgot Password"));
+            Device.Tap(Device.Label(ToLogin(), "Change / Forgot Password"));
             Assert.True(Device.WaitFor(() => Platform.Current.VisiblePage.GetType().Name == "OTPGeneration"), "saw " + Device.Visible);
             return Device.Visible;
         }
+
+        static void Fill(Page page, string label, string text) => Device.Type(ActivityHost.Run(() => Device.All(Device.Label(page, label).Parent).OfType<Entry>().First()), text);
 
         static void Click(Page page, string text)
         {
@@ -101,47 +144,64 @@ namespace FenviLix.Tests
             ActivityHost.Run(() => ((IButtonController)button).SendClicked());
         }
 
-        static Entry EntryAfter(Page page, string label) =>
-            ActivityHost.Run(() => ((Layout<View>)Device.Label(page, label).Parent).Children.OfType<Entry>().Concat(Device.All(Device.Label(page, label).Parent).OfType<Entry>()).First());
-
-        /// <summary>Asks for an OTP on the page, as the user would.</summary>
-        static void RequestOtp(Page page, string dealer, string mobile)
+        static bool Says(Page page, string dealer, string mobile, string message)
         {
-            Device.Type(EntryAfter(page, "Dealer Code *"), dealer);
-            Device.Type(EntryAfter(page, "Mobile Number*"), mobile);
+            int toasts = Device.ToastCount;
+            Fill(page, "Dealer Code *", dealer);
+            Fill(page, "Mobile Number*", mobile);
             Click(page, "Generate OTP");
+            return Device.Toasted(toasts, message);
         }
 
-        string ReadOtp(string dealer) =>
+        static bool Resets(Page page, string otp, string password, string again, string message)
+        {
+            int toasts = Device.ToastCount;
+            Fill(page, "Enter OTP *", otp);
+            Fill(page, "Enter Password *", password);
+            Fill(page, "Re-Enter Password *", again);
+            Click(page, "Reset Password");
+            return Device.Toasted(toasts, message);
+        }
+
+        string SentOtp(string dealer) =>
             (string)JObject.Parse(http.GetStringAsync($"{device.Url}/_admin/otp?dealerCode={dealer}").Result)["otps"].Single()["otp"];
 
-        /// <summary>Resets the dealer's password through frmLogin's link and the OTP the server sends.</summary>
-        void ResetPassword(string dealer, string mobile, string password)
+        /// <summary>Asks for an OTP for 234567 on the page and changes its password with it.</summary>
+        void ChangePassword(Page page, string password)
         {
-            var page = OpenOtpPage(ToLogin());
-            int toasts = Device.ToastCount;
-            RequestOtp(page, dealer, mobile);
-            Assert.True(Device.Toasted(toasts, "OTP sent to " + mobile[..2]));
-            Assert.True(Device.WaitFor(() => Device.Label(page, "Enter OTP *") != null));
-            Device.Type(EntryAfter(page, "Enter OTP *"), ReadOtp(dealer));
-            Device.Type(EntryAfter(page, "Enter Password *"), password);
-            Device.Type(EntryAfter(page, "Re-Enter Password *"), password);
-            Click(page, "Reset Password");
-            Assert.True(Device.Toasted(toasts, "Password changed successfully"));
+            Assert.True(Says(page, "234567", "9123456780", "OTP sent to 91XXXXXX80"));
+            Assert.True(Resets(page, SentOtp("234567"), password, password, "Password changed successfully"));
             Device.WaitForPage<frmLogin>();
         }
 
         [Fact]
         public void ForgotPasswordSendsAnOtpThatChangesThePassword()
         {
-            ResetPassword("234567", "9123456780", "new@234");
+            var page = OtpPage();
+            Assert.True(Says(page, "234568", "9123456780", "9123456780 is not a registered contact number"));
+            Assert.True(Says(page, "234567", "9123456789", "9123456789 is not a registered contact number"));
+            ChangePassword(page, "new@234");
             try
             {
                 Session.Login((frmLogin)Device.Visible, "234567", "new@234");
                 Device.WaitForPage<DetailPage>(30000);
                 Assert.NotNull(Device.Label(Session.Main, "Plain Colour House"));
             }
-            finally { ResetPassword("234567", "9123456780", "demo@123"); }
+            finally { ChangePassword(OtpPage(), "demo@123"); }
+        }
+
+        [Fact]
+        public void OtpPageRefusesBadLengthsMismatchedPasswordsAndAWrongOtp()
+        {
+            var page = OtpPage();
+            Assert.True(Says(page, "2345670", "9123456780", "Please enter correct DealerID"));
+            Assert.True(Says(page, "234567", "912345678", "Please enter correct Contact Number"));
+            Assert.True(Says(page, "234567", "9123456780", "OTP sent"));
+            string otp = SentOtp("234567");
+            Assert.True(Resets(page, otp, "new@234", "new@235", "Passwords do not match."));
+            Assert.True(Resets(page, otp == "111111" ? "222222" : "111111", "new@234", "new@234", "Unexpected Error... please try again later"));
+            Assert.Equal(otp, SentOtp("234567"));
+            Assert.Equal("OTPGeneration", Device.Visible.GetType().Name);
         }
     }
 }
