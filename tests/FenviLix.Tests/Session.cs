@@ -1,4 +1,5 @@
 using System.Reflection;
+using Android.App;
 using Xamarin.Forms;
 using Xunit;
 
@@ -33,21 +34,20 @@ namespace FenviLix.Tests
         {
             var page = device.Launch();
             if (page is TermsAndConditions) { AcceptTerms(page); page = Device.WaitForPage<frmLogin>(); }
-            if (Home is frmMain main && DealerInfo.dealerCode == user.PadLeft(10, '0')) return main;
-            if (Home is frmMain) { Logout(); page = Device.WaitForPage<frmLogin>(); }
+            if (page is DetailPage && DealerInfo.dealerCode == user.PadLeft(10, '0')) return Main;
+            if (page is DetailPage) { Logout(); page = Device.WaitForPage<frmLogin>(); }
             Login((frmLogin)page, user, password);
-            Assert.True(Device.WaitFor(() => Home is frmMain, 30000), $"expected frmMain, saw {Device.Visible?.GetType().Name}");
-            return (frmMain)Home;
+            Device.WaitForPage<DetailPage>(30000);
+            return Main;
         }
 
-        /// <summary>The application's root page (frmMain shows its DetailPage, so the visible page is never frmMain).</summary>
-        public static Page Home => Xamarin.Forms.Application.Current.MainPage;
+        /// <summary>The flyout page on screen; the visible page is its DetailPage.</summary>
+        public static frmMain Main => ActivityHost.Run(() => (frmMain)Xamarin.Forms.Application.Current.MainPage);
 
         /// <summary>Taps Logout on the home toolbar and confirms it.</summary>
         public static void Logout()
         {
-            var home = (frmMain)Xamarin.Forms.Application.Current.MainPage;
-            Device.Tap(ImageOf(home, "logout.png"));
+            Device.Tap(ImageOf(Main, "logout.png"));
             var alert = Xamarin.Forms.Platform.Android.Platform.WaitForAlert();
             Assert.NotNull(alert);
             alert.Answer(true);
