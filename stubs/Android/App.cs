@@ -247,6 +247,7 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
+        ISharedPreferencesEditor Clear();
         void Apply();
     }
 
@@ -299,10 +300,13 @@ namespace Android.Content
             ISharedPreferencesEditor Put(string key, object value) { lock (changes) changes[key] = value; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
+            bool clear;
+            public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public void Apply()
             {
                 lock (prefs.map)
                 {
+                    if (clear) prefs.map.Clear();
                     lock (changes)
                     {
                         foreach (var kv in changes) prefs.map[kv.Key] = kv.Value;

@@ -35,7 +35,7 @@ namespace FenviLix.Tests
             device.Launch();
             ActivityHost.Run(() =>
             {
-                Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Commit();
+                Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Apply();
                 var db = DependencyService.Get<ISQLite>().GetConnection("dealerapp");
                 db.DeleteAll<FenviLix.Models.HybrisDataModels.DealerAttributes>();
             });
