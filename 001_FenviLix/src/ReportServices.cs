@@ -20,7 +20,7 @@ namespace FenviLix
                 var results = await App.SapClient.WhereAsync<PendingResult>(filter).ConfigureAwait(false);
                 foreach (var pendingOrder in results)
                 {
-                    pendingOrder.ZposDate.AddMinutes(330);
+                    pendingOrder.ZposDate = pendingOrder.ZposDate.AddMinutes(330);
                     pendingOrder.ZposDate = pendingOrder.ZposDate.Date;
                     pendingOrder.Kwmeng = pendingOrder.Kwmeng.Split('.')[0];
                 }

@@ -45,10 +45,28 @@ namespace Xamarin.Forms
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Platform.Android.Platform.ListenForAlerts();
+            ExpressionSearch.Default = new AndroidExpressionSearch();
             IsInitialized = true;
         }
 
         public static void SetTitleBarVisibility(AndroidTitleBarVisibility visibility) => TitleBarVisibility = visibility;
+
+        /// <summary>Finds the objects of a type that an expression reads from captured fields (RelativeLayout's bounds expressions).</summary>
+        sealed class AndroidExpressionSearch : System.Linq.Expressions.ExpressionVisitor, IExpressionSearch
+        {
+            readonly List<object> found = new List<object>();
+            Type type;
+            public List<T> FindObjects<T>(System.Linq.Expressions.Expression expression) where T : class
+            {
+                found.Clear(); type = typeof(T); Visit(expression);
+                return found.Select(o => o as T).ToList();
+            }
+            protected override System.Linq.Expressions.Expression VisitMember(System.Linq.Expressions.MemberExpression node)
+            {
+                if (node.Expression is System.Linq.Expressions.ConstantExpression c && node.Member is FieldInfo f && type.IsInstanceOfType(f.GetValue(c.Value))) found.Add(f.GetValue(c.Value));
+                return base.VisitMember(node);
+            }
+        }
 
         sealed class ResourcesProvider : ISystemResourcesProvider
         {
