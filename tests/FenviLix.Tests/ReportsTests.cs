@@ -79,6 +79,8 @@ namespace FenviLix.Tests
             var page = OpenAs(device, "123456", "pass@123", "ORDER");
             Assert.IsType<OrderPage>(page);
             var list = Loaded(page);
+            Go(page, Today.AddDays(-14), Today.AddDays(-8));
+            Assert.True(Device.WaitFor(() => Device.Label(page, "No record found!") != null));
             Go(page, Today.AddDays(-6), Today.AddDays(-4));
             Assert.True(Shows<OrderH>(list, l => l.Select(o => o.OrderNo).SequenceEqual(new[] { "0012345672" })));
             Go(page, Today.AddDays(-2), Today);
@@ -196,7 +198,7 @@ namespace FenviLix.Tests
             Assert.IsType<SchemesPage>(page);
             var list = Device.Find<ListView>(page);
             var pickers = ActivityHost.Run(() => Device.All(page).OfType<Picker>().ToList());
-            Assert.True(Device.WaitFor(() => Device.Label(page, "No data found!") != null));
+            Assert.True(Device.WaitFor(() => !Device.All(page).OfType<CustomProgressBar>().Any()));
             void Pick(DateTime m)
             {
                 Set(pickers[0], p => p.SelectedIndex = Today.Year - m.Year);
@@ -218,6 +220,8 @@ namespace FenviLix.Tests
             var rows = Items<SchemeDetail>(Device.Find<ListView>(detail));
             Assert.Equal(new[] { ("M1", "3000", "500") }, rows.Select(r => (r.SCHEME_TERM, r.EARNED, r.CONDONE)));
             Back(detail);
+            Pick(Today.AddMonths(-3));
+            Assert.True(Device.WaitFor(() => Device.Label(page, "No data found!") != null));
         }
 
         [Fact]
