@@ -293,7 +293,7 @@ namespace FenviLix
                 // alerts twice.
                 if (MainStack.Children.Contains(pb))
                 {
-                    DialogService.WarnToast("Please wait or Refresh page", null, 2000);
+                    DialogService.WarnToast("Warning", "Please wait or Refresh page", 2000);
                     lstAlerts.IsRefreshing = false;
                     return;
                 }

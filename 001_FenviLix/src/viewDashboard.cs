@@ -686,7 +686,7 @@ namespace FenviLix
 			// The warning is only a toast. The detail page still opens, with an empty grouping.
 			if (dueGrouping.Count() <= 0)
 			{
-				DialogService.WarnToast("No item found, Please retry!", null, 2000);
+				DialogService.WarnToast("Warning", "No item found, Please retry!", 2000);
 			}
 			var dueDayWiseList = new DashboardDetailPage(dueGrouping, "Amount Due 7 Days");
 			Navigation.PushModalAsync(dueDayWiseList);
@@ -705,7 +705,7 @@ namespace FenviLix
 					.Select(dueGroup => new Grouping<DateTime, OverDue>(dueGroup.Key, dueGroup)));
 			if (dueGrouping.Count() <= 0)
 			{
-				DialogService.WarnToast("No item found, Please retry!", null, 2000);
+				DialogService.WarnToast("Warning", "No item found, Please retry!", 2000);
 			}
 			var overdues = new DashboardDetailPage(dueGrouping, "Overdue Amount");
 			Navigation.PushModalAsync(overdues);
@@ -724,7 +724,7 @@ namespace FenviLix
 					.Select(dueGroup => new Grouping<DateTime, OverDue>(dueGroup.Key, dueGroup)));
 			if (dueGrouping.Count() <= 0)
 			{
-				DialogService.WarnToast("No item found, Please retry!", null, 2000);
+				DialogService.WarnToast("Warning", "No item found, Please retry!", 2000);
 			}
 			var overdues = new DashboardDetailPage(dueGrouping, "Today Amount Due");
 			Navigation.PushModalAsync(overdues);
