@@ -89,6 +89,7 @@ namespace FenviLix
             SetupEventHandlers();
             CreatePages();
             mainContainer.Children.Add(_dashboard);
+            Values.ActivePage = Values.Page.Dashboard;
             PopulateData();
         }
 

@@ -103,7 +103,7 @@ static partial class Api
                     "UNCL_CREDIT", Db.Money(d.Uncleared)));
             case "ZNOR_DETAILS":
                 return Db.Orders.Where(o => o.Invoice is { Paid: false }).Select(o => R("COMPANY_CODE", "APIL", "KUNNR", o.Dealer, "DOC_NO", o.Invoice.Doc,
-                    "DOC_DATE", Db.Od(o.Invoice.Date), "DUE_DATE", Db.Od(o.Invoice.Due), "OUTSTANDING_AMOUNT", Db.Money(Db.Total(o))));
+                    "DOC_DATE", Db.Iso(o.Invoice.Date), "DUE_DATE", Db.Od(o.Invoice.Due), "OUTSTANDING_AMOUNT", Db.Money(Db.Total(o))));
             case "ITOUTSET":
                 return Db.Orders.Where(o => In(span, o.Date) && o.Reason != "ZP5").SelectMany(o => o.Lines.Where(l => l.Qty > l.Billed).Select(l =>
                 {
