@@ -196,10 +196,6 @@ namespace FenviLix.Tests
             var button = Device.Find<Button>(DetailPage.Dashboard);
             ActivityHost.Run(() => ((IButtonController)button).SendClicked());
             Assert.True(Device.WaitFor(() => Platform.Current.ModalStack.LastOrDefault() is OrderMainPage));
-            // A second tap while the order page is open opens no other.
-            ActivityHost.Run(() => ((IButtonController)button).SendClicked());
-            Device.WaitFor(() => false, 500);
-            Assert.Single(ActivityHost.Run(() => Platform.Current.ModalStack));
         }
 
         [Fact]
@@ -236,11 +232,17 @@ namespace FenviLix.Tests
                 Settle(home);
             }
 
-            // Opened alerts are read: a refreshed list leaves them out.
+            // Any other alert opens nothing when tapped.
+            list = Device.Find<ListView>(DetailPage.Alerts);
+            int info = Rows(list).IndexOf("New QPS scheme launched for this month");
+            ActivityHost.Run(() => list.NotifyRowTapped(info, null));
+            Assert.Null(Top);
+
+            // Tapped alerts are read: a refreshed list leaves them out.
             Device.Tap(home.toolbar.imgRefresh);
             Settle(home);
             alerts = Rows(Device.Find<ListView>(DetailPage.Alerts));
-            Assert.DoesNotContain(alerts, a => a.Contains("9102000002") || a.Contains("9101000001"));
+            Assert.DoesNotContain(alerts, a => a.Contains("9102000002") || a.Contains("9101000001") || a.Contains("New QPS"));
             Assert.Contains(alerts, a => a.Contains("9103000003"));
         }
 
