@@ -15,11 +15,20 @@ static class Program
         return ActivityHost.Crashes.Count == 0 ? 0 : 1;
     }
 
-    /// <summary>Prints the page type and title, then the texts of its labels, entries and buttons in screen order.</summary>
+    /// <summary>Prints the page type and title, then the texts of its labels, entries and buttons in screen order,
+    /// or of the native views its page renderer drew.</summary>
     public static void Print(Page page)
     {
         Console.WriteLine($"Page: {page.GetType().FullName}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\""));
-        Walk(page, 1);
+        if (Platform.GetRenderer(page) is PageRenderer r && r.ChildCount > 0) Native(r, 1);
+        else Walk(page, 1);
+    }
+
+    static void Native(Android.Views.View view, int depth)
+    {
+        if (view is Android.Widget.EditText e) Console.WriteLine(new string(' ', depth * 2) + $"{view.GetType().Name}: {e.Text}" + (string.IsNullOrEmpty(e.Hint) ? "" : $" [{e.Hint}]"));
+        else if (view is Android.Widget.TextView t && !string.IsNullOrEmpty(t.Text)) Console.WriteLine(new string(' ', depth * 2) + $"{view.GetType().Name}: {t.Text}");
+        if (view is Android.Views.ViewGroup g) for (int i = 0; i < g.ChildCount; i++) Native(g.GetChildAt(i), depth + 1);
     }
 
     static void Walk(Element element, int depth)
