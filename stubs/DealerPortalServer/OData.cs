@@ -198,9 +198,10 @@ static partial class Api
                 return Db.AllSkus.Select(s =>
                 {
                     var st = Db.Stock(s.Code);
+                    double tot = st.TryGetValue(V(f, "PlantCode") ?? "", out var atPlant) ? atPlant : st.Values.Sum();
                     var r = R("MaterialCode", s.Code, "MaterialType", "FERT", "PlantCode", V(f, "PlantCode") ?? "", "ProductCode", s.Product, "ShadeCode", s.Shade,
                         "PackCode", s.Pack, "MaterialDesc", s.Desc, "Storage", string.Join(",", st.Keys), "TotalDamageT", "0", "TotalDamageLt", "0",
-                        "TotalRegularT", Db.Num(st.Values.Sum()), "TotalRegularLt", Db.Num(st.Values.Sum() * s.Litres));
+                        "TotalRegularT", Db.Num(tot), "TotalRegularLt", Db.Num(tot * s.Litres));
                     foreach (var loc in Locs) { st.TryGetValue(loc, out var q); r[$"Stock{loc}Tin"] = Db.Num(q); r[$"Stock{loc}Lt"] = Db.Num(q * s.Litres); }
                     return r;
                 });

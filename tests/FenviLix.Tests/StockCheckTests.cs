@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Widget;
 using FenviLix.Droid;
 using FenviLix.Droid.Activities;
+using Page = Xamarin.Forms.Page;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -41,9 +44,10 @@ namespace FenviLix.Tests
             Assert.Equal(new[] { "Q521 IVORY", "Q477 SKYBLUE", "7204 BWHITE" }, shade.DropDownItems);
             shade.ChooseItem("Q521 IVORY");
             Assert.True(Device.WaitFor(() => packs.ChildCount == 3));
-            // Stock of 0012Q521 at the gateway: pack 210 holds 60 tins, 320 holds 64.
+            // The gateway's stock at the dealer's plant 2001: 0012Q521 pack 320 holds 24 tins there (64 in all);
+            // pack 210 is held only elsewhere, so its total of 60 counts.
             Assert.Equal(Resource.Drawable.green, Check(packs, 0, "60"));
-            Assert.Equal(Resource.Drawable.amber, Check(packs, 1, "65"));
+            Assert.Equal(Resource.Drawable.amber, Check(packs, 1, "30"));
             int toasts = Device.ToastCount;
             var qty = View<EditText>(packs.GetChildAt(2), Resource.Id.edit_pack_quantitiy);
             qty.Enter("abc");
@@ -60,8 +64,36 @@ namespace FenviLix.Tests
             var first = ActivityHost.Run(() => packs.Adapter);
             shade.ChooseItem("Q554 MINT");
             Assert.True(Device.WaitFor(() => packs.Adapter != first && packs.ChildCount == 3));
-            // 0057Q554 pack 210 holds 48 tins.
-            Assert.Equal(Resource.Drawable.amber, Check(packs, 0, "49"));
+            // 0057Q554 pack 320 holds 16 tins at plant 2001.
+            Assert.Equal(Resource.Drawable.green, Check(packs, 1, "16"));
+        }
+
+        [Fact]
+        public void PagesTheAppPushesAreDrawnByTheirRenderers()
+        {
+            Session.SignIn(device, "123456", "pass@123");
+            int crashes = ActivityHost.Crashes.Count;
+            var pages = new (Func<Page> Make, Type Renderer)[]
+            {
+                (() => new CheckStock(), typeof(CheckStockActivity)), (() => new PSDashboardDetail(), typeof(PSDashboard)),
+                (() => new DealerDetail(), typeof(DealerDetailsActivity)), (() => new TrackOrder(), typeof(TrackOrderActivity)),
+                (() => new ProjectSalesOrder(), typeof(ProjectSalesOrderActivity)), (() => new PSOOrderCartPage(), typeof(ProjectSalesOrderCartActivity)),
+                (() => new ContractorDetail(), typeof(ContractorDetailsActivity)), (() => new OrderDetail("0012345671", DealerInfo.dealerCode), typeof(OrderDetailsActivity)),
+                (() => new OrderMainPage(), typeof(OrderBookingActivity)), (() => new OrderCartPage(), typeof(OrderCartActivity)),
+                (() => new AddTemplatePage(new List<CartItem>()), typeof(AddTemplateActivity)), (() => new OrderHistoryPage(), typeof(OrderHistoryActivity)),
+                // Last: the confirmation page clears the signed-in dealer's details.
+                (() => new PSOOrderConfirmationPage(new List<string> { "0012345671" }, "Z030", DealerInfo.dealerCode, ""), typeof(OrderConfirmationPagePSO)),
+            };
+            foreach (var (make, renderer) in pages)
+            {
+                ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(make()));
+                Device.WaitFor(() => !Acr.UserDialogs.UserDialogs.Instance.IsLoading);
+                var drawn = ActivityHost.Run(() => Platform.GetRenderer(Platform.Current.VisiblePage));
+                Assert.IsType(renderer, drawn);
+                Assert.True(ActivityHost.Run(() => ((Android.Views.ViewGroup)drawn.View).ChildCount > 0), renderer.Name + " drew no layout");
+                ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync());
+            }
+            Assert.Equal(crashes, ActivityHost.Crashes.Count);
         }
 
         /// <summary>Types the quantity on a pack row, presses its check button and returns the stock light shown.</summary>
