@@ -349,7 +349,7 @@ namespace Xamarin.Forms.Platform.Android
                 CurrentPage?.SendDisappearing();
                 lock (modals) modals.Add(modal);
                 Render(modal);
-                if (CurrentPage == modal) modal.SendAppearing();
+                if (CurrentPage == modal) { modal.SendAppearing(); if (modal is FlyoutPage f) { f.Flyout?.SendAppearing(); f.Detail?.SendAppearing(); } } // both attach to the window, as their renderers do on Android
             });
             return Task.CompletedTask;
         }

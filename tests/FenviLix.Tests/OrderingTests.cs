@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using Android.App;
+using Android.Widget;
+using FenviLix.Droid;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+using Page = Xamarin.Forms.Page;
+using Toast = Android.Widget.Toast;
+
+namespace FenviLix.Tests
+{
+    /// <summary>Dealer ordering: Place Order with templates (J22), order booking, cart and checkout (J23), templates (J24), order history (J25).</summary>
+    [Collection("device")]
+    public class OrderingTests
+    {
+        readonly Device device;
+        public OrderingTests(Device device) { this.device = device; }
+
+        static Page Top => ActivityHost.Run(() => Platform.Current.ModalStack.LastOrDefault());
+
+        static T Wait<T>() where T : Page
+        {
+            Assert.True(Device.WaitFor(() => Platform.Current.ModalStack.LastOrDefault() is T), $"expected {typeof(T).Name}, saw {Top?.GetType().Name}");
+            return (T)Top;
+        }
+
+        static void Back() => ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync());
+
+        static void CloseModals() => ActivityHost.Run(() => { while (Platform.Current.ModalStack.Count > 0) Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync(); });
+
+        static T V<T>(Page page, int id) where T : Android.Views.View => ActivityHost.Run(() => Platform.GetRenderer(page).View.FindViewById<T>(id));
+
+        static string Text(Page page, int id) => ActivityHost.Run(() => V<TextView>(page, id).Text);
+
+        /// <summary>The texts of the list's row views, one string per row.</summary>
+        static List<string> Rows(Page page, int list) => ActivityHost.Run(() =>
+        {
+            var lst = V<Android.Widget.ListView>(page, list);
+            return Enumerable.Range(0, lst.ChildCount).Select(i => string.Join(" ", Texts(lst.GetChildAt(i)))).ToList();
+        });
+
+        static IEnumerable<string> Texts(Android.Views.View v) => v is TextView t ? new[] { t.Text } :
+            v is Android.Views.ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => Texts(g.GetChildAt(i))) : new string[0];
+
+        static T Child<T>(Page page, int list, int row, int id) where T : Android.Views.View =>
+            ActivityHost.Run(() => V<Android.Widget.ListView>(page, list).GetChildAt(row).FindViewById<T>(id));
+
+        static void Menu(frmMain main, string title) => ActivityHost.Run(() =>
+        {
+            var menu = Session.Field<Xamarin.Forms.ListView>(Session.Field<object>(main, "menuPage"), "Menu");
+            menu.SelectedItem = ((IEnumerable<MenuCategory>)menu.ItemsSource).First(m => m.Title == title);
+        });
+
+        /// <summary>Signs in, waits for the dealer data, and opens a menu entry from home.</summary>
+        frmMain Home(string user, string password)
+        {
+            var main = Session.SignIn(device, user, password);
+            CloseModals();
+            Assert.True(Device.WaitFor(() => Values.isParentSisterLoaded, 30000));
+            return main;
+        }
+
+        /// <summary>Opens Place Order and waits for the booking page to load its masters.</summary>
+        static OrderMainPage PlaceOrder(frmMain main)
+        {
+            Menu(main, "Place Order");
+            var om = Wait<OrderMainPage>();
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(om.Detail, Resource.Id.txtProduct).Adapter != null && !Values.IsOrderPageOpen, 30000));
+            return om;
+        }
+
+        /// <summary>Picks product and shade and waits for the packs of the list.</summary>
+        static void Pick(Page page, int product, int shade, int list, string productText, string shadeText)
+        {
+            V<AutoCompleteTextView>(page, product).ChooseItem(productText);
+            var sh = V<AutoCompleteTextView>(page, shade);
+            Assert.True(Device.WaitFor(() => sh.Adapter != null && sh.Adapter.Count > 0));
+            sh.ChooseItem(shadeText);
+            Assert.True(Device.WaitFor(() => V<Android.Widget.ListView>(page, list).ChildCount > 0), "no packs");
+        }
+
+        /// <summary>Presses + on the pack row with that size, the given number of times.</summary>
+        static void Plus(Page page, int list, string pack, int times)
+        {
+            int row = Rows(page, list).FindIndex(r => r.StartsWith(pack + " "));
+            for (int i = 0; i < times; i++) Child<ImageButton>(page, list, row, Resource.Id.btnPlus).PerformClick();
+        }
+
+        /// <summary>Books packs of one product and shade on the order page and adds them to the cart.</summary>
+        static void Book(OrderMainPage om, string product, string shade, string pack, int plus)
+        {
+            Pick(om.Detail, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, product, shade);
+            Plus(om.Detail, Resource.Id.lstPacks, pack, plus);
+            int toasts = Device.ToastCount;
+            V<Button>(om.Detail, Resource.Id.btnAddtoCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Added to cart"));
+        }
+
+        /// <summary>Opens the cart from the booking page and places the order with the chosen payment term; returns the confirmation page.</summary>
+        static OrderConfirmationPage Checkout(OrderMainPage om, int term)
+        {
+            V<Button>(om.Detail, Resource.Id.btnViewCart).PerformClick();
+            var cart = Wait<OrderCartPage>();
+            Assert.True(Device.WaitFor(() => V<Spinner>(cart, Resource.Id.payTermSpinner).Adapter != null && Rows(cart, Resource.Id.lstCart).Count > 0, 30000));
+            V<Spinner>(cart, Resource.Id.payTermSpinner).SetSelection(term);
+            ActivityHost.WaitForIdle();
+            V<Button>(cart, Resource.Id.btnCreateOrder).PerformClick();
+            var alert = Platform.WaitForAlert();
+            Assert.Equal("Are you sure you want to place this order?", alert.Message);
+            alert.Answer(true);
+            return Wait<OrderConfirmationPage>();
+        }
+
+        /// <summary>Reads a Hybris resource from the server as a client of its own.</summary>
+        JsonNode Hybris(string path)
+        {
+            using (var http = new HttpClient())
+            {
+                var token = JsonNode.Parse(http.PostAsync(device.Url + "/authorizationserver/oauth/token",
+                    new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result)["access_token"];
+                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                return JsonNode.Parse(http.GetStringAsync(device.Url + "/aemintegration/v2/cops/" + path).Result);
+            }
+        }
+
+        Dictionary<string, int> ServerCart(string dealer) =>
+            Hybris($"users/{dealer}_01/carts/{Values.Cart_ID}")["entries"].AsArray().ToDictionary(e => ((string)e["baseShadePackCode"]).Replace("-", ""), e => (int)e["quantity"]);
+
+        [Fact]
+        public void PlaceOrderListsTheTemplatesAndOpensTheirPages()
+        {
+            var om = PlaceOrder(Home("123456", "pass@123"));
+            var master = ActivityHost.Run(() => (OrderMasterP)om.Master);
+            Assert.True(Device.WaitFor(() => ((OrderBookingViewModel)master.BindingContext).Templates.Any(t => t.TemplateName == "Monthly")));
+            Assert.Equal(new[] { "Sample Paints", "0000123456" }, ActivityHost.Run(() => Device.All(master).OfType<Xamarin.Forms.Label>().Take(2).Select(l => l.Text).ToArray()));
+
+            ActivityHost.Run(() => Session.Field<Xamarin.Forms.ListView>(master, "lstTemplates").SelectedItem =
+                ((OrderBookingViewModel)master.BindingContext).Templates.First(t => t.TemplateName == "Monthly"));
+            var cart = Wait<OrderCartPage>();
+            Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Count == 2, 30000));
+            Assert.Equal(new[] { "0012Q521320 EXT EMULSION IVORY 4L 8 4L 8", "0057Q554210 INT EMULSION MINT GREEN 1L 12 1L 12" }, Rows(cart, Resource.Id.lstCart));
+            Back();
+
+            ActivityHost.Run(() => master.BtnCreateTemplate.SendClicked());
+            Wait<AddTemplatePage>();
+            Back();
+            ActivityHost.Run(() => master.BtnOrderHistory.SendClicked());
+            Wait<OrderHistoryPage>();
+            CloseModals();
+        }
+    }
+}
