@@ -100,6 +100,7 @@ namespace FenviLix.Droid
             public const int edit_rebate = 0x7f040076;
             public const int edtConfQnty = 0x7f04001f;
             public const int edtInputQnty = 0x7f040078;
+            public const int edtTemplateName = 0x7f0400a9;
             public const int edt_Qnty = 0x7f040034;
             public const int edt_pack = 0x7f040087;
             public const int errorMessage = 0x7f04004f;
@@ -236,6 +237,7 @@ namespace FenviLix.Droid
             public const int order_confirm_psoRegular = 0x7f03000e;
             public const int order_list_item = 0x7f03000f;
             public const int OrderCartPage = 0x7f030010;
+            public const int OrderConfirmationPage = 0x7f03001c;
             public const int orderDetailsPSOUI = 0x7f030011;
             public const int OrderHistory = 0x7f030012;
             public const int OrderLayout = 0x7f030013;
@@ -244,6 +246,7 @@ namespace FenviLix.Droid
             public const int popup_descbox = 0x7f030016;
             public const int project_sales_order = 0x7f030017;
             public const int query_pack_list_item_unification = 0x7f030018;
+            public const int SaveTemplatePage = 0x7f03001d;
             public const int template_item = 0x7f030019;
             public const int track_order_order = 0x7f03001a;
             public const int TrackOrder = 0x7f03001b;

@@ -22,3 +22,5 @@ using Xamarin.Forms;
 [assembly: ExportRenderer(typeof(OrderCartPage), typeof(OrderCartActivity))]
 [assembly: ExportRenderer(typeof(AddTemplatePage), typeof(AddTemplateActivity))]
 [assembly: ExportRenderer(typeof(OrderHistoryPage), typeof(OrderHistoryActivity))]
+[assembly: ExportRenderer(typeof(OrderConfirmationPage), typeof(OrderConfirmationActivity))]
+[assembly: ExportRenderer(typeof(SaveTemplatePage), typeof(SaveTemplateActivity))]

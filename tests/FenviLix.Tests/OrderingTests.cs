@@ -152,5 +152,65 @@ namespace FenviLix.Tests
             Wait<OrderHistoryPage>();
             CloseModals();
         }
+
+        [Fact]
+        public void OrderBookingAddsPacksToTheServerCart()
+        {
+            var om = PlaceOrder(Home("234567", "demo@123"));
+            var landing = om.Detail;
+            Pick(landing, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, "0057 INT EMULSION", "7204 BWHITE");
+            Assert.Equal(new[] { "1L 0 ", "4L 0 ", "20L 0 120" }, Rows(landing, Resource.Id.lstPacks));
+            Child<LinearLayout>(landing, Resource.Id.lstPacks, 2, Resource.Id.lytOffer).PerformClick();
+            var offer = (Android.Support.V7.App.AlertDialog)ActivityHost.Dialogs.Last();
+            Assert.Equal("InBill Scheme Detail", offer.Title);
+            Assert.Contains("120 per 40 L/Kg", Texts(offer.View));
+            ActivityHost.Run(() => offer.Dismiss());
+
+            Plus(landing, Resource.Id.lstPacks, "4L", 2);
+            Plus(landing, Resource.Id.lstPacks, "20L", 3);
+            Assert.Equal(new[] { "1L 0 ", "4L 8 ", "20L 3 120" }, Rows(landing, Resource.Id.lstPacks));
+            var before = ServerCart("0000234567");
+            int toasts = Device.ToastCount;
+            V<Button>(landing, Resource.Id.btnAddtoCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Added to cart"));
+            var after = ServerCart("0000234567");
+            Assert.Equal(before.GetValueOrDefault("00577204320") + 8, after["00577204320"]);
+            Assert.Equal(before.GetValueOrDefault("00577204520") + 3, after["00577204520"]);
+            Assert.Empty(Rows(landing, Resource.Id.lstPacks));
+
+            V<ImageView>(landing, Resource.Id.btnIBScheme).PerformClick();
+            Wait<InBillSchemePage>();
+            CloseModals();
+        }
+
+        [Fact]
+        public void CartCheckoutPlacesTheOrderAndShowsItsConfirmation()
+        {
+            var main = Home("234567", "demo@123");
+            var om = PlaceOrder(main);
+            Book(om, "0012 EXT EMULSION", "Q521 IVORY", "1L", 2);
+            CloseModals();
+            Menu(main, "View Cart");
+            var cart = Wait<OrderCartPage>();
+            Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Any(r => r.StartsWith("0012Q521210 ")), 30000));
+            int row = Rows(cart, Resource.Id.lstCart).FindIndex(r => r.StartsWith("0012Q521210 "));
+            int qty = int.Parse(Child<EditText>(cart, Resource.Id.lstCart, row, Resource.Id.edtConfQnty).Text);
+            Child<ImageButton>(cart, Resource.Id.lstCart, row, Resource.Id.btnPlus).PerformClick();
+            Assert.True(Device.WaitFor(() => ServerCart("0000234567")["0012Q521210"] == qty + 6));
+            Assert.Equal((qty + 6).ToString(), Child<EditText>(cart, Resource.Id.lstCart, row, Resource.Id.edtConfQnty).Text);
+            var lines = Rows(cart, Resource.Id.lstCart).Select(r => r.Split(' ')[0]).ToList();
+            CloseModals();
+
+            var confirmation = Checkout(PlaceOrder(main), 1);
+            string numbers = Text(confirmation, Resource.Id.txtOrderNo);
+            Assert.Matches(@"^Order No\. : \d{10}$", numbers);
+            Assert.Equal("Payment Term : Z000", Text(confirmation, Resource.Id.txtPaymentTerm));
+            Assert.Equal(lines, Rows(confirmation, Resource.Id.list).Select(r => r.Split(' ')[0]).ToList());
+            Assert.Empty(ServerCart("0000234567"));
+            ActivityHost.Run(() => confirmation.SendBackButtonPressed());
+            Assert.Equal("", Values.Cart_ID);
+            Assert.False(Top is OrderConfirmationPage);
+            CloseModals();
+        }
     }
 }

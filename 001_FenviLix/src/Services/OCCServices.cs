@@ -132,6 +132,11 @@ namespace FenviLix.Services
             return list == null ? null : list.ToList();
         }
 
+        public static Task<CreateWishListResponse> createTemplate(string name)
+        {
+            return App.SapClient.OCCPost<CreateWishListResponse>("users/" + uid + "/wishlists", JsonConvert.SerializeObject(new CreateWishList { dealerCode = DealerInfo.dealerCode, wishlistName = name }), "");
+        }
+
         public static async Task<bool> deleteTemplate(string templateId)
         {
             var res = await App.SapClient.OCCPost<ResponseModel>("users/" + uid + "/wishlists/" + templateId + "/remove", "{}", "");
