@@ -218,6 +218,7 @@ static partial class Api
         if (seg.Length != 3 || seg[2] != "entries") return new Reply(404, Err("NotFoundError", "No template service"));
         var add = Items(b);
         if (add.Count == 0 || add.Any(i => i.s == null)) return Ok(new { status = false });
+        tpl.Lines.Clear(); // the app sends the template's whole item list each time
         foreach (var (sku, qty, act, _) in add) Apply(tpl.Lines, sku, qty, act == "" ? "ADD" : act);
         return Ok(new { status = true });
     }

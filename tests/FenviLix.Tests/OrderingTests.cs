@@ -212,5 +212,74 @@ namespace FenviLix.Tests
             Assert.False(Top is OrderConfirmationPage);
             CloseModals();
         }
+
+        /// <summary>The row view of a template in Place Order's side menu.</summary>
+        static TemplateList_Item TemplateRow(OrderMasterP master, string name) => ActivityHost.Run(() =>
+        {
+            var lst = Session.Field<Xamarin.Forms.ListView>(master, "lstTemplates");
+            var items = ((OrderBookingViewModel)master.BindingContext).Templates;
+            int i = items.IndexOf(items.First(t => t.TemplateName == name));
+            return (TemplateList_Item)((Xamarin.Forms.ViewCell)lst.TemplatedItems[i]).View;
+        });
+
+        static bool Listed(OrderMasterP master, string name) => ((OrderBookingViewModel)master.BindingContext).Templates.Any(t => t.TemplateName == name);
+
+        /// <summary>On AddTemplatePage: picks the packs, adds them and waits for the toast.</summary>
+        static void AddPacks(AddTemplatePage page, string product, string shade, string pack, int plus, string toast)
+        {
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(page, Resource.Id.autoditingProducts).Adapter != null, 30000));
+            Pick(page, Resource.Id.autoditingProducts, Resource.Id.autoditingShades, Resource.Id.list, product, shade);
+            Plus(page, Resource.Id.list, pack, plus);
+            int toasts = Device.ToastCount;
+            V<Button>(page, Resource.Id.btnAddToCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, toast));
+        }
+
+        Dictionary<string, int> ServerTemplate(string dealer, string name)
+        {
+            var id = (string)Hybris($"users/{dealer}_01/wishlists")["wishList"].AsArray().FirstOrDefault(w => (string)w["wishListName"] == name)?["wishListID"];
+            return id == null ? null : Hybris($"users/{dealer}_01/wishlists/{id}")["productList"].AsArray().ToDictionary(p => (string)p["productCode"], p => int.Parse((string)p["quantity"]));
+        }
+
+        [Fact]
+        public void TemplatesAreBuiltSavedExtendedAndDeleted()
+        {
+            var om = PlaceOrder(Home("123456", "pass@123"));
+            var master = ActivityHost.Run(() => (OrderMasterP)om.Master);
+            ActivityHost.Run(() => master.BtnCreateTemplate.SendClicked());
+            var add = Wait<AddTemplatePage>();
+            AddPacks(add, "0031 ENAMEL GLOSS", "7204 BWHITE", "500ML", 1, "Saving to Template");
+            V<Button>(add, Resource.Id.btnViewCart).PerformClick();
+            var save = Wait<SaveTemplatePage>();
+            Assert.Equal(new[] { "00317204110" }, Rows(save, Resource.Id.list).Select(r => r.Split(' ')[0]));
+            V<EditText>(save, Resource.Id.edtTemplateName).Enter("Weekly");
+            int toasts = Device.ToastCount;
+            V<Button>(save, Resource.Id.btnSaveTemplate).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Template saved"));
+            Assert.True(Device.WaitFor(() => Top is OrderMainPage && Listed(master, "Weekly")));
+            Assert.Equal(new Dictionary<string, int> { ["00317204110"] = 12 }, ServerTemplate("0000123456", "Weekly"));
+
+            Device.Tap(Session.Field<Xamarin.Forms.Image>(TemplateRow(master, "Weekly"), "imgEdit"));
+            save = Wait<SaveTemplatePage>();
+            Assert.True(Device.WaitFor(() => Rows(save, Resource.Id.list).Count == 1));
+            Assert.Equal("Weekly", Text(save, Resource.Id.edtTemplateName));
+            V<Button>(save, Resource.Id.btnAdd).PerformClick();
+            add = Wait<AddTemplatePage>();
+            AddPacks(add, "0012 EXT EMULSION", "Q477 SKYBLUE", "4L", 1, "Added to Template");
+            Assert.Equal(new Dictionary<string, int> { ["00317204110"] = 12, ["0012Q477320"] = 4 }, ServerTemplate("0000123456", "Weekly"));
+            V<Button>(add, Resource.Id.btnViewCart).PerformClick();
+            save = Wait<SaveTemplatePage>();
+            Assert.True(Device.WaitFor(() => Rows(save, Resource.Id.list).Count == 2));
+            V<Button>(save, Resource.Id.btnSaveTemplate).PerformClick();
+            Assert.True(Device.WaitFor(() => Top is OrderMainPage));
+
+            Device.Tap(Session.Field<Xamarin.Forms.Image>(TemplateRow(master, "Weekly"), "imgDelete"));
+            var alert = Platform.WaitForAlert();
+            Assert.Equal("Do you want to delete Weekly?", alert.Message);
+            alert.Answer(true);
+            Assert.True(Device.WaitFor(() => !Listed(master, "Weekly")));
+            Assert.Null(ServerTemplate("0000123456", "Weekly"));
+            CloseModals();
+        }
     }
 }
