@@ -281,5 +281,45 @@ namespace FenviLix.Tests
             Assert.Null(ServerTemplate("0000123456", "Weekly"));
             CloseModals();
         }
+
+        [Fact]
+        public void OrderHistoryListsPlacedLinesAndReordersThem()
+        {
+            var main = Home("234567", "demo@123");
+            var om = PlaceOrder(main);
+            Pick(om.Detail, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, "0057 INT EMULSION", "Q554 MINT");
+            Plus(om.Detail, Resource.Id.lstPacks, "1L", 1);
+            Plus(om.Detail, Resource.Id.lstPacks, "4L", 3);
+            int toasts = Device.ToastCount;
+            V<Button>(om.Detail, Resource.Id.btnAddtoCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Added to cart"));
+            var confirmation = Checkout(om, 0);
+            ActivityHost.Run(() => confirmation.SendBackButtonPressed());
+
+            var master = ActivityHost.Run(() => (OrderMasterP)om.Master);
+            ActivityHost.Run(() => master.BtnOrderHistory.SendClicked());
+            var history = Wait<OrderHistoryPage>();
+            Assert.True(Rows(history, Resource.Id.listHistory).Count >= 2);
+            V<EditText>(history, Resource.Id.input_searchHistory).Enter("q554");
+            Assert.Equal(new[] { "0057Q554210", "0057Q554320" }, Rows(history, Resource.Id.listHistory).Select(r => r.Split(' ')[0]).OrderBy(c => c));
+
+            V<ImageButton>(history, Resource.Id.ibtn_sortHistory).PerformClick();
+            var sort = (Android.Support.V7.App.AlertDialog)ActivityHost.Dialogs.Last();
+            ActivityHost.Run(() => sort.View.FindViewById<Button>(Resource.Id.popup_okButton).PerformClick());
+            int n = Rows(history, Resource.Id.listHistory).Count;
+            var qtys = Enumerable.Range(0, n).Select(i => double.Parse(Child<TextView>(history, Resource.Id.listHistory, i, Resource.Id.txt_cart_qty).Text)).ToList();
+            Assert.Equal(qtys.OrderBy(q => q), qtys);
+            Assert.False(sort.IsShowing);
+
+            int row = Rows(history, Resource.Id.listHistory).FindIndex(r => r.StartsWith("0057Q554320 "));
+            toasts = Device.ToastCount;
+            Child<Button>(history, Resource.Id.listHistory, row, Resource.Id.btnAddtoCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Added to cart..."));
+            Assert.Equal(12, ServerCart("0000234567")["0057Q554320"]);
+            V<Button>(history, Resource.Id.btn_ongoing).PerformClick();
+            var cart = Wait<OrderCartPage>();
+            Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Any(r => r.StartsWith("0057Q554320 ")), 30000));
+            CloseModals();
+        }
     }
 }
