@@ -321,5 +321,54 @@ namespace FenviLix.Tests
             Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Any(r => r.StartsWith("0057Q554320 ")), 30000));
             CloseModals();
         }
+
+        [Fact]
+        public void ZeroQuantitiesAndAnEmptyCartAreRefused()
+        {
+            var main = Home("234567", "demo@123");
+            var om = PlaceOrder(main);
+            Book(om, "0012 EXT EMULSION", "7204 BWHITE", "10L", 1);
+            Pick(om.Detail, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, "0012 EXT EMULSION", "7204 BWHITE");
+            var before = ServerCart("0000234567");
+            int toasts = Device.ToastCount;
+            V<Button>(om.Detail, Resource.Id.btnAddtoCart).PerformClick();
+            Assert.True(Device.Toasted(toasts, Strings.NO_PRODUCT_MSG));
+            Assert.Equal(before, ServerCart("0000234567"));
+
+            V<Button>(om.Detail, Resource.Id.btnViewCart).PerformClick();
+            var cart = Wait<OrderCartPage>();
+            Assert.True(Device.WaitFor(() => V<Spinner>(cart, Resource.Id.payTermSpinner).Adapter != null, 30000));
+            Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Count == before.Count));
+            V<Button>(cart, Resource.Id.btnClearCart).PerformClick();
+            var alert = Platform.WaitForAlert();
+            Assert.Equal("Do you want to clear cart?", alert.Message);
+            alert.Answer(true);
+            Assert.True(Device.WaitFor(() => V<Android.Widget.ListView>(cart, Resource.Id.lstCart).Adapter.Count == 0)); // the list lays out its rows after the cleared list is bound
+            Assert.Empty(ServerCart("0000234567"));
+            toasts = Device.ToastCount;
+            V<Button>(cart, Resource.Id.btnCreateOrder).PerformClick();
+            Assert.True(Device.Toasted(toasts, "Please add items to cart!"));
+            Assert.Null(Platform.WaitForAlert(500));
+            Assert.True(Top is OrderCartPage);
+            CloseModals();
+        }
+
+        [Fact]
+        public void ATemplateNameInUseIsRefused()
+        {
+            var om = PlaceOrder(Home("123456", "pass@123"));
+            ActivityHost.Run(() => ((OrderMasterP)om.Master).BtnCreateTemplate.SendClicked());
+            var add = Wait<AddTemplatePage>();
+            AddPacks(add, "0057 INT EMULSION", "7204 BWHITE", "20L", 2, "Saving to Template");
+            V<Button>(add, Resource.Id.btnViewCart).PerformClick();
+            var save = Wait<SaveTemplatePage>();
+            V<EditText>(save, Resource.Id.edtTemplateName).Enter("monthly");
+            int toasts = Device.ToastCount;
+            V<Button>(save, Resource.Id.btnSaveTemplate).PerformClick();
+            Assert.True(Device.Toasted(toasts, "A template with this name exists"));
+            Assert.True(Top is SaveTemplatePage);
+            Assert.Equal(new Dictionary<string, int> { ["0012Q521320"] = 8, ["0057Q554210"] = 12 }, ServerTemplate("0000123456", "Monthly"));
+            CloseModals();
+        }
     }
 }
