@@ -345,14 +345,14 @@ namespace FenviLix.Droid
                     products.AddRange(new_product);
                     shades.AddRange(new_shade);
                     db.InsertAll(new_ProdShadeMaster, runInTransaction: true);
-                    db.InsertAll(new_product, runInTransaction: true);
+                    db.InsertAll(new_product, "OR REPLACE", runInTransaction: true);
                     db.InsertAll(new_shade, runInTransaction: true);
                     db.UpdateAll(edited_ProdShadeMaster, runInTransaction: true);
                     db.UpdateAll(edited_product, runInTransaction: true);
                     db.UpdateAll(edited_shade, runInTransaction: true);
                     // Only the product–shade link is deleted. The product and shade rows for an
                     // unapproved SKU stay in their tables and in the in-memory lists.
-                    db.Delete(Prod_toBeDel);
+                    foreach (var link in Prod_toBeDel) db.Execute("DELETE FROM ProductShadeMaster WHERE ProductCode = ? AND ShadeCode = ?", link.ProductCode, link.ShadeCode);
                 }
                 catch (Exception e)
                 {

@@ -30,7 +30,7 @@ namespace FenviLix.Tests
 
         static void Back() => ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync());
 
-        static void CloseModals() => ActivityHost.Run(() => { while (Platform.Current.ModalStack.Count > 0) Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync(); });
+        static void CloseModals() => ActivityHost.Run(() => { Assert.Empty(ActivityHost.Crashes); while (Platform.Current.ModalStack.Count > 0) Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync(); });
 
         static T V<T>(Page page, int id) where T : Android.Views.View => ActivityHost.Run(() => Platform.GetRenderer(page).View.FindViewById<T>(id));
 
