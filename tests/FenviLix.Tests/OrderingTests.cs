@@ -91,10 +91,10 @@ namespace FenviLix.Tests
         }
 
         /// <summary>Books packs of one product and shade on the order page and adds them to the cart.</summary>
-        static void Book(OrderMainPage om, string product, string shade, string pack, int plus)
+        static void Book(OrderMainPage om, string product, string shade, params (string pack, int plus)[] lines)
         {
             Pick(om.Detail, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, product, shade);
-            Plus(om.Detail, Resource.Id.lstPacks, pack, plus);
+            foreach (var (pack, plus) in lines) Plus(om.Detail, Resource.Id.lstPacks, pack, plus);
             int toasts = Device.ToastCount;
             V<Button>(om.Detail, Resource.Id.btnAddtoCart).PerformClick();
             Assert.True(Device.Toasted(toasts, "Added to cart"));
@@ -123,12 +123,12 @@ namespace FenviLix.Tests
                 var token = JsonNode.Parse(http.PostAsync(device.Url + "/authorizationserver/oauth/token",
                     new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result)["access_token"];
                 http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
-                return JsonNode.Parse(http.GetStringAsync(device.Url + "/aemintegration/v2/cops/" + path).Result);
+                return JsonNode.Parse(http.GetStringAsync(device.Url + "/aemintegration/v2/" + path).Result);
             }
         }
 
         Dictionary<string, int> ServerCart(string dealer) =>
-            Hybris($"users/{dealer}_01/carts/{Values.Cart_ID}")["entries"].AsArray().ToDictionary(e => ((string)e["baseShadePackCode"]).Replace("-", ""), e => (int)e["quantity"]);
+            Hybris($"cops/users/{dealer}_01/carts/{Values.Cart_ID}")["entries"].AsArray().ToDictionary(e => ((string)e["baseShadePackCode"]).Replace("-", ""), e => (int)e["quantity"]);
 
         [Fact]
         public void PlaceOrderListsTheTemplatesAndOpensTheirPages()
@@ -188,11 +188,12 @@ namespace FenviLix.Tests
         {
             var main = Home("234567", "demo@123");
             var om = PlaceOrder(main);
-            Book(om, "0012 EXT EMULSION", "Q521 IVORY", "1L", 2);
+            Book(om, "0012 EXT EMULSION", "Q521 IVORY", ("1L", 2), ("10L", 1));
             CloseModals();
             Menu(main, "View Cart");
             var cart = Wait<OrderCartPage>();
             Assert.True(Device.WaitFor(() => Rows(cart, Resource.Id.lstCart).Any(r => r.StartsWith("0012Q521210 ")), 30000));
+            Assert.Contains(Rows(cart, Resource.Id.lstCart), r => r.StartsWith("0012Q521420 "));
             int row = Rows(cart, Resource.Id.lstCart).FindIndex(r => r.StartsWith("0012Q521210 "));
             int qty = int.Parse(Child<EditText>(cart, Resource.Id.lstCart, row, Resource.Id.edtConfQnty).Text);
             Child<ImageButton>(cart, Resource.Id.lstCart, row, Resource.Id.btnPlus).PerformClick();
@@ -207,6 +208,9 @@ namespace FenviLix.Tests
             Assert.Equal("Payment Term : Z000", Text(confirmation, Resource.Id.txtPaymentTerm));
             Assert.Equal(lines, Rows(confirmation, Resource.Id.list).Select(r => r.Split(' ')[0]).ToList());
             Assert.Empty(ServerCart("0000234567"));
+            var order = Hybris($"apc/dpservice/getOrderDetails?orderNo={numbers.Substring(12)}&dealerCode=0000234567&forApproval=false")["orderDetails"]["entries"].AsArray();
+            Assert.Equal(lines.OrderBy(l => l), order.Select(e => (string)e["materialCode"]).OrderBy(l => l));
+            Assert.All(order, e => Assert.Equal("Z000", (string)e["paymentTerm"]));
             ActivityHost.Run(() => confirmation.SendBackButtonPressed());
             Assert.Equal("", Values.Cart_ID);
             Assert.False(Top is OrderConfirmationPage);
@@ -237,8 +241,8 @@ namespace FenviLix.Tests
 
         Dictionary<string, int> ServerTemplate(string dealer, string name)
         {
-            var id = (string)Hybris($"users/{dealer}_01/wishlists")["wishList"].AsArray().FirstOrDefault(w => (string)w["wishListName"] == name)?["wishListID"];
-            return id == null ? null : Hybris($"users/{dealer}_01/wishlists/{id}")["productList"].AsArray().ToDictionary(p => (string)p["productCode"], p => int.Parse((string)p["quantity"]));
+            var id = (string)Hybris($"cops/users/{dealer}_01/wishlists")["wishList"].AsArray().FirstOrDefault(w => (string)w["wishListName"] == name)?["wishListID"];
+            return id == null ? null : Hybris($"cops/users/{dealer}_01/wishlists/{id}")["productList"].AsArray().ToDictionary(p => (string)p["productCode"], p => int.Parse((string)p["quantity"]));
         }
 
         [Fact]
@@ -327,7 +331,7 @@ namespace FenviLix.Tests
         {
             var main = Home("234567", "demo@123");
             var om = PlaceOrder(main);
-            Book(om, "0012 EXT EMULSION", "7204 BWHITE", "10L", 1);
+            Book(om, "0012 EXT EMULSION", "7204 BWHITE", ("10L", 1));
             Pick(om.Detail, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, "0012 EXT EMULSION", "7204 BWHITE");
             var before = ServerCart("0000234567");
             int toasts = Device.ToastCount;
