@@ -33,6 +33,7 @@ namespace FenviLix.Tests
             listener.Stop();
             Url = $"http://127.0.0.1:{port}";
             server = Start("stubs/DealerPortalServer", $"--port {port}");
+            server.BeginOutputReadLine(); // its request log must be drained, or the server stalls once the pipe fills
             WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } }, 30000);
             System.Environment.SetEnvironmentVariable("FENVILIX_HOST", Url);
             System.Environment.SetEnvironmentVariable("FENVILIX_HYBRIS_SERVER", Url);

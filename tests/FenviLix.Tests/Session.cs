@@ -33,11 +33,15 @@ namespace FenviLix.Tests
         {
             var page = device.Launch();
             if (page is TermsAndConditions) { AcceptTerms(page); page = Device.WaitForPage<frmLogin>(); }
-            if (page is frmMain main && DealerInfo.dealerCode == user.PadLeft(10, '0')) return main;
-            if (page is frmMain) { Logout(); page = Device.WaitForPage<frmLogin>(); }
+            if (Home is frmMain main && DealerInfo.dealerCode == user.PadLeft(10, '0')) return main;
+            if (Home is frmMain) { Logout(); page = Device.WaitForPage<frmLogin>(); }
             Login((frmLogin)page, user, password);
-            return Device.WaitForPage<frmMain>(30000);
+            Assert.True(Device.WaitFor(() => Home is frmMain, 30000), $"expected frmMain, saw {Device.Visible?.GetType().Name}");
+            return (frmMain)Home;
         }
+
+        /// <summary>The application's root page (frmMain shows its DetailPage, so the visible page is never frmMain).</summary>
+        public static Page Home => Xamarin.Forms.Application.Current.MainPage;
 
         /// <summary>Taps Logout on the home toolbar and confirms it.</summary>
         public static void Logout()
