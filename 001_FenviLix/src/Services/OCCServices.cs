@@ -200,9 +200,15 @@ namespace FenviLix.Services
 
         /************************ Project sales ************************/
 
-        public static Task<List<ContractorData>> getAllContractorList()
+        /// <summary>
+        /// The contractors of the chosen STP; the STP's warehouse becomes DealerInfo.stpPlant.
+        /// </summary>
+        public static async Task<List<ContractorData>> getAllContractorList()
         {
-            return GetList<ContractorData>("getContractors?dealerCode=" + Q(DealerInfo.dealerCode) + "&stpCode=" + Q(DealerInfo.stpCode), "contractors");
+            var stp = await Get<STPContractorData>("getContractors?dealerCode=" + Q(DealerInfo.dealerCode) + "&stpCode=" + Q(DealerInfo.stpCode));
+            if (stp != null)
+                DealerInfo.stpPlant = stp.warehouse;
+            return stp == null ? null : stp.contractors;
         }
 
         public static Task<PSOCartModel> getCartPSO()

@@ -78,18 +78,12 @@ namespace FenviLix.Droid.Activities
             AddView(confirmationView);
         }
         /// <summary>
-        /// Resets the static dealer session fields to empty strings and deletes every row of the
-        /// STP, contractor and payment term tables. After this, the next order has to pick a dealer
-        /// again from scratch.
+        /// Resets the project order's session fields to empty strings and deletes every row of the
+        /// STP, contractor and payment term tables; the signed-in dealer stays.
         /// </summary>
         public void ClearAll()
         {
-            DealerInfo.dealerType = "";
-            DealerInfo.dealerCode = "";
-            DealerInfo.displayName = "";
             DealerInfo.contractorCode = "";
-            DealerInfo.plantCode = "";
-            DealerInfo.territoryCode = "";
             DealerInfo.paymentTermCode = "";
             DealerInfo.stpCode = "";
             DealerInfo.stpName = "";
