@@ -3,6 +3,8 @@ using System.Linq;
 using Android.App;
 using Android.Widget;
 using FenviLix.Droid;
+using FenviLix.Models.HybrisDataModels;
+using FenviLix.Services;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using Page = Xamarin.Forms.Page;
@@ -37,7 +39,8 @@ namespace FenviLix.Tests
         static T V<T>(View root, int id) where T : View => ActivityHost.Run(() => root.FindViewById<T>(id));
         static string Text(View root, int id) => ActivityHost.Run(() => root.FindViewById<TextView>(id).Text);
         static void Click(View root, int id) => V<View>(root, id).PerformClick();
-        static bool Loaded() => Device.WaitFor(() => !Acr.UserDialogs.UserDialogs.Instance.IsLoading);
+        static bool Idle() => !Acr.UserDialogs.UserDialogs.Instance.IsLoading;
+        static bool Loaded() => Device.WaitFor(Idle);
 
         static void Answer(string question, bool yes)
         {
@@ -89,7 +92,7 @@ namespace FenviLix.Tests
             var shades = V<AutoCompleteTextView>(order, Resource.Id.autoSKU);
             Assert.True(Device.WaitFor(() => shades.DropDownItems.Contains(shade)), string.Join("|", shades.DropDownItems));
             shades.ChooseItem(shade);
-            Assert.True(Device.WaitFor(() => packs.ChildCount > 0 && Loaded()));
+            Assert.True(Device.WaitFor(() => packs.ChildCount > 0 && Idle()));
             foreach (int row in plus)
             {
                 V<ImageButton>(packs.GetChildAt(row), Resource.Id.btnPlus).PerformClick();
@@ -110,7 +113,7 @@ namespace FenviLix.Tests
         {
             Click(order, Resource.Id.btnViewCart);
             var cart = Screen<PSOOrderCartPage>();
-            Assert.True(Device.WaitFor(() => V<ListView>(cart, Resource.Id.lstCart).Adapter != null && Loaded()));
+            Assert.True(Device.WaitFor(() => V<ListView>(cart, Resource.Id.lstCart).Adapter != null && Idle()));
             return cart;
         }
 
@@ -130,7 +133,7 @@ namespace FenviLix.Tests
             {
                 Click(cart, Resource.Id.btnCartSync);
                 Answer("Do you want to clear cart?", true);
-                Assert.True(Device.WaitFor(() => Lines(cart).Count == 0 && Loaded()));
+                Assert.True(Device.WaitFor(() => Lines(cart).Count == 0 && Idle()));
             }
             Back<ProjectSalesOrder>();
         }
@@ -158,7 +161,7 @@ namespace FenviLix.Tests
             var list = V<ListView>(track, Resource.Id.lstOrder);
             var before = ActivityHost.Run(() => list.Adapter);
             Click(track, Resource.Id.btnSubmit);
-            Assert.True(Device.WaitFor(() => list.Adapter != before && Loaded()));
+            Assert.True(Device.WaitFor(() => list.Adapter != before && Idle()));
             return Rows(list).Select(r => Text(r, Resource.Id.txtOrderNo)).ToList();
         }
 
@@ -196,7 +199,7 @@ namespace FenviLix.Tests
             number.PerformClick();
 
             var detail = Screen<OrderDetail>();
-            Assert.True(Device.WaitFor(() => Text(detail, Resource.Id.txtOrderNo) == number.Text && Loaded()));
+            Assert.True(Device.WaitFor(() => Text(detail, Resource.Id.txtOrderNo) == number.Text && Idle()));
             Assert.Equal("0000123456 - Sample Paints", Text(detail, Resource.Id.txtDealerName));
             Assert.Equal("Z000 - Immediate", Text(detail, Resource.Id.txtPaymentTerm));
             Assert.Equal("1000012345 A Sharma - Green Towers", Text(detail, Resource.Id.txtSTPCode) + " " + Text(detail, Resource.Id.txtSTPName));
@@ -242,7 +245,7 @@ namespace FenviLix.Tests
             row = Rows(V<ListView>(track, Resource.Id.lstOrder))[all.IndexOf("0012345681")];
             V<ImageButton>(row, Resource.Id.btnSide).PerformClick();
             var detail = Screen<OrderDetail>();
-            Assert.True(Device.WaitFor(() => Text(detail, Resource.Id.txtOrderNo) == "0012345681" && Loaded()));
+            Assert.True(Device.WaitFor(() => Text(detail, Resource.Id.txtOrderNo) == "0012345681" && Idle()));
             Assert.Equal("C0003 - Colour Craft Co", Text(detail, Resource.Id.txtContractor));
             Assert.Equal("1000012346", Text(detail, Resource.Id.txtSTPCode));
         }
@@ -252,6 +255,163 @@ namespace FenviLix.Tests
         {
             Assert.Contains("Project Sales Order", MenuTitles(Session.SignIn(device, "123456", "pass@123")));
             Assert.DoesNotContain("Project Sales Order", MenuTitles(Session.SignIn(device, "234567", "demo@123")));
+        }
+
+        [Fact]
+        public void DealerDetailWantsAnStpAndShowsThePlantOfTheOneChosen()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Green, "2001");
+            ChooseStp(dealer, Lake, "2003");
+            Click(dealer, Resource.Id.btnClearCart);
+            Assert.Equal("", Text(dealer, Resource.Id.txtSTP));
+            Assert.Equal("", Text(dealer, Resource.Id.txtStpPlant));
+            int toasts = Device.ToastCount;
+            Click(dealer, Resource.Id.btnPlaceOrder);
+            Assert.True(Device.Toasted(toasts, "Please select STP Code"));
+            Assert.IsType<DealerDetail>(Device.Visible);
+        }
+
+        [Fact]
+        public void SpectraAndDesignerShadesListKeyedShadesWithTheirBasePacks()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Green, "2001");
+            var order = OrderPage(dealer);
+            EmptyCart(order);
+            Click(order, Resource.Id.ss);
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(order, Resource.Id.autoShade).DropDownItems.SequenceEqual(new[] { "0045 - SPECTRA ULTIMA" }) && Idle()));
+            var packs = Packs(order, "0045 - SPECTRA ULTIMA", "ROYAL TEAL", 0);
+            Assert.Equal(new[] { "0045BS01320", "0045BS01420" }, Rows(packs).Select(r => Text(r, Resource.Id.SKUID)));
+            AddToCart(order);
+            Click(order, Resource.Id.ds);
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(order, Resource.Id.autoShade).DropDownItems.Count == 1 && Idle()));
+            packs = Packs(order, "0045 - SPECTRA ULTIMA", "WARM SAND", 1, 1);
+            Assert.Equal("0045BS02420", Text(packs.GetChildAt(1), Resource.Id.SKUID));
+            AddToCart(order);
+            Assert.Equal(new[] { "SS 0045BS01320 x1", "DS 0045BS02420 x2" }, Lines(Cart(order)));
+            Back<ProjectSalesOrder>();
+            EmptyCart(order);
+        }
+
+        [Fact]
+        public void AnotherStpsCartIsReplacedOnlyWhenTheDealerAgrees()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Green, "2001");
+            var order = OrderPage(dealer);
+            EmptyCart(order);
+            Packs(order, "0012 EXT EMULSION", "Q521 IVORY", 0);
+            AddToCart(order);
+            Back<DealerDetail>();
+            ChooseStp(dealer, Lake, "2003");
+            order = OrderPage(dealer);
+            Packs(order, "0057 INT EMULSION", "7204 BWHITE", 0, 0);
+            Click(order, Resource.Id.btnAdd);
+            Answer(Strings.ALERT_MSG, false);
+            Assert.Equal(new[] { "R 0012Q521210 x1" }, Lines(Cart(order)));
+            Back<ProjectSalesOrder>();
+            Packs(order, "0057 INT EMULSION", "7204 BWHITE", 0, 0);
+            int toasts = Device.ToastCount;
+            Click(order, Resource.Id.btnAdd);
+            Answer(Strings.ALERT_MSG, true);
+            Assert.True(Device.Toasted(toasts, "Added to cart"));
+            Assert.Equal(new[] { "R 00577204210 x2" }, Lines(Cart(order)));
+            Back<ProjectSalesOrder>();
+            EmptyCart(order);
+        }
+
+        [Fact]
+        public void CartPageChangesTheServerCartLineByLine()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Green, "2001");
+            var order = OrderPage(dealer);
+            EmptyCart(order);
+            Packs(order, "0012 EXT EMULSION", "Q521 IVORY", 0, 1);
+            AddToCart(order);
+            var cart = Cart(order);
+            Assert.Equal(new[] { "R 0012Q521210 x1", "R 0012Q521320 x1" }, Lines(cart));
+            V<ImageButton>(Rows(V<ListView>(cart, Resource.Id.lstCart))[0], Resource.Id.btn_Plus).PerformClick();
+            Assert.True(Loaded());
+            V<ImageView>(Rows(V<ListView>(cart, Resource.Id.lstCart))[1], Resource.Id.btn_Delete).PerformClick();
+            Assert.True(Loaded());
+            Back<ProjectSalesOrder>();
+            cart = Cart(order);
+            Assert.Equal(new[] { "R 0012Q521210 x2" }, Lines(cart));
+            Click(cart, Resource.Id.btnCartSync);
+            Answer("Do you want to clear cart?", false);
+            Assert.Single(Lines(cart));
+            Click(cart, Resource.Id.btnCartSync);
+            Answer("Do you want to clear cart?", true);
+            Assert.True(Device.WaitFor(() => Lines(cart).Count == 0 && Idle()));
+            int toasts = Device.ToastCount;
+            Click(cart, Resource.Id.btnPlaceOrder);
+            Assert.True(Device.Toasted(toasts, "Please add items to cart!"));
+            Back<ProjectSalesOrder>();
+            Assert.Empty(Lines(Cart(order)));
+        }
+
+        [Fact]
+        public void ContractorDetailChecksTheSiteContactAndAServerRefusalEndsTheOrder()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Lake, "2003");
+            var order = OrderPage(dealer);
+            EmptyCart(order);
+            Packs(order, "0057 INT EMULSION", "7204 BWHITE", 0);
+            AddToCart(order);
+            Click(Cart(order), Resource.Id.btnPlaceOrder);
+            var contractor = Screen<ContractorDetail>();
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(contractor, Resource.Id.txtContractorName).DropDownItems.SequenceEqual(new[] { "C0003 - Colour Craft Co" })));
+            foreach (var (name, number, says) in new[] { ("", "9876543210", "Please fill all the details"),
+                ("Site Engineer", "98765", "Mobile Number cannot be less than 10 digits"), ("Site Engineer", "98765432109", "Mobile Number cannot be greater than 10 digits") })
+            {
+                int toasts = Device.ToastCount;
+                Submit(contractor, name, number);
+                Assert.True(Device.Toasted(toasts, says), says);
+            }
+            Submit(contractor, "Site Engineer", "9876543210");
+            Answer("Do you want to place order?", false);
+            Assert.IsType<ContractorDetail>(Device.Visible);
+
+            // The same dealer empties the cart elsewhere (another device) before this one submits.
+            Assert.Equal(1, OCCServices.ClearCartPSO(new PSOCartItems { dealerCode = "0000123456_01", cartId = Values.PSOCart_ID, items = new List<Items>() }).Result);
+            Submit(contractor, "Site Engineer", "9876543210");
+            Answer("Do you want to place order?", true);
+            var dialogs = Acr.UserDialogs.UserDialogs.Instance.Pending;
+            Assert.True(Device.WaitFor(() => { lock (dialogs) return dialogs.Any(d => d.Message == "Please try again!! \nCart is empty"); }));
+            Assert.True(Device.WaitFor(() => Device.Visible is DetailPage));
+            Assert.Equal("", Values.PSOCart_ID);
+            while (Acr.UserDialogs.UserDialogs.Instance.AnswerNext()) { }
+        }
+
+        [Fact]
+        public void TrackOrdersChecksTheDatesAndListsOnlyTheDealersOwnOrders()
+        {
+            Click(Dashboard(), Resource.Id.imgTrackOrder);
+            var track = Screen<TrackOrder>();
+            var today = System.DateTime.Today;
+            foreach (var (from, says) in new[] { (today.AddDays(-8), "Date different should not be greater then 7 days"), (today, "From date should be less than To date") })
+            {
+                Click(track, Resource.Id.btnFromCalender);
+                var picker = ActivityHost.Dialogs.OfType<DatePickerDialog>().Single();
+                picker.Pick(from.Year, from.Month - 1, from.Day);
+                Assert.Equal(from.ToString("dd/MM/yyyy"), Text(track, Resource.Id.txtFromDate));
+                int toasts = Device.ToastCount;
+                Click(track, Resource.Id.btnSubmit);
+                Assert.True(Device.Toasted(toasts, says), says);
+            }
+            Click(track, Resource.Id.btnFromCalender);
+            ActivityHost.Dialogs.OfType<DatePickerDialog>().Single().Pick(today.AddDays(-7).Year, today.AddDays(-7).Month - 1, today.AddDays(-7).Day);
+            int before = Device.ToastCount;
+            Click(track, Resource.Id.btnSubmit);
+            Assert.True(Device.Toasted(before, "Please enter order number"));
+            // 0012345690 is dealer 234567's order.
+            V<EditText>(track, Resource.Id.txtOrderNo).Enter("0012345690");
+            before = Device.ToastCount;
+            Assert.Empty(Search(track));
+            Assert.True(Device.Toasted(before, "No records found."));
         }
     }
 }
