@@ -93,7 +93,12 @@ namespace FenviLix.Tests
             Assert.True(Device.WaitFor(() => shades.DropDownItems.Contains(shade)), string.Join("|", shades.DropDownItems));
             shades.ChooseItem(shade);
             Assert.True(Device.WaitFor(() => packs.ChildCount > 0 && Idle()));
-            foreach (int row in plus)
+            return Plus(packs, plus);
+        }
+
+        static ListView Plus(ListView packs, params int[] rows)
+        {
+            foreach (int row in rows)
             {
                 V<ImageButton>(packs.GetChildAt(row), Resource.Id.btnPlus).PerformClick();
                 Assert.True(Loaded());
@@ -301,18 +306,23 @@ namespace FenviLix.Tests
             ChooseStp(dealer, Green, "2001");
             var order = OrderPage(dealer);
             EmptyCart(order);
-            Packs(order, "0012 EXT EMULSION", "Q521 IVORY", 0);
+            Click(order, Resource.Id.ss);
+            Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(order, Resource.Id.autoShade).DropDownItems.Count == 1 && Idle()));
+            Packs(order, "0045 - SPECTRA ULTIMA", "ROYAL TEAL", 0);
             AddToCart(order);
             Back<DealerDetail>();
             ChooseStp(dealer, Lake, "2003");
             order = OrderPage(dealer);
-            Packs(order, "0057 INT EMULSION", "7204 BWHITE", 0, 0);
+            var packs = Packs(order, "0057 INT EMULSION", "7204 BWHITE");
+            int toasts = Device.ToastCount;
+            Click(order, Resource.Id.btnAdd);
+            Assert.True(Device.Toasted(toasts, Strings.NO_PRODUCT_MSG));
+            Plus(packs, 0, 0);
             Click(order, Resource.Id.btnAdd);
             Answer(Strings.ALERT_MSG, false);
-            Assert.Equal(new[] { "R 0012Q521210 x1" }, Lines(Cart(order)));
+            Assert.Equal(new[] { "SS 0045BS01320 x1" }, Lines(Cart(order)));
             Back<ProjectSalesOrder>();
-            Packs(order, "0057 INT EMULSION", "7204 BWHITE", 0, 0);
-            int toasts = Device.ToastCount;
+            toasts = Device.ToastCount;
             Click(order, Resource.Id.btnAdd);
             Answer(Strings.ALERT_MSG, true);
             Assert.True(Device.Toasted(toasts, "Added to cart"));

@@ -759,8 +759,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = DealerInfo.OrderType,
-                                            key = null
+                                            orderType = p.psOrderType,
+                                            key = p.key
                                         });
                                     }
                                 }
@@ -772,8 +772,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = DealerInfo.OrderType,
-                                            key = keyCode
+                                            orderType = p.psOrderType,
+                                            key = p.key
                                         });
                                     }
                                 }
@@ -785,8 +785,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = DealerInfo.OrderType,
-                                            key = keyCode
+                                            orderType = p.psOrderType,
+                                            key = p.key
                                         });
                                     }
                                 }
