@@ -338,14 +338,20 @@ namespace FenviLix.Tests
             ChooseStp(dealer, Green, "2001");
             var order = OrderPage(dealer);
             EmptyCart(order);
-            Packs(order, "0012 EXT EMULSION", "Q521 IVORY", 0, 1);
+            Packs(order, "0012 EXT EMULSION", "Q521 IVORY", 0, 1, 2);
             AddToCart(order);
             var cart = Cart(order);
-            Assert.Equal(new[] { "R 0012Q521210 x1", "R 0012Q521320 x1" }, Lines(cart));
-            V<ImageButton>(Rows(V<ListView>(cart, Resource.Id.lstCart))[0], Resource.Id.btn_Plus).PerformClick();
-            Assert.True(Loaded());
-            V<ImageView>(Rows(V<ListView>(cart, Resource.Id.lstCart))[1], Resource.Id.btn_Delete).PerformClick();
-            Assert.True(Loaded());
+            Assert.Equal(new[] { "R 0012Q521210 x1", "R 0012Q521320 x1", "R 0012Q521420 x1" }, Lines(cart));
+            CartButton(cart, 0, Resource.Id.btn_Plus);
+            CartButton(cart, 1, Resource.Id.btn_Edit);
+            V<EditText>(Rows(V<ListView>(cart, Resource.Id.lstCart))[1], Resource.Id.edt_Qnty).Enter("5");
+            CartButton(cart, 1, Resource.Id.btn_Edit);
+            CartButton(cart, 2, Resource.Id.btn_Minus);
+            Assert.Equal(2, Lines(cart).Count);
+            Back<ProjectSalesOrder>();
+            cart = Cart(order);
+            Assert.Equal(new[] { "R 0012Q521210 x2", "R 0012Q521320 x5" }, Lines(cart));
+            CartButton(cart, 1, Resource.Id.btn_Delete);
             Back<ProjectSalesOrder>();
             cart = Cart(order);
             Assert.Equal(new[] { "R 0012Q521210 x2" }, Lines(cart));
@@ -360,6 +366,32 @@ namespace FenviLix.Tests
             Assert.True(Device.Toasted(toasts, "Please add items to cart!"));
             Back<ProjectSalesOrder>();
             Assert.Empty(Lines(Cart(order)));
+        }
+
+        static void CartButton(View cart, int line, int id)
+        {
+            V<View>(Rows(V<ListView>(cart, Resource.Id.lstCart))[line], id).PerformClick();
+            Assert.True(Loaded());
+        }
+
+        [Fact]
+        public void PackStockLightsAreForTheChosenStpsPlant()
+        {
+            var dealer = DealerDetail();
+            ChooseStp(dealer, Lake, "2003");
+            // 00127204420 (row 2): 20 tins at plant 2003, 50 at 2001; 00127204210 (row 0): none.
+            var packs = Packs(OrderPage(dealer), "0012 EXT EMULSION", "7204 BWHITE");
+            var row = packs.GetChildAt(2);
+            foreach (var (quantity, light) in new[] { ("30", Resource.Drawable.amber), ("20", Resource.Drawable.green) })
+            {
+                V<ImageButton>(row, Resource.Id.txt_edit).PerformClick();
+                V<EditText>(row, Resource.Id.edit_pack_quantitiy).Enter(quantity);
+                V<ImageButton>(row, Resource.Id.txt_edit).PerformClick();
+                Assert.True(Loaded());
+                Assert.Equal(light, V<ImageView>(row, Resource.Id.img_stock_status).ImageResource);
+            }
+            Plus(packs, 0);
+            Assert.Equal(Resource.Drawable.red, V<ImageView>(packs.GetChildAt(0), Resource.Id.img_stock_status).ImageResource);
         }
 
         [Fact]
