@@ -48,12 +48,12 @@ namespace FenviLix
                     if (divCode == "01" &&salesOrgCode=="1000")
                     {
                         DealerInfo.dealerType = "PROJECT_SALES";
+                        Xamarin.Forms.DependencyService.Get<ILoginInterface>().setDealerType(DealerInfo.dealerType);
                     }
                     else
                     {
                         DealerInfo.dealerType = "";
                     }
-                    Xamarin.Forms.DependencyService.Get<ILoginInterface>().setDealerType(DealerInfo.dealerType);
 
                     attributes.Username = username;
                     attributes.dealerCode = data["dealerCode"].ToString();

@@ -217,7 +217,7 @@ namespace FenviLix.Tests
             Back<PSOOrderConfirmationPage>();
             Click(confirm, Resource.Id.btnPlaceNewOrder);
             Assert.True(Device.WaitFor(() => Device.Visible is DetailPage));
-            Menu(Session.Home as frmMain, "Project Sales Order");
+            Menu(Session.Main, "Project Sales Order");
             Click(Screen<PSDashboardDetail>(), Resource.Id.imgTrackOrder);
             var track = Screen<TrackOrder>();
             V<EditText>(track, Resource.Id.txtOrderNo).Enter(number.Text);

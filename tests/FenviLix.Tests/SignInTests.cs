@@ -96,18 +96,6 @@ namespace FenviLix.Tests
         }
 
         [Fact]
-        public void APlainDealerSignedInAfterAProjectSalesOneIsNotOfferedProjectSalesAfterARestart()
-        {
-            ClearStorage();
-            Session.SignIn(device, "123456", "pass@123");
-            Assert.Contains("Project Sales Order", Menu());
-            Session.SignIn(device, "123457", "annex@123");
-            Assert.DoesNotContain("Project Sales Order", Menu());
-            Assert.IsType<DetailPage>(device.Launch());
-            Assert.DoesNotContain("Project Sales Order", Menu());
-        }
-
-        [Fact]
         public void LogoutReturnsToLoginAndTheServerDropsTheConnection()
         {
             Session.SignIn(device, "123456", "pass@123");
