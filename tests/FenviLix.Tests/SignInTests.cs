@@ -29,7 +29,7 @@ namespace FenviLix.Tests
             return (frmLogin)page;
         }
 
-        /// <summary>As "Clear storage" in the phone's app settings: preferences and cached dealer rows go, the next start is a first launch.</summary>
+        /// <summary>As "Clear storage" in the phone's app settings: preferences and the app database's rows go, the next start is a first launch.</summary>
         void ClearStorage()
         {
             device.Launch();
@@ -37,7 +37,7 @@ namespace FenviLix.Tests
             {
                 Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Apply();
                 var db = DependencyService.Get<ISQLite>().GetConnection("dealerapp");
-                db.DeleteAll<FenviLix.Models.HybrisDataModels.DealerAttributes>();
+                foreach (var table in db.QueryScalars<string>("select name from sqlite_master where type = 'table'")) db.Execute($"delete from \"{table}\"");
             });
         }
 
