@@ -212,7 +212,7 @@ namespace FenviLix
                                 // One request per linked account; the loop stops at the first
                                 // account whose results contain the number.
                                 DialogService.ShowLoading("Fetching invoice from : "+db.DEALER_CODE);
-                                string customDate = string.Format(Values.DateFormat, (invoicedate));
+                                string customDate = invoicedate.ToString(Values.DateFormat);
 
                                 // The request uses the invoice number and date only, not
                                 // db.DEALER_CODE, so the account is only shown in the loading

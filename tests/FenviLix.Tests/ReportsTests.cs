@@ -116,7 +116,7 @@ namespace FenviLix.Tests
             Assert.IsType<PendingOrderPage>(page);
             var list = Loaded(page);
             Go(page, Today.AddDays(-2), Today);
-            Assert.True(Shows<PendingResult>(list, l => l.Count == 2));
+            Assert.True(Shows<PendingResult>(list, l => l.Select(r => r.Vbeln).OrderBy(v => v).SequenceEqual(new[] { "0012345671", "0012345675" })));
             var rows = Items<PendingResult>(list).OrderBy(p => p.Vbeln).ToList();
             Assert.Equal(new[] { "0012345671", "0012345675" }, rows.Select(r => r.Vbeln));
             Assert.Equal(new[] { "6", "4" }, rows.Select(r => r.Kwmeng));
@@ -124,6 +124,9 @@ namespace FenviLix.Tests
             Assert.Contains("INT EMULSION MINT GREEN 1L", Texts(RowView(list, Items<PendingResult>(list).FindIndex(r => r.Vbeln == "0012345671"))).First());
             Go(page, Today.AddDays(-7), Today.AddDays(-3));
             Assert.True(Shows<PendingResult>(list, l => l.Count == 0));
+            var again = Open(Session.Main, "PENDING ORDERS");
+            Assert.NotSame(page, again);
+            Assert.Equal(new[] { Today.AddDays(-7), Today.AddDays(-3) }, ActivityHost.Run(() => Device.All(again).OfType<DatePicker>().Select(p => p.Date.Date).ToList()));
         }
 
         [Fact]

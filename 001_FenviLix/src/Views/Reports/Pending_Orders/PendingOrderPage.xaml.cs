@@ -67,11 +67,11 @@ namespace FenviLix.Views.Reports.Pending_Orders
                         }
             };
             var lblFrom = new Label { Text = "Date From :", FontSize = Values.SmallFont, VerticalOptions = LayoutOptions.Center };
-            // The pickers start from the saved account range and cannot be set past the current
+            // The pickers start from the saved order range and cannot be set past the current
             // moment.
-            pkrDateFrom = new MyDatePicker { Format = Values.DateFormat, MaximumDate = DateTime.Now, Style = dateStyle, Date = Preferences._accountDateFrom };
+            pkrDateFrom = new MyDatePicker { Format = Values.DateFormat, MaximumDate = DateTime.Now, Style = dateStyle, Date = Preferences._orderDateFrom };
             var lblTo = new Label { Text = "Date To :", FontSize = Values.SmallFont, VerticalOptions = LayoutOptions.Center };
-            pkrDateTo = new MyDatePicker { Format = Values.DateFormat, MaximumDate = DateTime.Now, Style = dateStyle, Date = Preferences._accountDateTo };
+            pkrDateTo = new MyDatePicker { Format = Values.DateFormat, MaximumDate = DateTime.Now, Style = dateStyle, Date = Preferences._orderDateTo };
             var goBtn = new Button { Text = "GO", FontSize = Values.SmallFont, TextColor = Color.White, BackgroundColor = Colors.goColor };
             goBtn.Clicked += GetOrders;
             var datelayout = new Grid
