@@ -329,7 +329,7 @@ namespace FenviLix
                             // to the dealer lookup even without tokens.
                             await CreateHybrisConnection(username, password);
 
-                            Preferences.username = username;
+                            Preferences.username = username.PadLeft(10, '0');
                             var table = defaultConn.Table<DealerAttributes>();
                             // Contains, not equality: a stored username of "0000012345" matches
                             // the typed "12345", so the first row holding the typed text is used.

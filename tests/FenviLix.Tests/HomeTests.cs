@@ -101,6 +101,14 @@ namespace FenviLix.Tests
         [Fact]
         public void HomeListsTheSisterAccountsAndSwitchesToThem()
         {
+            // From a cleared phone (app settings, "Clear storage"), so this is the dealer's first sign-in.
+            device.Launch();
+            ActivityHost.Run(() =>
+            {
+                Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).Edit().Clear().Apply();
+                var db = DependencyService.Get<ISQLite>().GetConnection("dealerapp");
+                foreach (var table in db.QueryScalars<string>("select name from sqlite_master where type = 'table'")) db.Execute($"delete from \"{table}\"");
+            });
             var home = Home();
             Assert.StartsWith("Logged In @ ", Device.Find<Label>(home, l => l.Text?.StartsWith("Logged In @") == true).Text);
             Assert.Equal(new[] { "dashboard_touch.png", "alert.png", "report.png" }, new[] { home.imgDashboard, home.imgAlerts, home.imgReports }.Select(i => ((FileImageSource)i.Source).File));
@@ -125,6 +133,12 @@ namespace FenviLix.Tests
             Assert.NotSame(alerts, DetailPage.Alerts);
             Assert.Same(dashboard, DetailPage.Dashboard);
             Assert.Same(DetailPage.Alerts, ActivityHost.Run(() => home.mainContainer.Children[4]));
+
+            // The next start signs in from the saved session and lists the accounts the first sign-in kept, so the own one has its name.
+            home = Home();
+            Assert.True(Device.WaitFor(() => Session.Field<MyPicker>(home, "picker").Items.SequenceEqual(new[] { "0000123456", "0000123457" })));
+            Pick(home, 1, "Sample Paints Annex");
+            Pick(home, 0, "Sample Paints");
         }
 
         [Fact]
