@@ -4,7 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading;
 using Android.App;
 using Xamarin.Forms;
@@ -64,6 +67,18 @@ namespace FenviLix.Tests
             p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (p) Errors.Add(e.Data); };
             p.BeginErrorReadLine();
             return p;
+        }
+
+        /// <summary>Reads a Hybris resource from the server as a client of its own.</summary>
+        public JsonNode Hybris(string path)
+        {
+            using (var http = new HttpClient())
+            {
+                var token = JsonNode.Parse(http.PostAsync(Url + "/authorizationserver/oauth/token",
+                    new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result)["access_token"];
+                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                return JsonNode.Parse(http.GetStringAsync(Url + "/aemintegration/v2/" + path).Result);
+            }
         }
 
         /// <summary>Starts the app as Android would: the MainLauncher activity, then the page it shows.</summary>

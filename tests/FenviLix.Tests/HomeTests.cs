@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json.Nodes;
 using System.Threading;
 using Android.App;
 using Xamarin.Forms;
@@ -76,18 +73,6 @@ namespace FenviLix.Tests
             return rows;
         });
 
-        /// <summary>Reads a Hybris resource from the server as a client of its own.</summary>
-        JsonNode Hybris(string path)
-        {
-            using (var http = new HttpClient())
-            {
-                var token = JsonNode.Parse(http.PostAsync(device.Url + "/authorizationserver/oauth/token",
-                    new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result)["access_token"];
-                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
-                return JsonNode.Parse(http.GetStringAsync(device.Url + "/aemintegration/v2/" + path).Result);
-            }
-        }
-
         /// <summary>Picks an account: the label shows its name (or its code while its attributes are not cached, as for the login's own on a first sign-in).</summary>
         static void Pick(DetailPage home, int index, params string[] names)
         {
@@ -118,7 +103,7 @@ namespace FenviLix.Tests
 
             Pick(home, 1, "Sample Paints Annex");
             Assert.Equal("150000.00", Figure("Credit Limit : "));
-            var carts = Hybris("cops/users/0000123457_01/carts?salesType=RETAIL")["carts"].AsArray();
+            var carts = device.Hybris("cops/users/0000123457_01/carts?salesType=RETAIL")["carts"].AsArray();
             Assert.Equal(Values.Cart_ID, (string)Assert.Single(carts)["cartID"]);
 
             Pick(home, 0, "Sample Paints", "0000123456");

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using System.Text.Json.Nodes;
 using Android.App;
 using Android.Widget;
 using FenviLix.Droid;
@@ -115,20 +112,8 @@ namespace FenviLix.Tests
             return Wait<OrderConfirmationPage>();
         }
 
-        /// <summary>Reads a Hybris resource from the server as a client of its own.</summary>
-        JsonNode Hybris(string path)
-        {
-            using (var http = new HttpClient())
-            {
-                var token = JsonNode.Parse(http.PostAsync(device.Url + "/authorizationserver/oauth/token",
-                    new StringContent("grant_type=client_credentials", Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result)["access_token"];
-                http.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
-                return JsonNode.Parse(http.GetStringAsync(device.Url + "/aemintegration/v2/" + path).Result);
-            }
-        }
-
         Dictionary<string, int> ServerCart(string dealer) =>
-            Hybris($"cops/users/{dealer}_01/carts/{Values.Cart_ID}")["entries"].AsArray().ToDictionary(e => ((string)e["baseShadePackCode"]).Replace("-", ""), e => (int)e["quantity"]);
+            device.Hybris($"cops/users/{dealer}_01/carts/{Values.Cart_ID}")["entries"].AsArray().ToDictionary(e => ((string)e["baseShadePackCode"]).Replace("-", ""), e => (int)e["quantity"]);
 
         [Fact]
         public void PlaceOrderListsTheTemplatesAndOpensTheirPages()
@@ -208,7 +193,7 @@ namespace FenviLix.Tests
             Assert.Equal("Payment Term : Z000", Text(confirmation, Resource.Id.txtPaymentTerm));
             Assert.Equal(lines, Rows(confirmation, Resource.Id.list).Select(r => r.Split(' ')[0]).ToList());
             Assert.Empty(ServerCart("0000234567"));
-            var order = Hybris($"apc/dpservice/getOrderDetails?orderNo={numbers.Substring(12)}&dealerCode=0000234567&forApproval=false")["orderDetails"]["entries"].AsArray();
+            var order = device.Hybris($"apc/dpservice/getOrderDetails?orderNo={numbers.Substring(12)}&dealerCode=0000234567&forApproval=false")["orderDetails"]["entries"].AsArray();
             Assert.Equal(lines.OrderBy(l => l), order.Select(e => (string)e["materialCode"]).OrderBy(l => l));
             Assert.All(order, e => Assert.Equal("Z000", (string)e["paymentTerm"]));
             ActivityHost.Run(() => confirmation.SendBackButtonPressed());
@@ -241,8 +226,8 @@ namespace FenviLix.Tests
 
         Dictionary<string, int> ServerTemplate(string dealer, string name)
         {
-            var id = (string)Hybris($"cops/users/{dealer}_01/wishlists")["wishList"].AsArray().FirstOrDefault(w => (string)w["wishListName"] == name)?["wishListID"];
-            return id == null ? null : Hybris($"cops/users/{dealer}_01/wishlists/{id}")["productList"].AsArray().ToDictionary(p => (string)p["productCode"], p => int.Parse((string)p["quantity"]));
+            var id = (string)device.Hybris($"cops/users/{dealer}_01/wishlists")["wishList"].AsArray().FirstOrDefault(w => (string)w["wishListName"] == name)?["wishListID"];
+            return id == null ? null : device.Hybris($"cops/users/{dealer}_01/wishlists/{id}")["productList"].AsArray().ToDictionary(p => (string)p["productCode"], p => int.Parse((string)p["quantity"]));
         }
 
         [Fact]
