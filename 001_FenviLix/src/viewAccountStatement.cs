@@ -550,6 +550,7 @@ namespace FenviLix
 					Preferences._accountDateFrom = frmDate;
 					Preferences._accountDateTo = toDate;
 					fetchAccountStatement();
+					fetchAccountDetails();
 				}
 				else
 				{

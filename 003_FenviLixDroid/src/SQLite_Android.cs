@@ -46,7 +46,7 @@ namespace FenviLix.Droid
 				}
 				else
 				{
-					if (dealerConn == null)
+					if (dealerConn == null || dealerConn.DatabasePath != path)
 					{
 						dealerConn = new SQLiteConnection(path, true);
 						CreateTables(dealerConn);

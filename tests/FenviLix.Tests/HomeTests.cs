@@ -123,7 +123,22 @@ namespace FenviLix.Tests
             home = Home();
             Assert.True(Device.WaitFor(() => Session.Field<MyPicker>(home, "picker").Items.SequenceEqual(new[] { "0000123456", "0000123457" })));
             Pick(home, 1, "Sample Paints Annex");
+            AlertsAre(home, "9301000020");
             Pick(home, 0, "Sample Paints");
+
+            // Another dealer signed in on the same phone reads only his own alerts too.
+            Session.SignIn(device, "234567", "demo@123");
+            AlertsAre((DetailPage)Device.Visible, "9201000010", "9202000011");
+        }
+
+        /// <summary>Opens the alerts tab: it lists the invoice alerts of these invoices and nothing else.</summary>
+        static void AlertsAre(DetailPage home, params string[] invoices)
+        {
+            Device.Tap(home.imgAlerts);
+            Settle(home);
+            var rows = Rows(Device.Find<ListView>(DetailPage.Alerts));
+            Assert.Equal(invoices.Length, rows.Count);
+            Assert.All(invoices, invoice => Assert.Contains(rows, r => r.Contains("Inv. No.`" + invoice)));
         }
 
         [Fact]

@@ -192,6 +192,12 @@ namespace FenviLix.Tests
             TapRow(list, 4);
             var overall = Device.WaitForPage<OverallDetailPage>();
             Assert.Contains("1400000101", Items<Grouping<DateTime, Account>>(Device.Find<ListView>(overall)).SelectMany(g => g).Select(a => a.DOC_NO));
+            Back(overall);
+
+            // The balances follow a newly picked range too, as the seed gives them for it.
+            Go(page, Today.AddDays(-8), Today.AddDays(-2));
+            string[] balances() { var shown = Texts(page); return new[] { "Opening Balance", "Total Debit", "Total Credit", "Closing Balance" }.Select(b => shown[shown.FindIndex(x => x.StartsWith(b)) + 1]).ToArray(); }
+            Assert.True(Device.WaitFor(() => balances().SequenceEqual(new[] { "Rs. 31456", "Rs. 52215", "Rs. 25428", "Rs. 58243" })));
         }
 
         [Fact]
