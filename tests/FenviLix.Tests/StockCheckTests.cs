@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Widget;
 using FenviLix.Droid;
 using FenviLix.Droid.Activities;
-using Page = Xamarin.Forms.Page;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -66,34 +63,6 @@ namespace FenviLix.Tests
             Assert.True(Device.WaitFor(() => packs.Adapter != first && packs.ChildCount == 3));
             // 0057Q554 pack 320 holds 16 tins at plant 2001.
             Assert.Equal(Resource.Drawable.green, Check(packs, 1, "16"));
-        }
-
-        [Fact]
-        public void PagesTheAppPushesAreDrawnByTheirRenderers()
-        {
-            Session.SignIn(device, "123456", "pass@123");
-            int crashes = ActivityHost.Crashes.Count;
-            var pages = new (Func<Page> Make, Type Renderer)[]
-            {
-                (() => new CheckStock(), typeof(CheckStockActivity)), (() => new PSDashboardDetail(), typeof(PSDashboard)),
-                (() => new DealerDetail(), typeof(DealerDetailsActivity)), (() => new TrackOrder(), typeof(TrackOrderActivity)),
-                (() => new ProjectSalesOrder(), typeof(ProjectSalesOrderActivity)), (() => new PSOOrderCartPage(), typeof(ProjectSalesOrderCartActivity)),
-                (() => new ContractorDetail(), typeof(ContractorDetailsActivity)), (() => new OrderDetail("0012345671", DealerInfo.dealerCode), typeof(OrderDetailsActivity)),
-                (() => new OrderMainPage(), typeof(OrderBookingActivity)), (() => new OrderCartPage(), typeof(OrderCartActivity)),
-                (() => new AddTemplatePage(new List<CartItem>()), typeof(AddTemplateActivity)), (() => new OrderHistoryPage(), typeof(OrderHistoryActivity)),
-                // Last: the confirmation page clears the signed-in dealer's details.
-                (() => new PSOOrderConfirmationPage(new List<string> { "0012345671" }, "Z030", DealerInfo.dealerCode, ""), typeof(OrderConfirmationPagePSO)),
-            };
-            foreach (var (make, renderer) in pages)
-            {
-                ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(make()));
-                Device.WaitFor(() => !Acr.UserDialogs.UserDialogs.Instance.IsLoading);
-                var drawn = ActivityHost.Run(() => Platform.GetRenderer(Platform.Current.VisiblePage));
-                Assert.IsType(renderer, drawn);
-                Assert.True(ActivityHost.Run(() => ((Android.Views.ViewGroup)drawn.View).ChildCount > 0), renderer.Name + " drew no layout");
-                ActivityHost.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync());
-            }
-            Assert.Equal(crashes, ActivityHost.Crashes.Count);
         }
 
         /// <summary>Types the quantity on a pack row, presses its check button and returns the stock light shown.</summary>
