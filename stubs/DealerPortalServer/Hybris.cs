@@ -81,11 +81,6 @@ static partial class Api
             case "getSSShades":
                 return Ok(new { shades = Db.Seed["spectra"].AsArray().Where(p => (string)p["code"] == Q("productCode")).SelectMany(p => p["shades"].AsArray())
                     .Select(x => new { DUMMYSHADE = (string)x["dummy"], KEY = (string)x["key"], ORIGINALSHADE = (string)x["original"], SKUDESCRIPTION = (string)x["desc"] }) });
-            case "getProductList":
-                return Ok(new { products = Db.Seed["ssMaster"].AsArray().Select(x => ((string)x)[..4]).Distinct()
-                    .Select(p => new { code = p, name = (string)Db.Seed["products"].AsArray().First(x => (string)x["code"] == p)["alias"] }) });
-            case "getShadeList":
-                return Ok(new { shades = Db.Seed["ssMaster"].AsArray().Select(x => (string)x).Where(x => x[..4] == Q("productCode")).Select(x => new { code = x[4..], name = Db.ShadeName(x[4..]) }) });
             case "getRebate":
                 return Ok(new { rebates = Q("skuCodes").Split(',').Select(x => Db.FindSku(x.Trim())).Where(s => s != null).Select(s => new
                     { amount = s.Rebate, channel = "20", dealerCode = d?.Code ?? "", material = s.Code, priUnit = 1.0, sal_org = "1000", stpCode = Q("stpCode"), unitOfMeasure = "EA" }) });
@@ -97,11 +92,6 @@ static partial class Api
                 return Ok(new { status = true, result = have <= 0 ? "red" : have >= want ? "green" : "amber" });
             case "getSTPList":
                 return Ok(new { stpList = (d?.Stps ?? new()).Select(s => new { code = s.Code, name = s.Name, createdDate = Db.Dmy(s.Created) }) });
-            case "getSTP":
-                var stp = Db.StpOf(Db.Norm(Q("stpCode")));
-                if (stp == null) return Ok(new { statusCode = "204", statusMessage = "STP not found" });
-                return Ok(new { statusCode = "200", statusMessage = "OK", shipToPartyData = new { cityName = stp.City, countryName = "India", shipPartyAddress = string.Join(", ", stp.Address.Where(a => a != "")),
-                    shipPartyAddress1 = stp.Address[0], shipPartyAddress2 = stp.Address[1], shipPartyAddress3 = stp.Address[2], shipPartyCode = stp.Code, shipPartyName = stp.Name, warehouse = stp.Warehouse } });
             case "getContractors":
                 var stps = (d?.Stps ?? new()).Where(s => Q("stpCode") == "" || s.Code == Db.Norm(Q("stpCode"))).ToList();
                 var one = stps.Count == 1 ? stps[0] : new Stp { Code = "", Name = "", City = "", Warehouse = "" };
@@ -115,19 +105,12 @@ static partial class Api
             case "updateCart":
             case "clearCart": return PsoCartChange(ep, b);
             case "placeOrder": return PlaceOrder(b);
-            case "sendSMS":
-                Console.WriteLine($"SMS: orders {S(b, "orderNumbers")} for dealer {S(b, "dealerCode")}, STP {S(b, "stpCode")}, PSO {S(b, "psoCode")} {S(b, "psoName")}");
-                return Ok(new { status = true });
             case "getOrderList":
-            case "getApproveOrderList":
                 DateTime lo = Db.Ymd(Q("fromDate")) ?? Db.Today.AddDays(-7), hi = Db.Ymd(Q("toDate")) ?? Db.Today;
-                string v = Q("searchValue"), nv = Db.Norm(v), pso = Q("psoCode");
-                var list = Db.Orders.Where(o => o.Date >= lo && o.Date <= hi && (ep == "getOrderList"
-                    ? v == "" || o.No == nv || o.Stp == nv || o.Dealer == nv || o.Stp == v
-                    : o.Reason == "ZP1" && (pso == "" || o.Pso == pso)));
+                string v = Q("searchValue"), nv = Db.Norm(v);
+                var list = Db.Orders.Where(o => o.Date >= lo && o.Date <= hi && (v == "" || o.No == nv || o.Stp == nv || o.Dealer == nv || o.Stp == v));
                 return Ok(new { appsOrderList = list.Select(Track), statusCode = "200", statusMessage = "Success" });
             case "getOrderDetails": return OrderDetails(Db.Orders.FirstOrDefault(o => o.No == Db.Norm(Q("orderNo")) && (d == null || o.Dealer == d.Code)), Q("orderNo"));
-            case "updateOrder": return UpdateOrder(b, Q("psoCode"));
             case "getPSODetails":
                 var off = Db.Seed["psoOfficers"].AsArray().FirstOrDefault(x => (string)x["userId"] == Q("userId") || (string)x["psoCode"] == Q("userId"));
                 return off == null ? new Reply(404, Err("UnknownIdentifierError", "No PSO for user " + Q("userId")))
@@ -240,7 +223,7 @@ static partial class Api
             totalPrice = new { currencyIso = "INR", value = Math.Round(v, 2) }, totalPriceWithTax = new { currencyIso = "INR", value = Math.Round(v * 1.18, 2) }, axisMethod = false, payUMethod = false };
     }
 
-    // Project-sales cart: lines keyed by (sku, order type, key); the header (STP, payment term, plant, ...) comes with each change.
+    // Project-sales cart: lines keyed by (sku, order type, key), cleared by sku; the header (STP, payment term, plant, ...) comes with each change.
     static Cart PsoCart(Dealer d, string id) => d == null ? null
         : Db.Carts.TryGetValue(id ?? "", out var k) && k.Dealer == d.Code && k.Type == "PROJECT" ? k : Db.Carts.Values.FirstOrDefault(x => x.Dealer == d.Code && x.Type == "PROJECT");
     static object PsoCartModel(Cart k)
@@ -274,11 +257,11 @@ static partial class Api
             foreach (var n in new[] { "paymentTerm", "stpCode", "contractorCode", "date", "time", "communicationType", "idendificationNo", "scpName", "scpNumber", "orderBy", "remark", "delearPlantCode" })
                 if (S(b, n) != "") k.Head[n] = S(b, n);
         }
-        if (ep == "clearCart" && items.Count == 0) k.Lines.Clear();
+        if (ep == "clearCart") { k.Lines.RemoveAll(x => items.Count == 0 || items.Any(i => i.sku == x.Sku)); items.Clear(); }
         foreach (var i in items)
         {
             var l = k.Lines.FirstOrDefault(x => x.Sku == i.sku && x.Type == i.type && x.Key == i.key);
-            if (ep == "clearCart" || ep == "updateCart" && i.qty <= 0) { if (l != null) k.Lines.Remove(l); continue; }
+            if (ep == "updateCart" && i.qty <= 0) { if (l != null) k.Lines.Remove(l); continue; }
             if (l == null) { if (Db.FindSku(i.sku) == null) return Ok(Res("400", "Unknown SKU " + i.sku)); k.Lines.Add(l = new OLine { Sku = i.sku, Type = i.type, Key = i.key }); }
             l.Qty = ep == "updateCart" ? i.qty : l.Qty + i.qty;
         }
@@ -354,24 +337,5 @@ static partial class Api
             },
             statusCode = "200", statusMessage = "Success"
         });
-    }
-
-    // Approve (ZP3) or reject (ZP5) a pending PSO order; success is reported as "Sucess", as the app expects.
-    static Reply UpdateOrder(JsonNode b, string psoCode)
-    {
-        var o = Db.Orders.FirstOrDefault(x => x.No == Db.Norm(S(b, "orderNo")));
-        string reason = S(b, "orderReason");
-        string err = o == null ? "Order not found" : o.Reason != "ZP1" ? "Order is not pending approval" : psoCode != "" && o.Pso != psoCode ? "Order belongs to another PSO"
-            : reason is not ("ZP3" or "ZP5") ? "Unknown order reason " + reason : null;
-        if (err != null) return Ok(new { statusCode = "400", statusMessage = err, orderDetails = new[] { new { message = err, type = "E" } } });
-        o.Reason = reason;
-        if (S(b, "sitePersonName") != "") o.SiteName = S(b, "sitePersonName");
-        if (S(b, "sitePersonNo") != "") o.SiteNo = S(b, "sitePersonNo");
-        if (S(b, "contractorNew") != "") o.Contractor = S(b, "contractorNew");
-        if (Db.DealerOf(o.Dealer).Stps.Any(s => s.Code == S(b, "shipToPartyNew"))) o.Stp = S(b, "shipToPartyNew");
-        if (S(b, "paymentTerms") != "") o.Pt = S(b, "paymentTerms");
-        foreach (var e in b["entries"] as JsonArray ?? new JsonArray())
-            if (o.Lines.FirstOrDefault(l => l.Pos == S(e, "posNo")) is OLine l && Db.ToD(S(e, "quantity")) > 0) l.Qty = Db.ToD(S(e, "quantity"));
-        return Ok(new { statusCode = "200", statusMessage = "Sucess", orderDetails = new[] { new { message = $"Order {o.No} {(reason == "ZP3" ? "approved" : "rejected")}", type = "S" } } });
     }
 }

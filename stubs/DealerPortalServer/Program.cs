@@ -139,23 +139,12 @@ static partial class Api
         return otp;
     }
 
-    // Test and demo helpers: read OTPs, move an order on, expire every access token.
+    // Test helper: read OTPs.
     static Reply Admin(HttpContext c, string what)
     {
         var q = c.Request.Query;
         if (what == "otp")
             return Ok(new { otps = Db.Otps.Where(o => q["dealerCode"].Count == 0 || o.Key == Db.Norm(q["dealerCode"])).Select(o => new { dealerCode = o.Key, mobileNumber = o.Value.Mobile, otp = o.Value.Otp, issued = o.Value.At.ToString("s") }) });
-        if (what == "advance" && HttpMethods.IsPost(c.Request.Method))
-        {
-            var o = Db.Orders.FirstOrDefault(x => x.No == Db.Norm(q["orderNo"]));
-            var err = o == null ? "order not found" : Db.Advance(o, q["to"]);
-            return err == null ? Ok(new { orderNo = o.No, status = Db.Status(o), invoice = o.Invoice?.Doc ?? "" }) : new Reply(400, Err("AdminError", err));
-        }
-        if (what == "expire" && HttpMethods.IsPost(c.Request.Method))
-        {
-            foreach (var k in Db.Tokens.Keys.ToList()) Db.Tokens[k] = (Db.Tokens[k].Dealer, DateTime.UtcNow.AddSeconds(-1));
-            return Ok(new { expired = Db.Tokens.Count });
-        }
         return new Reply(404, Err("NotFoundError", "Unknown admin call " + what));
     }
 

@@ -49,7 +49,7 @@ static class Db
     public static readonly Dictionary<string, (string Dealer, DateTime Exp)> Tokens = new();
     public static readonly Dictionary<string, string> Refresh = new();
     public static readonly Dictionary<string, (string Mobile, string Otp, DateTime At)> Otps = new();
-    static long orderSeq; static int cartSeq = 1000, invSeq = 700, tplSeq = 100;
+    static long orderSeq; static int cartSeq = 1000, tplSeq = 100;
 
     public static void Load(string path)
     {
@@ -143,23 +143,6 @@ static class Db
     }
     public static string NewCartId() => (++cartSeq).ToString("D8");
     public static string NewTemplateId() => "WL" + ++tplSeq;
-
-    // Moves an order on: invoiced (invoice, open item, ledger entry, alert), delivered (logsheet), received.
-    public static string Advance(Order o, string to)
-    {
-        if (o.Reason is "ZP1" or "ZP5") return "order is not approved";
-        if (to == "invoiced" && o.Invoice == null)
-        {
-            var d = DealerOf(o.Dealer); invSeq++;
-            o.Invoice = new Inv { Doc = $"9{invSeq}{o.No[^6..]}", Gst = $"{d.State}/INV/{invSeq:D4}", Date = Today, Due = Today.AddDays(30) };
-            o.Lines.ForEach(l => l.Billed = l.Qty);
-        }
-        else if (to == "delivered" && o.Invoice != null && o.Delivery == null)
-            o.Delivery = new Deliv { Logsheet = "LS" + o.No[^8..], Vehicle = "MH12AA" + o.No[^4..], Phone = "98220" + o.No[^5..], Date = Today };
-        else if (to == "received" && o.Delivery != null && o.Receipt == null) o.Receipt = new Receipt { Date = Today, Time = DateTime.Now.ToString("HH:mm") };
-        else return "cannot move order to " + to;
-        return null;
-    }
 
     public record Doc(DateTime Date, string No, string Desc, double Debit, double Credit);
     public record SchemeRow(string Id, string CnNo, double Amount, DateTime From, DateTime To, DateTime CnDate, JsonArray Details);

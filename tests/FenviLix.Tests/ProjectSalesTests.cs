@@ -53,10 +53,13 @@ namespace FenviLix.Tests
         static void Pick(Spinner spinner, string text) =>
             spinner.SetSelection(ActivityHost.Run(() => Enumerable.Range(0, spinner.Count).First(i => spinner.Adapter.GetItem(i).ToString() == text)));
 
-        /// <summary>Signs in as the project-sales dealer and opens Project Sales Order from the menu; returns the dashboard.</summary>
+        /// <summary>Signs in as the project-sales dealer, waits as a user does until the home has stored the STP list, and opens
+        /// Project Sales Order from the menu; returns the dashboard.</summary>
         View Dashboard()
         {
-            Menu(Session.SignIn(device, "123456", "pass@123"), "Project Sales Order");
+            var main = Session.SignIn(device, "123456", "pass@123");
+            Assert.True(Device.WaitFor(() => Xamarin.Forms.DependencyService.Get<ISQLite>().GetConnection(DealerInfo.dealerCode).Table<STPData>().Count() > 0));
+            Menu(main, "Project Sales Order");
             return Screen<PSDashboardDetail>();
         }
 

@@ -109,8 +109,9 @@ namespace FenviLix.Droid.Activities
             
             if (stp.Count() <= 0)
             {
-                // An empty STP table (the dashboard has not stored it yet) fetches the list.
-                stpdata = await OCCServices.getAllSTPList(DealerInfo.dealerCode) ?? stpdata;
+                // An empty STP table calls the contractor fetch, which fills the contractor table
+                // only, so the STP list stays empty.
+                await getContractorDetails();
                 if (stpdata != null)
                 {
                     dealerDB.InsertAll(stpdata, true);

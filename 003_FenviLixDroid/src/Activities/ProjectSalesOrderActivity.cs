@@ -759,8 +759,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = p.psOrderType,
-                                            key = p.key
+                                            orderType = DealerInfo.OrderType,
+                                            key = null
                                         });
                                     }
                                 }
@@ -772,8 +772,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = p.psOrderType,
-                                            key = p.key
+                                            orderType = DealerInfo.OrderType,
+                                            key = keyCode
                                         });
                                     }
                                 }
@@ -785,8 +785,8 @@ namespace FenviLix.Droid.Activities
                                         {
                                             sku = p.skuCode,
                                             value = p.quantity.ToString(),
-                                            orderType = p.psOrderType,
-                                            key = p.key
+                                            orderType = DealerInfo.OrderType,
+                                            key = keyCode
                                         });
                                     }
                                 }
