@@ -30,8 +30,7 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
-        public IntentFilterAttribute(string[] actions) { Actions = actions; }
-        public string[] Actions { get; }
+        public IntentFilterAttribute(string[] actions) { }
         public string[] Categories { get; set; }
         public string DataScheme { get; set; }
         public string DataHost { get; set; }
@@ -45,15 +44,9 @@ namespace Android.App
     public class Activity : ContextWrapper
     {
         LayoutInflater inflater;
-        public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
-        public bool IsDestroyed { get; private set; }
         public LayoutInflater LayoutInflater => inflater ??= new LayoutInflater(this);
-        public View ContentView { get; private set; }
-        public virtual void SetContentView(View view) => ContentView = view;
-        public virtual void SetContentView(int layoutResId) => ContentView = LayoutInflater.Inflate(layoutResId, null);
-        public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById<T>(id);
-        public View FindViewById(int id) => ContentView?.FindViewById(id);
+        public virtual void SetContentView(View view) { }
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
@@ -71,15 +64,14 @@ namespace Android.App
                 case "resume": Resumed = true; OnResume(); break;
                 case "pause": Resumed = false; OnPause(); break;
                 case "stop": Started = false; OnStop(); break;
-                case "destroy": OnDestroy(); IsDestroyed = true; break;
+                case "destroy": OnDestroy(); break;
             }
         }
     }
 
     public class Dialog : Java.Lang.Object
     {
-        public Dialog(Context context) { Context = context; }
-        public Context Context { get; }
+        public Dialog(Context context) { }
         public bool IsShowing { get; private set; }
         public virtual void Show() { IsShowing = true; ActivityHost.AddDialog(this); }
         public virtual void Dismiss() { IsShowing = false; ActivityHost.RemoveDialog(this); }
@@ -92,14 +84,12 @@ namespace Android.App
         {
             this.listener = listener;
             DatePicker = new Android.Widget.DatePicker(context);
-            DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
         }
         public Android.Widget.DatePicker DatePicker { get; }
 
         /// <summary>The user sets the date (month from 0) and presses OK.</summary>
         public void Pick(int year, int monthOfYear, int dayOfMonth) => Android.Views.UI.OnMain(() =>
         {
-            DatePicker.UpdateDate(year, monthOfYear, dayOfMonth);
             listener?.OnDateSet(DatePicker, year, monthOfYear, dayOfMonth);
             Dismiss();
         });
@@ -120,7 +110,6 @@ namespace Android.App
         public static Application Application { get; private set; }
         public static Assembly AppAssembly { get; private set; }
         public static string DataDir { get; private set; }
-        public static bool ProcessKilled { get; internal set; }
         public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToArray(); } }
         public static Activity Current { get { lock (stack) return stack.LastOrDefault(); } }
         /// <summary>Dialogs on screen (AlertDialog, DatePickerDialog), oldest first; each waits for the user.</summary>
@@ -136,7 +125,7 @@ namespace Android.App
         /// <summary>Starts the app as the home screen does (the launcher activity with a MAIN intent) and waits until the main thread is idle.</summary>
         public static Activity Launch(Assembly appAssembly)
         {
-            Looper.MainLooper.Send(() => Create(new Intent(null, FindLauncher(appAssembly)) { Action = Intent.ActionMain }));
+            Looper.MainLooper.Send(() => Create(new Intent(null, FindLauncher(appAssembly))));
             WaitForIdle();
             return Current;
         }
@@ -156,7 +145,6 @@ namespace Android.App
             EnsureApplication(type.Assembly);
             var previous = Current;
             var activity = (Activity)Activator.CreateInstance(type);
-            activity.Intent = intent;
             lock (stack) stack.Add(activity);
             activity.Perform("create");
             if (activity.IsFinishing) return;
@@ -178,7 +166,6 @@ namespace Android.App
 
         internal static void KillProcess()
         {
-            ProcessKilled = true;
             foreach (var a in Activities.Reverse()) a.Finish();
         }
 
@@ -230,10 +217,8 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionMain = "android.intent.action.MAIN";
         public Intent(Context packageContext, Type type) { Component = type; }
         public Type Component { get; }
-        public string Action { get; set; }
     }
 
     public interface ISharedPreferences
@@ -318,21 +303,16 @@ namespace Android.Content
         }
     }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 }
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-    [Flags] public enum PackageInfoFlags { None = 0 }
+    public enum ScreenOrientation { Portrait = 1 }
+    [Flags] public enum PackageInfoFlags { }
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
         public int VersionCode { get; internal set; }
     }
@@ -343,7 +323,7 @@ namespace Android.Content.PM
         public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             var v = App.ActivityHost.AppAssembly?.GetName().Version ?? new Version(1, 0, 0);
-            return new PackageInfo { PackageName = packageName, VersionName = v.Major + "." + v.Minor, VersionCode = Math.Max(v.Build, 0) };
+            return new PackageInfo { VersionName = v.Major + "." + v.Minor, VersionCode = Math.Max(v.Build, 0) };
         }
     }
 }
@@ -395,7 +375,7 @@ namespace Android.Util
         public float Density { get; set; }
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+    public enum ComplexUnitType { Sp = 2 }
 }
 
 namespace Android.OS
@@ -418,7 +398,6 @@ namespace Android.OS
 
         public static Looper MainLooper => main.Value;
         public static Looper MyLooper() => main.IsValueCreated && MainLooper.IsCurrentThread ? MainLooper : null;
-        public System.Threading.Thread Thread => thread;
         internal bool IsCurrentThread => System.Threading.Thread.CurrentThread == thread;
 
         void Loop()
@@ -463,7 +442,7 @@ namespace Android.OS
         }
     }
 
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, N = 24, O = 26, P = 28 }
+    public enum BuildVersionCodes { P = 28 }
 
     public static class Build
     {

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Platform.Android (Xamarin.Forms 5.0.0.2662's Android platform): only the members
 // FenviLix.Droid calls, plus what lets Xamarin.Forms core run on it: platform services, renderers, modal
-// navigation and the alerts, which wait in PendingAlerts until a test answers them.
+// navigation and the alerts, which wait until a test answers them.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -21,7 +21,7 @@ using AContext = global::Android.Content.Context;
 
 namespace Xamarin.Forms
 {
-    public enum AndroidTitleBarVisibility { Default, Never }
+    public enum AndroidTitleBarVisibility { Never = 1 }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ExportRendererAttribute : HandlerAttribute
@@ -33,7 +33,6 @@ namespace Xamarin.Forms
     {
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static AContext Context { get; private set; }
-        public static AndroidTitleBarVisibility TitleBarVisibility { get; private set; }
 
         public static void Init(AContext activity, global::Android.OS.Bundle bundle)
         {
@@ -47,7 +46,7 @@ namespace Xamarin.Forms
             ExpressionSearch.Default = new AndroidExpressionSearch();
         }
 
-        public static void SetTitleBarVisibility(AndroidTitleBarVisibility visibility) => TitleBarVisibility = visibility;
+        public static void SetTitleBarVisibility(AndroidTitleBarVisibility visibility) { }
 
         /// <summary>Finds the objects of a type that an expression reads from captured fields (RelativeLayout's bounds expressions).</summary>
         sealed class AndroidExpressionSearch : System.Linq.Expressions.ExpressionVisitor, IExpressionSearch
@@ -141,7 +140,7 @@ namespace Xamarin.Forms
             }
 
             public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStore();
-            public void OpenUriAction(Uri uri) { lock (Platform.Android.Platform.OpenedUris) Platform.Android.Platform.OpenedUris.Add(uri); }
+            public void OpenUriAction(Uri uri) { }
 
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
@@ -189,18 +188,12 @@ namespace Xamarin.Forms.Platform.Android
         internal PendingAlert(Page page, string kind, string title, string message, string accept, string cancel, string destruction,
             string[] buttons, Action<object> answer)
         {
-            Page = page; Kind = kind; Title = title; Message = message; Accept = accept; Cancel = cancel;
-            Destruction = destruction; Buttons = buttons ?? new string[0]; this.answer = answer;
+            Kind = kind; Title = title; Message = message; this.answer = answer;
         }
-        public Page Page { get; }
         /// <summary>"alert", "actionsheet" or "prompt".</summary>
         public string Kind { get; }
         public string Title { get; }
         public string Message { get; }
-        public string Accept { get; }
-        public string Cancel { get; }
-        public string Destruction { get; }
-        public string[] Buttons { get; }
         /// <summary>Alert: true presses Accept, false Cancel. Action sheet: the button text. Prompt: the text entered (null cancels).</summary>
         public void Answer(object value) { if (Platform.Remove(this)) answer(value); }
         public override string ToString() => Kind + ": " + Title + " / " + Message;
@@ -214,8 +207,6 @@ namespace Xamarin.Forms.Platform.Android
         static readonly List<PendingAlert> alerts = new List<PendingAlert>();
         static readonly object alertSubscriber = new object();
         static bool listening;
-        /// <summary>Uris the app asked the device to open (Device.OpenUri).</summary>
-        public static readonly List<Uri> OpenedUris = new List<Uri>();
         /// <summary>The platform of the activity that loaded the application last.</summary>
         public static Platform Current { get; private set; }
 
@@ -402,9 +393,6 @@ namespace Xamarin.Forms.Platform.Android
         public void RemovePage(Page page) => throw new InvalidOperationException(string.Format(GlobalNavigation, "RemovePage"));
 
         // Alerts: Page.DisplayAlert/DisplayActionSheet/DisplayPromptAsync send these; the user answers them.
-        /// <summary>Alerts on screen, oldest first.</summary>
-        public static IReadOnlyList<PendingAlert> PendingAlerts { get { lock (alerts) return alerts.ToList(); } }
-
         /// <summary>Waits until an alert is on screen and returns the oldest; null after the timeout.</summary>
         public static PendingAlert WaitForAlert(int timeoutMilliseconds = 10000)
         {
@@ -477,7 +465,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
-        VisualElement Element { get; }
         global::Android.Views.View View { get; }
         void SetElement(VisualElement element);
     }
@@ -495,7 +482,6 @@ namespace Xamarin.Forms.Platform.Android
         protected VisualElementRenderer() : base(Forms.Context) { }
 
         public TElement Element { get; private set; }
-        VisualElement IVisualElementRenderer.Element => Element;
         global::Android.Views.View IVisualElementRenderer.View => this;
 
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
@@ -594,7 +580,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public class EntryRenderer : EntryRendererBase<FormsEditText>
     {
-        public EntryRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use EntryRenderer(Context) instead.")]
         public EntryRenderer() : base(Forms.Context) { }
         protected override FormsEditText CreateNativeControl() => new FormsEditText(Context);
@@ -603,7 +588,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public class ButtonRenderer : ViewRenderer<Button, global::Android.Widget.Button>
     {
-        public ButtonRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use ButtonRenderer(Context) instead.")]
         public ButtonRenderer() { }
 
@@ -630,7 +614,6 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Shows the selected item; the user picks through the Forms Picker's SelectedIndex.</summary>
     public class PickerRenderer : ViewRenderer<Picker, global::Android.Widget.EditText>
     {
-        public PickerRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use PickerRenderer(Context) instead.")]
         public PickerRenderer() { }
         protected override global::Android.Widget.EditText CreateNativeControl() => new global::Android.Widget.EditText(Context);
@@ -659,7 +642,6 @@ namespace Xamarin.Forms.Platform.Android
     public abstract class DatePickerRendererBase<TControl> : ViewRenderer<DatePicker, TControl>, global::Android.App.DatePickerDialog.IOnDateSetListener
         where TControl : global::Android.Widget.EditText
     {
-        protected DatePickerRendererBase(AContext context) : base(context) { }
         protected DatePickerRendererBase() { }
 
         protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> e)
@@ -685,7 +667,6 @@ namespace Xamarin.Forms.Platform.Android
 
     public class DatePickerRenderer : DatePickerRendererBase<global::Android.Widget.EditText>
     {
-        public DatePickerRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use DatePickerRenderer(Context) instead.")]
         public DatePickerRenderer() { }
         protected override global::Android.Widget.EditText CreateNativeControl() => new global::Android.Widget.EditText(Context);
@@ -693,28 +674,19 @@ namespace Xamarin.Forms.Platform.Android
 
     public class FrameRenderer : VisualElementRenderer<Frame>
     {
-        public FrameRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use FrameRenderer(Context) instead.")]
         public FrameRenderer() { }
     }
 
     public class ProgressBarRenderer : ViewRenderer<ProgressBar, global::Android.Widget.ProgressBar>
     {
-        public ProgressBarRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use ProgressBarRenderer(Context) instead.")]
         public ProgressBarRenderer() { }
-        protected override global::Android.Widget.ProgressBar CreateNativeControl() => new global::Android.Widget.ProgressBar(Context) { Max = 10000 };
-
-        protected override void OnElementChanged(ElementChangedEventArgs<ProgressBar> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement != null) Control.Progress = (int)(e.NewElement.Progress * 10000);
-        }
+        protected override global::Android.Widget.ProgressBar CreateNativeControl() => new global::Android.Widget.ProgressBar(Context);
     }
 
     public class ImageRenderer : ViewRenderer<Image, global::Android.Widget.ImageView>
     {
-        public ImageRenderer(AContext context) : base(context) { }
         [Obsolete("This constructor is obsolete as of version 2.5. Please use ImageRenderer(Context) instead.")]
         public ImageRenderer() { }
         protected override global::Android.Widget.ImageView CreateNativeControl() => new global::Android.Widget.ImageView(Context);

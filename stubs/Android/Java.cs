@@ -16,10 +16,8 @@ namespace Java.Lang
         public override int GetHashCode() => Boxed?.GetHashCode() ?? base.GetHashCode();
         T Unbox<T>() => Boxed is T t ? t : throw new InvalidCastException("Java object is not a " + typeof(T).Name);
         public static implicit operator Object(int value) => new Object(value);
-        public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(Object[] value) => value == null ? null : new Object(value);
         public static explicit operator int(Object value) => value.Unbox<int>();
-        public static explicit operator string(Object value) => value?.ToString();
         public static explicit operator Object[](Object value) => value == null ? null : value.Unbox<Object[]>();
     }
 

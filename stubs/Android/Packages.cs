@@ -4,8 +4,7 @@ namespace Xamarin.Forms.Platform.Android.AppLinks
 {
     public static class AndroidAppLinks
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(global::Android.App.Activity activity) => IsInitialized = true;
+        public static void Init(global::Android.App.Activity activity) { }
     }
 }
 

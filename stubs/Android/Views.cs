@@ -38,38 +38,26 @@ namespace Android.Graphics
     public struct Color
     {
         readonly uint argb;
-        public Color(int argb) { this.argb = (uint)argb; }
         public Color(int r, int g, int b) : this(r, g, b, 255) { }
         public Color(int r, int g, int b, int a) { argb = (uint)((a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255)); }
-        public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
         public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
         public static Color Gray => new Color(128, 128, 128);
         public static Color Red => new Color(255, 0, 0);
-        public static Color Green => new Color(0, 128, 0);
         public static Color Orange => new Color(255, 165, 0);
         public static Color OrangeRed => new Color(255, 69, 0);
         public static Color Purple => new Color(128, 0, 128);
-        public static Color Transparent => new Color(0, 0, 0, 0);
         public override string ToString() => "#" + argb.ToString("X8");
     }
 
     public class Rect : Java.Lang.Object
     {
-        public Rect() { }
-        public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public Rect(int left, int top, int right, int bottom) { Left = left; Right = right; }
         public int Left { get; set; }
-        public int Top { get; set; }
         public int Right { get; set; }
-        public int Bottom { get; set; }
         public int Width() => Right - Left;
-        public int Height() => Bottom - Top;
     }
 
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Bold = 1 }
 
     public class Typeface : Java.Lang.Object { }
 }
@@ -81,10 +69,8 @@ namespace Android.Graphics.Drawables
         /// <summary>A drawable resource; its intrinsic size is 24dp.</summary>
         public Drawable(int resourceId, float density)
         {
-            ResourceId = resourceId;
             Bounds = new Rect(0, 0, (int)(24 * density), (int)(24 * density));
         }
-        public int ResourceId { get; }
         public Rect Bounds { get; }
     }
 }
@@ -95,12 +81,9 @@ namespace Android.Text
     {
         public TextChangedEventArgs(IEnumerable<char> text, int start, int before, int after)
         {
-            Text = text; Start = start; BeforeCount = before; AfterCount = after;
+            Text = text;
         }
         public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 }
 
@@ -114,22 +97,20 @@ namespace Android.Database
 
 namespace Android.Views
 {
-    public enum SoftInput { AdjustUnspecified = 0, AdjustResize = 16, AdjustPan = 32 }
+    public enum SoftInput { AdjustPan = 32 }
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+    public enum MotionEventActions { Up = 1 }
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = unchecked((int)0x80000000) }
-    public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+    public enum TextAlignment { TextStart = 2, ViewEnd = 6 }
 
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, CenterVertical = 16, Center = 17, Top = 48, Bottom = 80,
-        Start = 8388611, End = 8388613
+        Left = 3, CenterVertical = 16, Center = 17
     }
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        public MotionEvent(MotionEventActions action, float rawX) { Action = action; RawX = rawX; }
         public MotionEventActions Action { get; }
         public float RawX { get; }
     }
@@ -156,15 +137,14 @@ namespace Android.Views
         public int Right { get; private set; }
         public int Bottom { get; private set; }
         public int Width => Right - Left;
-        public int Height => Bottom - Top;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
-        public int BackgroundResource { get; private set; }
-        public Color? BackgroundColor { get; private set; }
-        public int PaddingLeft { get; private set; }
-        public int PaddingTop { get; private set; }
-        public int PaddingRight { get; private set; }
-        public int PaddingBottom { get; private set; }
+        public int BackgroundResource { get; set; }
+        public Color? BackgroundColor { get; set; }
+        public int PaddingLeft { get; set; }
+        public int PaddingTop { get; set; }
+        public int PaddingRight { get; set; }
+        public int PaddingBottom { get; set; }
         public bool IsFocused { get; private set; }
         /// <summary>True when this view and all its parents are visible.</summary>
         public bool IsShown => Visibility == ViewStates.Visible && (!(Parent is View p) || p.IsShown);
@@ -176,7 +156,6 @@ namespace Android.Views
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
         public View FindViewById(int id) => Find(id);
         internal virtual View Find(int id) => Id == id ? this : null;
-        internal virtual IEnumerable<View> Children => Enumerable.Empty<View>();
 
         public void SetBackgroundResource(int resid) { BackgroundResource = resid; BackgroundColor = null; }
         public void SetBackgroundColor(Color color) { BackgroundColor = color; BackgroundResource = 0; }
@@ -227,33 +206,12 @@ namespace Android.Views
             return done;
         }
 
-        /// <summary>A touch by the user at the given screen x (e.g. Right - 1 hits a right-hand compound drawable).</summary>
-        public bool PerformTouch(MotionEventActions action, float rawX)
-        {
-            bool handled = false;
-            UI.OnMain(() =>
-            {
-                var args = new TouchEventArgs(true, new MotionEvent(action, rawX));
-                if (Touch != null) { Touch(this, args); handled = args.Handled; }
-            });
-            return handled;
-        }
-
         public override string ToString()
         {
             var name = Id > 0 ? Content.Res.Resources.NameOf("Id", Id) : null;
             var text = this is TextView t && !string.IsNullOrEmpty(t.Text) ? " \"" + t.Text + "\"" : "";
             var image = this is ImageView i && i.ImageResource != 0 ? " [" + Content.Res.Resources.NameOf("Drawable", i.ImageResource) + "]" : "";
             return GetType().Name + (name != null ? "#" + name : "") + text + image + (Visibility != ViewStates.Visible ? " (" + Visibility + ")" : "");
-        }
-
-        /// <summary>This view and its descendants, one per line, indented by depth.</summary>
-        public string DescribeTree()
-        {
-            var lines = new List<string>();
-            void Walk(View v, string indent) { lines.Add(indent + v); foreach (var c in v.Children) Walk(c, indent + "  "); }
-            Walk(this, "");
-            return string.Join(System.Environment.NewLine, lines);
         }
 
         public static class MeasureSpec
@@ -266,15 +224,13 @@ namespace Android.Views
 
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
             public bool Handled { get; set; }
             public MotionEvent Event { get; }
         }
 
         public class FocusChangeEventArgs : EventArgs
         {
-            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-            public bool HasFocus { get; }
+            public FocusChangeEventArgs(bool hasFocus) { }
         }
     }
 
@@ -283,7 +239,6 @@ namespace Android.Views
         readonly List<View> children = new List<View>();
         protected ViewGroup(Context context) : base(context) { }
         public int ChildCount => children.Count;
-        internal override IEnumerable<View> Children => children.ToArray();
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public virtual void AddView(View child) => AddView(child, -1);
         public virtual void AddView(View child, int index)
@@ -317,7 +272,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
@@ -388,7 +342,6 @@ namespace Android.Views
                     .Select(n => n == null ? null : new Graphics.Drawables.Drawable(Drawable(n), View.Density)).ToArray();
                 text.SetCompoundDrawablesWithIntrinsicBounds(d[0], d[1], d[2], d[3]);
             }
-            if (view is CompoundButton cb && A("checked") == "true") cb.Checked = true;
             if (view is ImageView image && A("src") is string src) image.SetImageResource(Drawable(src));
             if (view is LinearLayout linear && A("orientation") == "vertical") linear.Orientation = Orientation.Vertical;
             if (view is ViewGroup group)
@@ -439,16 +392,14 @@ namespace Android.Widget
 {
     public enum ToastLength { Short = 0, Long = 1 }
     public enum Orientation { Horizontal = 0, Vertical = 1 }
-    [Flags] public enum ShowDividers { None = 0, Beginning = 1, Middle = 2, End = 4 }
+    [Flags] public enum ShowDividers { Middle = 2 }
 
     public class Toast : Java.Lang.Object
     {
         /// <summary>Every toast shown, oldest first (lock it to read).</summary>
         public static readonly List<Toast> Shown = new List<Toast>();
-        Toast(Context context, string text, ToastLength duration) { Context = context; Text = text; Duration = duration; }
-        public Context Context { get; }
+        Toast(Context context, string text, ToastLength duration) { Text = text; }
         public string Text { get; }
-        public ToastLength Duration { get; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
         public void Show() { lock (Shown) Shown.Add(this); }
         public override string ToString() => Text;
@@ -478,13 +429,13 @@ namespace Android.Widget
         public GravityFlags Gravity { get; set; }
         public float TextSize { get; set; } = 14;
         public int CompoundDrawablePadding { get; set; }
-        public Color TextColor { get; private set; } = Color.Black;
-        public Color HintTextColor { get; private set; } = Color.Gray;
-        public Typeface Typeface { get; private set; }
-        public TypefaceStyle TypefaceStyle { get; private set; }
-        public bool AllCaps { get; private set; }
-        public bool TextIsSelectable { get; private set; }
-        public bool CursorVisible { get; private set; } = true;
+        public Color TextColor { get; set; }
+        public Color HintTextColor { get; set; }
+        public Typeface Typeface { get; set; }
+        public TypefaceStyle TypefaceStyle { get; set; }
+        public bool AllCaps { get; set; }
+        public bool TextIsSelectable { get; set; }
+        public bool CursorVisible { get; set; }
         public event EventHandler<Text.TextChangedEventArgs> TextChanged;
 
         public void SetTextColor(Color color) => TextColor = color;
@@ -518,11 +469,10 @@ namespace Android.Widget
         public IListAdapter Adapter
         {
             get => adapter;
-            set { adapter = value; IsPopupShowing = false; }
+            set { adapter = value; }
         }
 
         const int Threshold = 2;
-        public bool IsPopupShowing { get; private set; }
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 
         /// <summary>The texts the drop-down offers now (after the filter ran on the typed text).</summary>
@@ -532,18 +482,14 @@ namespace Android.Widget
         string ResultText(Java.Lang.Object item) =>
             (adapter as IFilterable)?.Filter?.ConvertResultToStringFormatted(item)?.ToString() ?? item?.ToString();
 
-        public void ShowDropDown() { if (adapter != null) IsPopupShowing = true; }
+        public void ShowDropDown() { }
 
         internal override void OnTextChanged(string old)
         {
             base.OnTextChanged(old);
             if (blockCompletion || adapter == null) return;
             if (Text.Length >= Threshold && adapter is IFilterable f && f.Filter != null)
-            {
                 f.Filter.InvokeFilter(new Java.Lang.String(Text));
-                IsPopupShowing = IsFocused && adapter.Count > 0;
-            }
-            else IsPopupShowing = false;
         }
 
         /// <summary>The user picks the drop-down row at the position: the text becomes the item's text, then ItemClick is raised.</summary>
@@ -554,7 +500,6 @@ namespace Android.Widget
             var row = adapter.GetView(position, null, dropDown);
             blockCompletion = true;
             try { Text = ResultText(item); } finally { blockCompletion = false; }
-            IsPopupShowing = false;
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(dropDown, row, position, adapter.GetItemId(position)));
         });
 
@@ -575,23 +520,12 @@ namespace Android.Widget
 
     public class CompoundButton : Button
     {
-        bool isChecked;
         public CompoundButton(Context context) : base(context) { }
-        public bool Checked
-        {
-            get => isChecked;
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                if (value && Parent is RadioGroup g) g.Checked(this);
-            }
-        }
     }
 
     public class RadioButton : CompoundButton
     {
-        public RadioButton(Context context) : base(context) { Click += (s, e) => Checked = true; }
+        public RadioButton(Context context) : base(context) { }
     }
 
     public class ImageView : View
@@ -610,8 +544,6 @@ namespace Android.Widget
     {
         public ProgressBar(Context context) : base(context) { }
         public bool Indeterminate { get; set; }
-        public int Progress { get; set; }
-        public int Max { get; set; } = 100;
     }
 
     public class LinearLayout : ViewGroup
@@ -636,11 +568,6 @@ namespace Android.Widget
     public class RadioGroup : LinearLayout
     {
         public RadioGroup(Context context) : base(context) { }
-        internal void Checked(CompoundButton button)
-        {
-            for (int i = 0; i < ChildCount; i++)
-                if (GetChildAt(i) is CompoundButton other && other != button) other.Checked = false;
-        }
     }
 
     public class NumberPicker : LinearLayout
@@ -672,10 +599,6 @@ namespace Android.Widget
     public class DatePicker : FrameLayout
     {
         public DatePicker(Context context) : base(context) { }
-        public int Year { get; private set; }
-        public int Month { get; private set; }
-        public int DayOfMonth { get; private set; }
-        public void UpdateDate(int year, int month, int dayOfMonth) { Year = year; Month = month; DayOfMonth = dayOfMonth; }
     }
 
     public interface IAdapter
@@ -717,7 +640,6 @@ namespace Android.Widget
         internal List<object> originals;
         readonly int resource;
 
-        public ArrayAdapter(Context context, int resource) : this(context, resource, new List<object>()) { }
         internal ArrayAdapter(Context context, int resource, List<object> items) { Context = context; this.resource = resource; this.items = items; }
 
         public Context Context { get; }
@@ -768,12 +690,8 @@ namespace Android.Widget
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId) { }
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
             : base(context, textViewResourceId, objects.Cast<object>().ToList()) { }
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects)
-            : base(context, textViewResourceId, objects.Cast<object>().ToList()) { }
-        public void Add(T @object) { items.Add(@object); originals?.Add(@object); NotifyDataSetChanged(); }
     }
 
     public abstract class Filter : Java.Lang.Object
@@ -783,7 +701,6 @@ namespace Android.Widget
         public virtual Java.Lang.ICharSequence ConvertResultToStringFormatted(Java.Lang.Object resultValue) =>
             new Java.Lang.String(resultValue?.ToString() ?? "");
         public void InvokeFilter(Java.Lang.ICharSequence constraint) => PublishResults(constraint, PerformFiltering(constraint));
-        public void InvokeFilter(string constraint) => InvokeFilter(constraint == null ? null : new Java.Lang.String(constraint));
 
         public class FilterResults : Java.Lang.Object
         {
@@ -798,19 +715,8 @@ namespace Android.Widget
         internal abstract IAdapter RawAdapter { get; }
         public int Count => RawAdapter?.Count ?? 0;
         public int SelectedItemPosition { get; internal set; } = -1;
-        public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 && SelectedItemPosition < Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
-        public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
-
-        /// <summary>The user taps the row at the position: raises ItemClick.</summary>
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            bool done = false;
-            UI.OnMain(() => { if (ItemClick != null) { ItemClick(this, new ItemClickEventArgs(this, view, position, id)); done = true; } });
-            return done;
-        }
 
         internal void RaiseItemSelected(int position)
         {
@@ -819,20 +725,14 @@ namespace Android.Widget
 
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { View = view; }
             public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
         }
 
         public class ItemSelectedEventArgs : EventArgs
         {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
-            public View View { get; }
+            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Position = position; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 
@@ -882,9 +782,6 @@ namespace Android.Widget
                 if (row != null) AddView(row);
             }
         }
-
-        /// <summary>The user taps the row at the position.</summary>
-        public bool PerformItemClick(int position) => PerformItemClick(GetChildAt(position), position, Adapter?.GetItemId(position) ?? position);
     }
 
     public class Spinner : AdapterView<ISpinnerAdapter>

@@ -6,23 +6,12 @@ namespace Xamarin
 {
     public static class Insights
     {
-        public enum Severity { Warning, Error, Critical }
+        public enum Severity { Warning, Error }
 
-        public static string ApiKey { get; private set; }
-        public static readonly List<string> Log = new List<string>();
+        public static void Initialize(string apiKey, object appContext, bool blockOnStartupCrashes) { }
 
-        public static void Initialize(string apiKey, object appContext, bool blockOnStartupCrashes)
-        {
-            ApiKey = apiKey;
-            Add("init");
-        }
+        public static void Report(Exception exception, string key = null, string value = null, Severity warningLevel = Severity.Warning) { }
 
-        public static void Report(Exception exception, string key = null, string value = null, Severity warningLevel = Severity.Warning)
-            => Add("report " + warningLevel + ": " + exception?.Message + (key == null ? "" : " [" + key + "=" + value + "]"));
-
-        public static void Track(string trackIdentifier, IDictionary<string, string> table = null)
-            => Add("track " + trackIdentifier + (table == null ? "" : " " + string.Join(",", table)));
-
-        static void Add(string line) { lock (Log) Log.Add(line); }
+        public static void Track(string trackIdentifier, IDictionary<string, string> table = null) { }
     }
 }

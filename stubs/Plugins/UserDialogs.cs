@@ -6,7 +6,7 @@ namespace Acr.UserDialogs
 {
     public class PendingDialog
     {
-        public string Title, Message, OkText;
+        public string Message;
         internal readonly TaskCompletionSource<bool> Answer = new TaskCompletionSource<bool>();
         public Task Task => Answer.Task;
         public void Ok() => Answer.TrySetResult(true);
@@ -15,21 +15,18 @@ namespace Acr.UserDialogs
     public class UserDialogs
     {
         public static UserDialogs Instance { get; private set; } = new UserDialogs();
-        public object Activity { get; private set; }
-        public string Loading { get; private set; }
         public bool IsLoading { get; private set; }
-        public readonly List<string> Errors = new List<string>();
         public readonly Queue<PendingDialog> Pending = new Queue<PendingDialog>();
 
-        public static void Init(object activity) => Instance = new UserDialogs { Activity = activity };
+        public static void Init(object activity) => Instance = new UserDialogs();
 
-        public void ShowLoading(string title = null) { Loading = title; IsLoading = true; }
+        public void ShowLoading(string title = null) { IsLoading = true; }
         public void HideLoading() => IsLoading = false;
-        public void ShowError(string message, int timeoutMillis = 2000) { lock (Errors) Errors.Add(message); }
+        public void ShowError(string message, int timeoutMillis = 2000) { }
 
         public Task Alert(string message, string title = null, string okText = null)
         {
-            var d = new PendingDialog { Message = message, Title = title, OkText = okText };
+            var d = new PendingDialog { Message = message };
             lock (Pending) Pending.Enqueue(d);
             return d.Task;
         }

@@ -9,7 +9,7 @@ namespace Rg.Plugins.Popup.Pages
 {
     public class PopupPage : ContentPage
     {
-        public bool CloseWhenBackgroundIsClicked { get; set; } = true;
+        public bool CloseWhenBackgroundIsClicked { get; set; }
     }
 }
 
@@ -19,7 +19,6 @@ namespace Rg.Plugins.Popup.Services
     {
         public static PopupNavigation Instance { get; } = new PopupNavigation();
         readonly List<PopupPage> stack = new List<PopupPage>();
-        public IReadOnlyList<PopupPage> PopupStack => stack;
 
         public Task PushAsync(PopupPage page, bool animate = true)
         {
