@@ -257,8 +257,8 @@ static partial class Api
             foreach (var n in new[] { "paymentTerm", "stpCode", "contractorCode", "date", "time", "communicationType", "idendificationNo", "scpName", "scpNumber", "orderBy", "remark", "delearPlantCode" })
                 if (S(b, n) != "") k.Head[n] = S(b, n);
         }
-        if (ep == "clearCart") { k.Lines.RemoveAll(x => items.Count == 0 || items.Any(i => i.sku == x.Sku)); items.Clear(); }
-        foreach (var i in items)
+        if (ep == "clearCart") k.Lines.RemoveAll(x => items.Count == 0 || items.Any(i => i.sku == x.Sku));
+        else foreach (var i in items)
         {
             var l = k.Lines.FirstOrDefault(x => x.Sku == i.sku && x.Type == i.type && x.Key == i.key);
             if (ep == "updateCart" && i.qty <= 0) { if (l != null) k.Lines.Remove(l); continue; }
