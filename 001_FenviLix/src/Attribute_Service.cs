@@ -122,7 +122,7 @@ namespace FenviLix
         }
         public static void setBusinessLinesAndPayments(List<PaymentTerms> pmnt)
         {
-            defaultConn.Insert(pmnt);
+            defaultConn.InsertAll(pmnt);
         }
 
 
