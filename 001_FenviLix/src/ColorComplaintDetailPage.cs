@@ -18,8 +18,9 @@ namespace FenviLix
             // parse, so a bad date stops the page from building.
             DateTime c1 = Convert.ToDateTime(data.COMPLAINT_DATE);
 
-            // c2 is parsed, so an unparseable BMARK_DATE also throws, but it is never shown.
-            DateTime c2 = Convert.ToDateTime(data.BMARK_DATE);
+            // c2 is parsed without throwing; an unparseable BMARK_DATE leaves it at MinValue, and it is never shown.
+            DateTime c2;
+            DateTime.TryParse(Convert.ToString(data.BMARK_DATE), out c2);
 
             DateTime c3 = Convert.ToDateTime(data.ACT_CLOSE_DATE);
 
