@@ -272,8 +272,9 @@ namespace FenviLix
 
             picker.SelectedIndexChanged += async (object sender, EventArgs e) =>
             {
-                // Setting SelectedIndex to -1 also raises this event, and indexing Items with -1
-                // throws before the try block below.
+                // Setting SelectedIndex to -1 also raises this event; that selection names no
+                // dealer and is skipped.
+                if (picker.SelectedIndex < 0) return;
                 var dealerCode = picker.Items[picker.SelectedIndex];
                 DealerInfo.dealerCode = dealerCode;
 
@@ -305,6 +306,7 @@ namespace FenviLix
                 }
                 catch (Exception ex)
                 {
+                    DialogService.ShowError(Strings.SERVICE_ERROR_MSG, 2000);
                 }
             };
 
