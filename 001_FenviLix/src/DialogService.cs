@@ -58,13 +58,13 @@ namespace FenviLix
 		{
 			if (desc == null)
 			{
-				desc = "";
+				desc = msg ?? "";
 			}
 
 			if (duration <= 2000)
 			{
 				IToast toast = DependencyService.Get<IToast> ();
-				// Only desc is shown; msg is not passed to the toast.
+				// When desc is given, only desc is shown; otherwise msg is shown.
 				toast.MakeText(desc,1);
 			}
 			else
