@@ -23,11 +23,12 @@ namespace FenviLix {
         SQLiteConnection conn;
         /// <summary>
         /// Static, so the last constructor call decides for every later instance; the parameterless
-        /// constructor leaves whatever value was set before.
+        /// constructor resets it to false.
         /// </summary>
         public static bool IsBackAvail;
         public InBillSchemePage() {
             toolbar = new ReportToolBar ("In-Bill Schemes");
+            IsBackAvail = false;
             SetupUserInterface();
             SetupEventHandlers();
 
