@@ -29,7 +29,7 @@ namespace FenviLix {
                     toolbar,
                     new StackLayout {
                         Padding = new Thickness(20),
-                        Orientation = StackOrientation.Horizontal,
+                        Orientation = StackOrientation.Vertical,
                         Children = {
                             nvCreditNoteDt,
                             nvCreditNoteNo,
