@@ -27,9 +27,9 @@ namespace FenviLix
         {
             Values.Cart_ID = "";
             DealerInfo.paymentTermCode = "";
-            // The pop is not awaited, so back handling carries on while the pop runs.
+            // The pop is not awaited; the page handles back itself, so the system does not pop again.
             Application.Current.MainPage.Navigation.PopModalAsync();
-            return base.OnBackButtonPressed();
+            return true;
         }
     }
 }
