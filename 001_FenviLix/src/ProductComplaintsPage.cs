@@ -203,6 +203,7 @@ namespace FenviLix
                     // online.
                     Preferences._accountDateFrom = frmDate;
                     Preferences._accountDateTo = toDate;
+                    MainStack.Children.Remove(noInternet);
 
                     // Reads the pickers again rather than using the parameters; FilterResult
                     // passes those same picker values.
@@ -210,9 +211,9 @@ namespace FenviLix
                 }
                 else
                 {
-                    // Inserted without checking whether the notice is already present, so pressing
-                    // Go repeatedly while offline can add it more than once.
-                    MainStack.Children.Insert(LAST_POSITION, noInternet);
+                    // Inserted only when the notice is not already present.
+                    if (!MainStack.Children.Contains(noInternet))
+                        MainStack.Children.Insert(LAST_POSITION, noInternet);
                 }
             }
             else
