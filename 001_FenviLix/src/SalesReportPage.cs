@@ -219,13 +219,13 @@ namespace FenviLix
 
 		private void ClearHeader()
 		{
-			lblMTDLY_val.Text = "";
-			lblMTDTY_val.Text = "";
-			lblMTDGROWTH_val.Text = "";
+			lblMTDLY_val.ClearValue(Label.TextProperty);
+			lblMTDTY_val.ClearValue(Label.TextProperty);
+			lblMTDGROWTH_val.ClearValue(Label.TextProperty);
 
-			lblYTDLY_val.Text = "";
-			lblYTDTY_val.Text = "";
-			lblYTDGROWTH_val.Text = "";
+			lblYTDLY_val.ClearValue(Label.TextProperty);
+			lblYTDTY_val.ClearValue(Label.TextProperty);
+			lblYTDGROWTH_val.ClearValue(Label.TextProperty);
 		}
 
 		/// <summary>
