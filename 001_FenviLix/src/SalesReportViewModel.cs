@@ -93,7 +93,13 @@ namespace FenviLix
 			}
 			set
 			{ 
-				Total_MTD_LY = value;	
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						totalMTDLY_val = parsed;
+					else
+						totalMTDLY = parsed;
+				}
 				OnPropertyChanged("Total_MTD_LY");
 			}
 		}
@@ -106,7 +112,13 @@ namespace FenviLix
 			}
 			set
 			{ 
-				Total_MTD_TY = value;	
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						totalMTDTY_val = parsed;
+					else
+						totalMTDTY = parsed;
+				}
 				OnPropertyChanged("Total_MTD_TY");
 			}
 		}
@@ -119,7 +131,13 @@ namespace FenviLix
 			}
 			set
 			{ 
-				Total_YTD_LY = value;	
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						totalYTDLY_val = parsed;
+					else
+						totalYTDLY = parsed;
+				}
 				OnPropertyChanged("Total_YTD_LY");
 			}
 		}
@@ -132,7 +150,13 @@ namespace FenviLix
 			}
 			set
 			{ 
-				Total_YTD_TY = value;	
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						totalYTDTY_val = parsed;
+					else
+						totalYTDTY = parsed;
+				}
 				OnPropertyChanged("Total_YTD_TY");
 			}
 		}
@@ -148,7 +172,13 @@ namespace FenviLix
 				if (MTD_GROWTH == value)
 					return;
 				
-				MTD_GROWTH = value;
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						avgMTDGrowth_val = parsed;
+					else
+						avgMTDGrowth = parsed;
+				}
 				OnPropertyChanged ("MTD_GROWTH");
 			}
 		}
@@ -163,7 +193,13 @@ namespace FenviLix
 				if (YTD_GROWTH == value)
 					return;
 
-				YTD_GROWTH = value;
+				double parsed;
+				if (double.TryParse (value, out parsed)) {
+					if (!IsVol)
+						avgYTDGrowth_val = parsed;
+					else
+						avgYTDGrowth = parsed;
+				}
 				OnPropertyChanged ("YTD_GROWTH");
 			}
 		}
