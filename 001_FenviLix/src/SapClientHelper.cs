@@ -356,6 +356,7 @@ namespace FenviLix
                     if (access_token == null)
                     {
                         access_token = (await GetHybrisAccessToken(Values.HybrisBearerToken, "", "")).access_token;
+                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", access_token);
                     }
                     var resp = await client.GetAsync(resourceUri, ct).ConfigureAwait(false);
                     string result = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -401,6 +402,7 @@ namespace FenviLix
                     if (access_token == null)
                     {
                         access_token = (await GetHybrisAccessToken(Values.HybrisBearerToken, "", "")).access_token;
+                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", access_token);
                     }
                     var resp = await client.GetAsync(resourceUri, ct).ConfigureAwait(false);
                     string result = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -447,6 +449,7 @@ namespace FenviLix
                     if (access_token == null)
                     {
                         access_token = (await GetHybrisAccessToken(Values.HybrisBearerToken, "", "")).access_token;
+                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", access_token);
                     }
                     var resp = await client.PostAsync(resourceUri, content, ct).ConfigureAwait(false);
                     string result = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -458,6 +461,8 @@ namespace FenviLix
                         DependencyService.Get<ILoginInterface>().setAccessToken(hybrisAccessToken1.access_token, hybrisAccessToken1.refresh_token);
                         client.DefaultRequestHeaders.Clear();
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", hybrisAccessToken1.access_token);
+                        content = new StringContent(body);
+                        content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                         resp = await client.PostAsync(resourceUri, content, ct).ConfigureAwait(false);
                         result = await resp.Content.ReadAsStringAsync().ConfigureAwait(false);
                         rootObj = JObject.Parse(result);
