@@ -98,10 +98,10 @@ namespace FenviLix
             {
                 pkrMonth.Items.Add(m);
             }
-            // Defaults to the current year and the first month in Strings.months, and both filters
+            // Defaults to the current year and the current month in Strings.months, and both filters
             // are read from these indexes right after.
             pkrYear.SelectedIndex = 0;
-            pkrMonth.SelectedIndex = 0;
+            pkrMonth.SelectedIndex = DateTime.Now.Month - 1;
 
             // Keeps the last two digits of the year, so "2024" becomes "24" to match the "yy" form
             // used elsewhere.
@@ -112,8 +112,8 @@ namespace FenviLix
 
         /// <summary>
         /// Runs fire-and-forget from the constructor and the handlers, so callers continue before
-        /// the results arrive. Any exception ends the run inside the catch, and the progress bar
-        /// and old list can stay on screen.
+        /// the results arrive. Any exception ends the run inside the catch, which removes the
+        /// progress bar and shows an error message.
         /// </summary>
         async void FetchSchemeReport(string mon, string yr)
         {
@@ -161,10 +161,8 @@ namespace FenviLix
                 List<Schemes> data = data1.Where(s => Regex.IsMatch(s.SCHEME_ID, regex, RegexOptions.IgnoreCase)).ToList();
                 if (data.Count > 0)
                 {
-                    // The cache is cleared on every non-empty result. It is refilled below only
-                    // for the current month, so viewing any other month leaves the local table
-                    // empty.
-                    conn.DeleteAll<Schemes>();
+                    // The cache is cleared and refilled below only for the current month, so
+                    // viewing any other month leaves the local table as it was.
                     Schemes itm = null;
 
 
@@ -177,6 +175,7 @@ namespace FenviLix
                     {
                         if (yr == DateTime.Now.ToString("yy"))
                         {
+                            conn.DeleteAll<Schemes>();
 
                             foreach (Schemes s in data)
                             {
@@ -202,7 +201,11 @@ namespace FenviLix
             }
             catch (Exception ex)
             {
-
+                if (MainStack.Children.Contains(pb))
+                {
+                    MainStack.Children.Remove(pb);
+                }
+                DialogService.Toast(Strings.SERVICE_ERROR_MSG, 2000);
             }
 
         }
@@ -232,8 +235,7 @@ namespace FenviLix
         }
 
         /// <summary>
-        /// Every CN_AMOUNT must parse as a double, otherwise FormatException is thrown. From the
-        /// constructor that exception is not caught.
+        /// A CN_AMOUNT that does not parse as a double is left out of the total.
         /// </summary>
         private void PopulateHeader(List<Schemes> data)
         {
@@ -242,7 +244,11 @@ namespace FenviLix
 
             foreach (Schemes rcpt in data)
             {
-                totalAmount += double.Parse(rcpt.CN_AMOUNT);
+                double amount;
+                if (double.TryParse(rcpt.CN_AMOUNT, out amount))
+                {
+                    totalAmount += amount;
+                }
             }
 
             // The total prints in double's default format, with no fixed decimals.
