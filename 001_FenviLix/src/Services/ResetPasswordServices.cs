@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using FenviLix.Models.Password;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 
 namespace FenviLix.Services
@@ -72,18 +73,24 @@ namespace FenviLix.Services
 
 		}
 
+		private static string JsonEscape(string value)
+		{
+			string quoted = JsonConvert.ToString(value ?? "");
+			return quoted.Substring(1, quoted.Length - 2);
+		}
+
 		/// <summary>
-		/// Builds the JSON body by string joining, so a quote or backslash in any value breaks the
-		/// JSON; a null value becomes an empty string.
+		/// Builds the JSON body by string joining, with each value escaped for JSON; a null value
+		/// becomes an empty string.
 		/// </summary>
 		public static string ResetPassword(string dealerCode, string OTP, string pwd,string confPwd)
 		{
 			string body = "";
 			
-					body = "{\"dealerCode\":\"" + dealerCode +
-						"\",\"pwd\":\"" + pwd +
-						 "\",\"confirmPwd\":\"" + confPwd +
-						"\",\"otp\":\"" + OTP + "\"}";
+					body = "{\"dealerCode\":\"" + JsonEscape(dealerCode) +
+						"\",\"pwd\":\"" + JsonEscape(pwd) +
+						 "\",\"confirmPwd\":\"" + JsonEscape(confPwd) +
+						"\",\"otp\":\"" + JsonEscape(OTP) + "\"}";
 			
 
 
