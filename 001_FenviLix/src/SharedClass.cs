@@ -50,8 +50,8 @@ namespace FenviLix
                 if (result != null)
                 {
                     StockQuery stockquery = result.FirstOrDefault();
-                    // Throws if no row came back or if the total does not parse as a number in the
-                    // current culture.
+                    if (stockquery == null) continue;
+                    // Throws if the total does not parse as a number in the current culture.
                     double totalStockQty = double.Parse(stockquery.TotalRegularT);
 
                     // ALLOCATED_QTY and STATUS depend only on the total stock; the split below
@@ -127,10 +127,9 @@ namespace FenviLix
                         // because it was handled above.
                         if (priorityStock <= 0) continue;
 
-                        // The test is strictly less than. If the remaining quantity fits here, it
-                        // is placed here and the split ends. If stock exactly equals the remaining
-                        // quantity, the else branch runs instead.
-                        if (item.CONF_QUANTITY < priorityStock)
+                        // The test is less than or equal. If the remaining quantity fits here, it
+                        // is placed here and the split ends.
+                        if (item.CONF_QUANTITY <= priorityStock)
                         {
                             if (item_number.ContainsKey(priority.STRLOC))
                             {
