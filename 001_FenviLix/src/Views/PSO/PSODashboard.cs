@@ -309,6 +309,18 @@ namespace FenviLix.Views.PSO
                     }
                 };
             }
+            else
+            {
+                navigation = new StackLayout()
+                {
+                    Orientation = StackOrientation.Vertical,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    Children =
+                    {
+                         bv
+                    }
+                };
+            }
 
             // The toolbar sits above the tile stack.
             mainContainer = new StackLayout
