@@ -46,8 +46,8 @@ namespace FenviLix.Views.Password
 
 			emailID = new Entry { Keyboard = Keyboard.Email, HorizontalOptions = LayoutOptions.FillAndExpand, MinimumWidthRequest = Values.screen_width * 0,Text="" };
 			password = new Entry {IsPassword = true, HorizontalOptions = LayoutOptions.FillAndExpand, MinimumWidthRequest = Values.screen_width * 0, Text = ""};
-			// Unlike password, this entry does not mask its text.
-			confPwd = new Entry {  HorizontalOptions = LayoutOptions.FillAndExpand, MinimumWidthRequest = Values.screen_width * 0, Text = ""};
+			// Like password, this entry masks its text.
+			confPwd = new Entry { IsPassword = true, HorizontalOptions = LayoutOptions.FillAndExpand, MinimumWidthRequest = Values.screen_width * 0, Text = ""};
 			OTP = new Entry { Keyboard=Keyboard.Numeric,HorizontalOptions = LayoutOptions.FillAndExpand, MinimumWidthRequest = Values.screen_width * 0, Text = "" };
 
 			checkOTP = new Button {Text = "Check", BackgroundColor = Color.FromHex("59D248"),
