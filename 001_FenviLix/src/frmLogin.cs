@@ -331,9 +331,10 @@ namespace FenviLix
 
                             Preferences.username = username.PadLeft(10, '0');
                             var table = defaultConn.Table<DealerAttributes>();
-                            // Contains, not equality: a stored username of "0000012345" matches
-                            // the typed "12345", so the first row holding the typed text is used.
-                            var validation = table.Where(attribs => attribs.Username.Contains(username));
+                            // Exact match on the typed or ten-digit padded name: a stored username
+                            // of "0000012345" matches the typed "12345".
+                            string paddedUsername = username.PadLeft(10, '0');
+                            var validation = table.Where(attribs => attribs.Username == username || attribs.Username == paddedUsername);
                             if (validation.Count() == 0)
                             {
                                 // The online fetch gets the username left-padded to ten digits,
@@ -393,8 +394,8 @@ namespace FenviLix
         }
 
         /// <summary>
-        /// Fetches dealer attributes online, retrying once with a zero-padded username; only the
-        /// first successful fetch fills DealerInfo and stores the row.
+        /// Fetches dealer attributes online, retrying once with a zero-padded username; a
+        /// successful fetch fills DealerInfo and stores the row.
         /// </summary>
         async Task<bool> FetchAndHandleAttributes(string username, string password)
         {
@@ -419,8 +420,7 @@ namespace FenviLix
                 //saving the username for later use.
                 Preferences.username = username;
                 lblStatus.Text = "Reloading Attributes...";
-                // When this second fetch succeeds the method returns true without filling
-                // DealerInfo or inserting the row.
+                // When this second fetch succeeds DealerInfo is filled and the row inserted below.
                 attribs = await Attribute_Service.fetchAttribsOnline(username, password, "10");
                 lblStatus.Text = "";
                 if (attribs == null)
@@ -430,7 +430,6 @@ namespace FenviLix
                 }
 
             }
-            else
             {
                 DealerInfo.lastLogin = attribs.LastLogin.ToString(Values.DateTimeFormat);
                 DealerInfo.displayName = attribs.dealerName;
