@@ -148,14 +148,12 @@ namespace FenviLix
 
 
 			List<OverDue> overdueList = await DashboardServices.getOverdueList();
-			// A null list ends the load here. The overdue figures, last-updated text and offline
-			// cache are then not written, and the wait indicator stays in the layout.
+			// A null list is handled as an empty one.
 			if (overdueList == null)
 			{
-				return;
+				overdueList = new List<OverDue>();
 			}
-			// An empty list skips the same block, so the previous cache and the OverDue rows stay
-			// as they were.
+			// An empty list skips the overdue block, so the OverDue rows stay as they were.
 			if (overdueList.Count > 0)
 			{
 				// Replacing the OverDue table is queued on the main thread and can run after the
@@ -178,6 +176,7 @@ namespace FenviLix
 				string todayAmtDue = DashboardServices.parseTodayAmt(overdueList);
 				populateData(lblTodayAmtDueVal, todayAmtDue);
 				data.TodayAmtDue = todayAmtDue;
+			}
 
                 data.LastUpdated = DateTime.Now;
                 lblLastUpdated.Text = "Last Updated On : " + data.LastUpdated.ToString(Values.DateTimeFormat);
@@ -191,7 +190,6 @@ namespace FenviLix
                 conn.DeleteAll<Dashboard>();
                 conn.Insert(data);
 				mainContainer.Children.Remove(waitAnim);
-			}
 		}
 
 
