@@ -129,6 +129,7 @@ namespace FenviLix
             // nor replaced.
             if (orderList == null)
             {
+                MainStack.Children.Remove(pb);
                 DialogService.HideLoading();
                 finalMList = GenerateOrder(orderList);
                 DialogService.Toast(Strings.ORDER_ERROR_MSG, 3000);
@@ -193,9 +194,8 @@ namespace FenviLix
             {
                 double orderSum = 0,iteSum = 0;
                 string ordernum = dist.Key;
-				// Contains matches substrings, so an order number that sits inside a longer one
-				// also pulls in that order's lines.
-				SQLite.TableQuery<Order> oq = DetailT.Where (detail => detail.orderNo.Contains (ordernum));
+				// Only lines with exactly this order number are summed.
+				SQLite.TableQuery<Order> oq = DetailT.Where (detail => detail.orderNo == ordernum);
 				bool invoiceFound = false;
 				Order invoicedOrder = new Order ();
 				foreach (Order order in oq) {
