@@ -289,7 +289,7 @@ namespace FenviLix.Droid.Activities
                 return;
             }
             // This guard keeps the entries[0] reads below from running on an empty order.
-            if (orderInfo.orderDetails.entries.Count() == 0)
+            if (orderInfo == null || orderInfo.orderDetails == null || orderInfo.orderDetails.entries == null || orderInfo.orderDetails.entries.Count() == 0)
             {
                 DialogService.Toast("No product found in the order", 2000);
                 return;
@@ -461,7 +461,7 @@ namespace FenviLix.Droid.Activities
                 return;
             }
             // This guard keeps the entries[0] reads below from running on an empty order.
-            if (orderInfo.orderDetails.entries.Count() == 0)
+            if (orderInfo == null || orderInfo.orderDetails == null || orderInfo.orderDetails.entries == null || orderInfo.orderDetails.entries.Count() == 0)
             {
                 DialogService.Toast("No product found in the order", 2000);
                 return;
