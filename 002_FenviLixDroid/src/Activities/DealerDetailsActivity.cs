@@ -224,8 +224,8 @@ namespace FenviLix.Droid.Activities
                 if (dealerAttributes != null)
                 {
                     // The dealer fields, payment terms, ship-to list and cart are filled only when
-                    // DealerInfo.dealerType is "PROJECT_SALES". For any other type the loading
-                    // dialog opened above stays up, because nothing on this path hides it.
+                    // DealerInfo.dealerType is "PROJECT_SALES". For any other type only the
+                    // loading dialog opened above is hidden.
                     if (DealerInfo.dealerType == "PROJECT_SALES")
                     {
                         txtDealerCode.Text = dealerAttributes.dealerCode + " - " + dealerAttributes.dealerName;
@@ -261,6 +261,10 @@ namespace FenviLix.Droid.Activities
                             Values.PSOCart_ID = cartid;
                         }
 
+                    }
+                    else
+                    {
+                        DialogService.HideLoading();
                     }
                 }
                 else
