@@ -130,6 +130,7 @@ namespace FenviLix.Droid.Activities
             cartItems = new List<PSOCartItems>();
             products = new List<Product>();
             shades = new List<Shade>();
+            txtProduct.ItemClick += TxtProduct_ItemClick;
             // With no connection, the product box keeps no adapter and none of the Init touch or
             // text handlers are attached.
             if (!ConnectivityService.IsConnected)
@@ -163,7 +164,6 @@ namespace FenviLix.Droid.Activities
             var productAdapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleDropDownItem1Line, distinctProducts.Select(p => p.ToString()).ToList());
             txtProduct.Adapter = productAdapter;
 
-            txtProduct.ItemClick += TxtProduct_ItemClick;
             DialogService.HideLoading();
             DialogService.HideLoading();
             // A tap that ends on the right-hand compound drawable (index 2 is the end drawable)
@@ -960,8 +960,8 @@ namespace FenviLix.Droid.Activities
                         {
                             // Only the first RebateRoot is read. A pack with no matching rebate
                             // keeps whatever rebateAmt it came with. An empty rebateroot list
-                            // throws at index 0, the catch below swallows it, and the list is then
-                            // not refreshed.
+                            // throws at index 0, and the catch below swallows it and refreshes
+                            // the list.
                             if (rebateroot[0].rebates != null)
                             {
                                 foreach (Rebate reb in rebateroot[0].rebates)
@@ -992,7 +992,12 @@ namespace FenviLix.Droid.Activities
                     lstPacks.Adapter = new PackListPSOAdapter(packs);
                     GetListViewSize(lstPacks);
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
+                }
             }
             else if (DealerInfo.OrderType == "SS")
             {
@@ -1073,7 +1078,12 @@ namespace FenviLix.Droid.Activities
                     lstPacks.Adapter = new PackListPSOAdapter(packs);
                     GetListViewSize(lstPacks);
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
+                }
             }
             else if (DealerInfo.OrderType == "DS")
             {
@@ -1150,7 +1160,12 @@ namespace FenviLix.Droid.Activities
                     lstPacks.Adapter = new PackListPSOAdapter(packs);
                     GetListViewSize(lstPacks);
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
+                }
             }
 
         }
