@@ -48,6 +48,9 @@ namespace FenviLix.Droid.Activities
 
         protected override async void OnElementChanged(ElementChangedEventArgs<Page> e)
         {
+            base.OnElementChanged(e);
+            if (e.OldElement != null || e.NewElement == null)
+                return;
            
 
             activity = this.Context as AppCompatActivity;
@@ -135,6 +138,7 @@ namespace FenviLix.Droid.Activities
 
             txtName.TextChanged += TxtName_TextChanged;
             lstPacks.ItemClick += LstPacks_ItemClickAsync;
+            btnClearCart.Click += BtnClearCart_Click;
         }
 
         public void LstPacks_ItemClickAsync(object sender, AdapterView.ItemClickEventArgs e)
