@@ -287,7 +287,7 @@ namespace FenviLix.Droid.Adapters
             {
                 // Quantities may arrive as decimal text such as "4.000"; truncation shows whole
                 // units, e.g. "4.75" becomes "4".
-                decimal aDecimal = Convert.ToDecimal(product.quantity);
+                decimal aDecimal = Convert.ToDecimal(product.quantity, System.Globalization.CultureInfo.InvariantCulture);
                 decimal flooredDecimal = decimal.Truncate(aDecimal);
                 holder.edtConfQnty.Text = flooredDecimal.ToString();
                 holder.txtquantity.Text = flooredDecimal.ToString();
