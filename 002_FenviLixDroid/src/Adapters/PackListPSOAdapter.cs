@@ -85,9 +85,12 @@ namespace FenviLix.Droid.Adapters
                         {
                             return;
                         }
-                        // double.Parse follows the current culture, so a decimal separator other
-                        // than the device one throws.
-                        double quantity = double.Parse(holder.edtQuantitiy.Text);
+                        // double.TryParse follows the current culture, so a decimal separator other
+                        // than the device one is rejected and the box stays open.
+                        if (!double.TryParse(holder.edtQuantitiy.Text, out double quantity))
+                        {
+                            return;
+                        }
                         // A negative value is not stored on the pack, yet the stock lookup below
                         // still runs with the text as typed.
                         if (quantity >= 0)
@@ -363,6 +366,7 @@ namespace FenviLix.Droid.Adapters
             // Quantity is rebound from the Pack, which is why every handler writes
             // packs[pos].QUANTITY as well as the text box.
             holder.edtQuantitiy.Text = pack.QUANTITY.ToString();
+            holder.imgStock.Visibility = ViewStates.Invisible;
 
 
             // The SKU sent to the stock lookup depends on order type: "R" uses the stored SKU,
