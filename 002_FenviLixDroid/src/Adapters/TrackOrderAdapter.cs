@@ -160,6 +160,8 @@ namespace FenviLix.Droid.Adapters
             holder.txtlogsheetDate.Tag = position;
             holder.btnUp.Tag = position;
             holder.txtVehicleMob.Tag = position;
+            holder.Details.Visibility = ViewStates.Gone;
+            holder.btnDown.Visibility = ViewStates.Visible;
             // Any exception while binding is swallowed, so a row can show partly filled or stale
             // values from the item it last showed.
             try
