@@ -114,12 +114,12 @@ namespace FenviLix.Droid
                         holder.edtConfQnty.Text = currentQunatity.ToString();
                         cartItems[p].CONF_QUANTITY = currentQunatity;
                         UpdateCartMinus(cartItems[p]);
-                        // Reaching 0 removes the row. Positions after it shift down by one, while
-                        // the dictPack keys for those rows keep their old positions.
+                        // Reaching 0 removes the row. Positions after it shift down by one, and
+                        // the dictPack keys for those rows shift with them.
                         if (currentQunatity == 0)
                         {
                             cartItems.Remove(cartItems[p]);
-                            dictPack.Remove(p);
+                            RemovePackAt(p);
                             lst.Adapter.NotifyDataSetChanged();
                         };
                     }
@@ -228,7 +228,7 @@ namespace FenviLix.Droid
                             {
                                 holder.imgStock.Visibility = ViewStates.Invisible;
                                 cartItems.Remove(cartItems[p]);
-                                dictPack.Remove(p);
+                                RemovePackAt(p);
                                 holder.edtConfQnty.Enabled = false;
                                 holder.btnEdit.SetImageResource(Resource.Drawable.edit);
                                 flag = false;
@@ -368,12 +368,13 @@ namespace FenviLix.Droid
                 };
 
                 // Sends the server a quantity of 0 for this line, then removes it from the list.
-                // dictPack is left as it is here, so a later row can pick up a stale entry.
+                // dictPack keys after this row shift down with the rows.
                 holder.btnDelete.Click += (object sender, EventArgs e) =>
                 {
                         var p = (int)holder.btnDelete.Tag;
                         UpdateCartDelete(cartItems[p]);
                         cartItems.Remove(cartItems[p]);
+                        RemovePackAt(p);
 
                         lst.Adapter.NotifyDataSetChanged();
 
@@ -436,8 +437,22 @@ namespace FenviLix.Droid
         }
 
         /// <summary>
+        /// Drops the pending quantity at position p and moves later entries down by one.
+        /// </summary>
+        private void RemovePackAt(int p)
+        {
+            var shifted = new Dictionary<int, double>();
+            foreach (var kv in dictPack)
+            {
+                if (kv.Key < p) shifted[kv.Key] = kv.Value;
+                else if (kv.Key > p) shifted[kv.Key - 1] = kv.Value;
+            }
+            dictPack = shifted;
+        }
+
+        /// <summary>
         /// async void: the caller does not wait for it, so the stock check can run at the same
-        /// time. Any failure only closes the loading dialog.
+        /// time. Any failure closes the loading dialog and shows a message.
         /// </summary>
         private async void UpdateCartMinus(CartItemPSO item)
         {
@@ -486,10 +501,15 @@ namespace FenviLix.Droid
                 {
                     DialogService.HideLoading();
                 }
+                else
+                {
+                    DialogService.Toast("Cannot update cart now.Please try again later.", 2000);
+                }
             }
             catch (Exception exc)
             {
                 DialogService.HideLoading();
+                DialogService.Toast("Cannot update cart now.Please try again later.", 2000);
             }
         }
 
