@@ -29,7 +29,8 @@ namespace FenviLix.Droid
             base.OnElementChanged(e);
             // Sets the shared element's property, so any HasShadow value from the shared layout is
             // overwritten here.
-            e.NewElement.HasShadow = true;
+            if (e.NewElement != null)
+                e.NewElement.HasShadow = true;
         }
     }
 }
