@@ -139,6 +139,7 @@ namespace FenviLix.Droid
                 Java.Lang.Object[] filterList = (Java.Lang.Object[])results.Values;
                 if (results != null && results.Count > 0)
                 {
+                    adapter.products = new List<Product>(adapter.suggestions);
                     adapter.Clear();
                     
                     foreach (Java.Lang.Object c in filterList)
