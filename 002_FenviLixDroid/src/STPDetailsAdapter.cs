@@ -37,7 +37,7 @@ namespace FenviLix.Droid
             var item = stpData[position];
             STPDetailsAdapterViewHolder holder = new STPDetailsAdapterViewHolder();
             if (view != null)
-                holder = view.Tag as STPDetailsAdapterViewHolder;
+                holder = view.Tag as STPDetailsAdapterViewHolder ?? holder;
 
             var inflater = LayoutInflater.From(parent.Context);
             view = inflater.Inflate(Resource.Layout.cruise_stp2_select_item, parent, false);
