@@ -120,7 +120,7 @@ namespace FenviLix.Droid.Activities
             TableQuery<Product> productQuery = db.Table<Product>();
             if (productQuery.Count() <= 0)
             {
-                products = DependencyService.Get<IFetchData>().getProducts();
+                products = DependencyService.Get<IFetchData>().getProducts() ?? new List<Product>();
                 if (products != null)
                 {
                     db.InsertAll(products, true);
@@ -305,6 +305,10 @@ namespace FenviLix.Droid.Activities
 
             }).ContinueWith(arg =>
             {
+                if (arg.Exception != null)
+                {
+                    mastershades = new List<string>();
+                }
 
                 DialogService.HideLoading();
 
