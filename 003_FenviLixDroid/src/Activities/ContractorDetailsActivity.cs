@@ -93,15 +93,12 @@ namespace FenviLix.Droid.Activities
             contractor = new List<ContractorData>();
             var contractordb = dealerDB.Table<ContractorData>();
 
-            // When the table is empty the server call repopulates it, but the local contractor
-            // list stays empty here, so the field is disabled until the screen is opened again.
+            // When the table is empty the server call repopulates it, and the local contractor
+            // list is then read back from the table.
             if (contractordb.Count() <= 0)
             {
                 await getContractorDetails();
-                if (contractor != null)
-                {
-                    dealerDB.InsertAll(contractor, true);
-                }
+                contractor = dealerDB.Table<ContractorData>().ToList();
             }
             else
             {
@@ -388,6 +385,7 @@ namespace FenviLix.Droid.Activities
                     catch (Exception ex)
                     {
                         DialogService.HideLoading();
+                        DialogService.Alert("Something went wrong while placing order, Please retry again!", "Alert", "Ok");
                     }
                 }
 
