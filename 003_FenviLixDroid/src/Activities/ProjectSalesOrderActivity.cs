@@ -91,6 +91,7 @@ namespace FenviLix.Droid.Activities
 
             // The product list can hold one row per shade, so it is reduced to the first row per
             // product code to show each product once in the dropdown.
+            products = products ?? new List<SSProduct>();
             var tempProducts = products.GroupBy(p => p.PRODUCTCODE).Select(g => g.First());
 
             txtProduct.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleSpinnerDropDownItem, tempProducts.Select(p => p.ToString()).ToList());
@@ -363,15 +364,16 @@ namespace FenviLix.Droid.Activities
                     db.UpdateAll(editShades, true);
 
                     //delete
-                    db.Delete(deleteMasters);
+                    foreach (var m in deleteMasters) db.Execute("DELETE FROM SSProductShadeMaster WHERE ProductCode = ? AND ShadeCode = ?", m.ProductCode, m.ShadeCode);
                 }
                 catch (Exception err)
                 {
                     DialogService.HideLoading();
+                    return;
                 }
 
-                // The sync date advances whenever the service returned a list, even if the
-                // database writes above threw.
+                // The sync date advances only when the service returned a list and the
+                // database writes above succeeded.
                 DealerInfo.LastSyncDate = DateTime.Now;
                 DependencyService.Get<ILoginInterface>().setLastSyncDate(DealerInfo.LastSyncDate);
             }
@@ -868,6 +870,7 @@ namespace FenviLix.Droid.Activities
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         public async Task UpdateCartAsync(PSOCartItems obj)
@@ -1094,6 +1097,9 @@ namespace FenviLix.Droid.Activities
                 catch (Exception ex)
                 {
                     //this caters rebate null or exception
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
                 }
             }
             else if (DealerInfo.OrderType == "SS")
@@ -1169,6 +1175,9 @@ namespace FenviLix.Droid.Activities
                 catch (Exception ex)
                 {
                     //this caters rebate null or exception
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
                 }
             }
             else if (DealerInfo.OrderType == "DS")
@@ -1244,6 +1253,9 @@ namespace FenviLix.Droid.Activities
                 catch (Exception ex)
                 {
                     //this caters rebate null or exception
+                    DialogService.HideLoading();
+                    lstPacks.Adapter = new PackListPSOAdapter(packs);
+                    GetListViewSize(lstPacks);
                 }
             }
         }
