@@ -327,11 +327,12 @@ namespace FenviLix.Droid.Activities
         {
           if (rebateList != null)
           {
-            // If any entry has no rebate data, the exception ends this loop and later entries keep
-            // their existing rebate value.
+            // An entry with no rebate data keeps its existing rebate value; later entries are
+            // still filled.
             for (int i = 0; i < UpdatedCart.skuEntrys.Count; i++)
             {
-              UpdatedCart.skuEntrys[i].rebate = rebateList[i].rebates[0].amount;
+              if (rebateList[i] != null && rebateList[i].rebates != null && rebateList[i].rebates.Any())
+                UpdatedCart.skuEntrys[i].rebate = rebateList[i].rebates[0].amount;
             }
           }
         }
