@@ -151,8 +151,7 @@ namespace FenviLix.Droid.Activities
        (x.name.StartsWith(txtName.Text)) ||
        (x.name.StartsWith(txtName.Text)));
 
-        // The emptiness test is on the whole table, not on the matches, so a search with no hits
-        // still lists every site.
+        // The emptiness test is on the whole table, not on the matches.
         if (packs == null || packs.Count == 0)
         {
           DialogService.Toast("Cannot fetch packs now. Please try again later.", 2000);
@@ -160,8 +159,8 @@ namespace FenviLix.Droid.Activities
           return;
         }
         DialogService.HideLoading();
-        // The adapter is given all rows in packs; pageResults is not used.
-        lstPacks.Adapter = new STPDetailsAdapter(packs);
+        // The adapter is given only the rows in pageResults.
+        lstPacks.Adapter = new STPDetailsAdapter(pageResults.ToList());
         GetListViewSize(lstPacks);
       }
     }
