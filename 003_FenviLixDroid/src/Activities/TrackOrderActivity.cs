@@ -237,12 +237,14 @@ namespace FenviLix.Droid.Activities
                 btnFromCalender.Click += delegate
                 {
                     fromValue = 1;
+                    toValue = 0;
                     OnClickFromDate();
                 };
 
                 btnToCalender.Click += delegate
                 {
                     toValue = 1;
+                    fromValue = 0;
                     OnClickToDate();
                 };
 
@@ -327,7 +329,7 @@ namespace FenviLix.Droid.Activities
                 TextView txtDate = FindViewById<EditText>(Resource.Id.txtFromDate);
                 // Written in the same dd/MM/yyyy shape that validate and BtnSubmit_Click parse
                 // with ParseExact; any other shape makes those parses throw.
-                txtDate.Text = datetoText.ToString("dd/MM/yyyy");
+                txtDate.Text = datetoText.ToString("dd/MM/yyyy", provider);
                 fromValue = 0;
             }
 
@@ -335,9 +337,8 @@ namespace FenviLix.Droid.Activities
             if (toValue == 1)
             {
                 CultureInfo provider = CultureInfo.InvariantCulture;
-                // Same zero-based month shift as the from branch. If both flags were ever set,
-                // month would be shifted twice, so only one calendar button should be active at a
-                // time.
+                // Same zero-based month shift as the from branch. Each calendar button clears the
+                // other's flag, so only one branch runs.
                 month = month + 1;
 
                 string dateToParse = year.ToString() + "/" + month + "/" + dayOfMonth.ToString();
@@ -346,7 +347,7 @@ namespace FenviLix.Droid.Activities
                                     System.Globalization.CultureInfo.InvariantCulture);
 
                 TextView txtDate = FindViewById<EditText>(Resource.Id.txtToDate);
-                txtDate.Text = datetoText.ToString("dd/MM/yyyy");
+                txtDate.Text = datetoText.ToString("dd/MM/yyyy", provider);
                 toValue = 0;
             }
 
@@ -545,6 +546,14 @@ namespace FenviLix.Droid.Activities
             if (!ConnectivityService.IsConnected)
             {
                 DialogService.Toast(Strings.NO_INTERNET_CONNECTION, 2000);
+                return false;
+            }
+
+            DateTime parsedFrom, parsedTo;
+            if (!DateTime.TryParseExact(txtFromDate.Text, "dd/MM/yyyy", provider, DateTimeStyles.None, out parsedFrom)
+                || !DateTime.TryParseExact(txtToDate.Text, "dd/MM/yyyy", provider, DateTimeStyles.None, out parsedTo))
+            {
+                DialogService.WarnToast("Warning", "Please enter dates as dd/MM/yyyy", 2000);
                 return false;
             }
 
