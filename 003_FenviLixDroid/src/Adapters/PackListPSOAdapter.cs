@@ -98,9 +98,13 @@ namespace FenviLix.Droid.Adapters
                         {
                             return;
                         }
-                        // double.Parse throws on text that is not a number, such as "abc" or a
-                        // lone "-". Only empty text is guarded above.
-                        double quantity = double.Parse(holder.edtQuantitiy.Text);
+                        // Text that is not a number, such as "abc" or a lone "-", is ignored
+                        // like empty text.
+                        double quantity;
+                        if (!double.TryParse(holder.edtQuantitiy.Text, out quantity))
+                        {
+                            return;
+                        }
 
                         if (quantity >= 0)
                         {
@@ -337,6 +341,18 @@ namespace FenviLix.Droid.Adapters
             else
             {
                 holder = view.Tag as PackListPSOAdapterViewHolder;
+            }
+            // A row recycled for another pack drops the stock colour and any open edit of the
+            // previous pack.
+            if (holder.btnMinus.Tag != null && (int)holder.btnMinus.Tag != position)
+            {
+                holder.imgStock.Visibility = ViewStates.Invisible;
+                if (holder.edtQuantitiy.Enabled)
+                {
+                    holder.edtQuantitiy.Enabled = false;
+                    holder.btnEdit.SetImageResource(Resource.Drawable.edit);
+                    flag = false;
+                }
             }
             holder.btnMinus.Tag = position;
             holder.btnPlus.Tag = position;
