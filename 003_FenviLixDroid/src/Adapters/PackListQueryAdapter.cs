@@ -56,10 +56,8 @@ namespace FenviLix.Droid.Adapters
                 holder.btnPlus = view.FindViewById<Button>(Resource.Id.btnPlus);
                 holder.txtAmount = view.FindViewById<TextView>(Resource.Id.text_pack_amount);
                 holder.imgStock = view.FindViewById<ImageView>(Resource.Id.img_stock_status);
-                // The position is fixed when the row is inflated and never updated when the row is
-                // recycled. The click handler therefore looks up the pack at the row's first
-                // position, not the position it shows now, unlike btnPlus.Tag, which is updated on
-                // every bind.
+                // The position is set again on every bind, like btnPlus.Tag, so the click handler
+                // looks up the pack at the position the row shows now.
                 holder.idx = position;
 
                 holder.txtPackSize.SetTextColor(Xamarin.Forms.Color.Black.ToAndroid());
@@ -131,22 +129,34 @@ namespace FenviLix.Droid.Adapters
                         holder.imgStock.SetImageResource(Resource.Drawable.amber);
                     }
                 });
+                holder.edtQuantitiy.TextChanged += (object sender, Android.Text.TextChangedEventArgs e) =>
+                {
+                    if (holder.idx < 0)
+                        return;
+                    double typedQty;
+                    if (double.TryParse(holder.edtQuantitiy.Text, out typedQty))
+                        dictPack[holder.idx] = typedQty;
+                    else
+                        dictPack.Remove(holder.idx);
+                };
                 view.Tag = holder;
             }
             else
             {
                 holder = view.Tag as PackHolder;
             }
+            holder.idx = -1;
             holder.btnPlus.Tag = position;
             holder.txtPackSize.Text = pack.PACKALIAS;
             holder.edtQuantitiy.Text = pack.QUANTITY.ToString();
 
-            // dictPack is never filled in this adapter, so every bind clears the quantity field
-            // and overwrites the Pack.QUANTITY value set just above.
+            // dictPack holds the quantity typed for each position; without one, the box is
+            // cleared, overwriting the Pack.QUANTITY value set just above.
             if (dictPack.ContainsKey(position))
                 holder.edtQuantitiy.Text = dictPack[position].ToString();
             else
                 holder.edtQuantitiy.Text = "";
+            holder.idx = position;
             return view;
         }
 
