@@ -101,9 +101,8 @@ namespace FenviLix.Droid.Adapters
                     var str1 = tDetails[pos].customerCode;
                     Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(new OrderDetail(str, str1));
                 };
-                // Collapsing hides the detail panel and brings back the expand button; the panel's
-                // visibility is not reset when the row is reused, so a recycled row keeps the
-                // expanded or collapsed state of the order it showed before.
+                // Collapsing hides the detail panel and brings back the expand button; the panel is
+                // collapsed again on every bind, so a recycled row starts collapsed for its new order.
                 holder.btnUp.Click += (object sender, EventArgs e) =>
                 {
                     int pos = (int)holder.btnUp.Tag;
@@ -145,6 +144,8 @@ namespace FenviLix.Droid.Adapters
             holder.txtVehicleMob.Tag = (Java.Lang.Object)position;
             holder.txtReceiptDate.Tag = (Java.Lang.Object)position;
             holder.txtReceiptTime.Tag = (Java.Lang.Object)position;
+            holder.Details.Visibility = ViewStates.Gone;
+            holder.btnDown.Visibility = ViewStates.Visible;
 
             try
             {
@@ -195,9 +196,8 @@ namespace FenviLix.Droid.Adapters
                     holder.txtVehicleMob.Visibility = ViewStates.Visible;
                 }
 
-                // An invoice number marks the invoice step as done; only the invoice date is made
-                // visible in this branch, so the invoice time keeps whatever visibility the row
-                // last had.
+                // An invoice number marks the invoice step as done; the invoice date and time are
+                // made visible in this branch.
                 if (order.invoice == null || order.invoice == string.Empty)
                 {
                     holder.btntrack1.SetImageResource(Resource.Drawable.Realawaited_Invoice);
@@ -210,6 +210,7 @@ namespace FenviLix.Droid.Adapters
                     holder.btntrack1.SetImageResource(Resource.Drawable.Invoice_Generated);
                     holder.btnline.SetImageResource(Resource.Drawable.Green_Dotted_Line);
                     holder.txtInvoiceDate.Visibility = ViewStates.Visible;
+                    holder.txtInvoiceTime.Visibility = ViewStates.Visible;
                 }
 
                 // The order date stays visible whether or not an order number exists; only the
