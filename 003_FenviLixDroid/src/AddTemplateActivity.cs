@@ -72,7 +72,15 @@ namespace FenviLix.Droid
             PopulatePicker();
 
             AddView(orderView);
-			Init();
+			try
+			{
+				await Init();
+			}
+			catch (Exception ex)
+			{
+				DialogService.HideLoading();
+				DialogService.Toast(Strings.SERVICE_ERROR_MSG, 2000);
+			}
 		}
 
 
@@ -90,7 +98,7 @@ namespace FenviLix.Droid
 			var productData = db.Table<Product>();
 			if (productData.Count() <= 0)
 			{ 
-			products = DependencyService.Get<IFetchData>().getProducts();
+			products = DependencyService.Get<IFetchData>().getProducts() ?? new List<Product>();
 			if(products != null)
 				db.InsertAll(products,true);
 			}
@@ -134,9 +142,9 @@ namespace FenviLix.Droid
             if (priorityData.Count() <= 0)
             {
                 DialogService.ShowLoading(Strings.PRIORITY_FETCHING_MSG);
-                // Only the first ten priority rows are requested; Init is not awaited by
-                // OnElementChanged, so the views wired below stay without adapters until this call
-                // returns.
+                // Only the first ten priority rows are requested; Init is awaited by
+                // OnElementChanged only after the view is added, so the views wired below stay
+                // without adapters until this call returns.
                 strlloc_priorities = await OrderBookingService.GetRemoteDataAsync<STRLOC_PRIORITY>("STRLOC_PRIORITY?$top=10");
                 DialogService.HideLoading();
                 if (strlloc_priorities != null)
@@ -277,9 +285,10 @@ namespace FenviLix.Droid
 			}).ContinueWith((arg) => DialogService.HideLoading());
 				
 		   	 // This is only reached after the background work has finished, so mastershades is
-		   	 // filled. Each product pick adds another ItemClick handler, so shade selection runs
-		   	 // once per earlier pick.
+		   	 // filled. The ItemClick handler is removed before it is added, so it stays attached
+		   	 // once.
 		   	 txtShade.Adapter = new ArrayAdapter<string>(Context, Android.Resource.Layout.SimpleSpinnerDropDownItem, mastershades);
+			    txtShade.ItemClick -= TxtShade_ItemClick;
 			    txtShade.ItemClick += TxtShade_ItemClick;
 		}
 
