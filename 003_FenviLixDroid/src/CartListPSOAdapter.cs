@@ -31,8 +31,8 @@ namespace FenviLix.Droid
 
         /// <summary>
         /// Holds quantities the user has typed or stepped, keyed by list position, so a recycled
-        /// row shows the edited value. Keys are positions, so they stop matching their items after
-        /// a removal shifts the list.
+        /// row shows the edited value. Keys are positions, and are shifted down when a removal
+        /// shifts the list.
         /// </summary>
         Dictionary<int, double> dictPack = new Dictionary<int, double>();
         public CartListPSOAdapter(Context context, ListView lst, List<CartItemPSO> cartItems)
@@ -124,6 +124,7 @@ namespace FenviLix.Droid
                         {
                             // The row's UpdateCartMinus call already sent the zero quantity, so
                             // the line is dropped locally without a separate delete call.
+                            RemovePackPosition(tag1);
                             cartItems.Remove(cartItems[tag1]);
                             ((BaseAdapter)lst.Adapter).NotifyDataSetChanged();
                         }
@@ -203,16 +204,15 @@ namespace FenviLix.Droid
                 {
                     skuCode = holder.txtSkuCode.Text;
                     stock_flag = true;
-                    // flag is shared across every row of the adapter, not kept per row. Pressing
-                    // edit on one row and then on another commits the second row.
-                    if (!flag)
+                    // The row's own box state decides the step, so each row toggles on its own.
+                    if (!holder.edtConfQnty.Enabled)
                     {
                         holder.edtConfQnty.Enabled = true;
                         holder.edtConfQnty.RequestFocus();
                         holder.btnEdit.SetImageResource(Resource.Drawable.ic_done);
                         flag = true;
                     }
-                    else if (flag)
+                    else
                     {
                         // The position is read from the EditText's Tag, which is set on bind like
                         // the buttons' Tags.
@@ -415,6 +415,7 @@ namespace FenviLix.Droid
                     int tag = (int)holder.btnDelete.Tag;
 
                     UpdateCartDelete(cartItems[tag]);
+                    RemovePackPosition(tag);
                     cartItems.Remove(cartItems[tag]);
                     ((BaseAdapter)lst.Adapter).NotifyDataSetChanged();
                 };
@@ -530,6 +531,7 @@ namespace FenviLix.Droid
             catch (Exception)
             {
                 DialogService.HideLoading();
+                DialogService.Toast("Cannot update cart now.Please try again later.", 2000);
             }
         }
 
@@ -649,6 +651,7 @@ namespace FenviLix.Droid
             catch (Exception)
             {
                 DialogService.HideLoading();
+                DialogService.Toast("Cannot update cart now.Please try again later.", 2000);
             }
         }
 
@@ -684,6 +687,19 @@ namespace FenviLix.Droid
 
 
 
+
+        private void RemovePackPosition(int position)
+        {
+            var shifted = new Dictionary<int, double>();
+            foreach (var entry in dictPack)
+            {
+                if (entry.Key < position)
+                    shifted[entry.Key] = entry.Value;
+                else if (entry.Key > position)
+                    shifted[entry.Key - 1] = entry.Value;
+            }
+            dictPack = shifted;
+        }
 
         class CartItemHolder : Java.Lang.Object
         {
