@@ -11,7 +11,8 @@ namespace FenviLix.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Frame> e)
         {
             base.OnElementChanged(e);
-            e.NewElement.HasShadow = true;
+            if (e.NewElement != null)
+                e.NewElement.HasShadow = true;
         }
     }
 }
