@@ -106,8 +106,16 @@ namespace FenviLix.Droid
                     // Each call adds another ItemSelected subscription, and setting the selection
                     // raises the handler, which shows the change toast.
                     payTermSpinner.ItemSelected += PayTermSpinner_ItemSelected;
-                    // Index 1 is only valid when at least two payment terms exist.
-                    payTermSpinner.SetSelection(1);
+                    // The spinner is set to the term whose code matches the stored default;
+                    // with no match it keeps its first entry.
+                    for (int i = 0; i < paymentTerms.Count(); i++)
+                    {
+                        if (Values.defaultPT == paymentTerms[i].paymentTermCode)
+                        {
+                            payTermSpinner.SetSelection(i);
+                            break;
+                        }
+                    }
 
 
                 }
@@ -648,6 +656,7 @@ namespace FenviLix.Droid
                     // Removing a row shifts later positions. The refresh rebinds the visible rows,
                     // and that resets their tags.
                     cartItems.Remove(cartItems[pos]);
+                    dictPack.Clear();
                     ((BaseAdapter)((ListView)lst).Adapter).NotifyDataSetChanged();
                 };
 
@@ -840,8 +849,9 @@ namespace FenviLix.Droid
                     if (holder.edtQuantitiy.Text == "")
                         return;
                     double ConfirmedQty = Double.Parse(holder.edtQuantitiy.Text);
-                    // Minus parses CONVERSION without a default, so it relies on the value being
-                    // set.
+                    // A missing conversion becomes "1" before parsing, so minus steps by one.
+                    if (packs[pos].CONVERSION == null)
+                        packs[pos].CONVERSION = 1 + "";
                     ConfirmedQty = ConfirmedQty - (Double.Parse(packs[pos].CONVERSION));
 
                     if (ConfirmedQty >= 0)
