@@ -99,6 +99,8 @@ namespace FenviLix.Droid
             string searchText = inputSearch.Text.ToLower();
             if(searchText == "")
             {
+                listAdapter = new HistoryListAdapter(activity, items);
+                listV.Adapter = listAdapter;
                 return;
             }
             List<CartItem> TempItems = items.Where(a => a.SKU_CODE.ToLower().Contains(searchText) || a.SKU_DESC.ToLower().Contains(searchText)).ToList();
