@@ -115,6 +115,7 @@ namespace FenviLix.Droid
                 var tempValues = (Java.Lang.Object[])results.Values;
                 if (results != null && results.Count > 0)
                 {
+                    adapter.products = new List<Product>(adapter.suggestions);
                     adapter.Clear();
                     foreach (var p in tempValues)
                     {
