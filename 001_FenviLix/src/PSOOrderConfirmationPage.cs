@@ -34,14 +34,15 @@ namespace FenviLix
             DealerInfo.stpCode = string.Empty;
             DealerInfo.stpName = string.Empty;
             // Six pops unwind the modal stack back to earlier screens. None are awaited, and
-            // changing the count changes where the user lands.
+            // changing the count changes where the user lands; the page handles back itself, so
+            // the system does not pop again.
             Application.Current.MainPage.Navigation.PopModalAsync();
             Application.Current.MainPage.Navigation.PopModalAsync();
             Application.Current.MainPage.Navigation.PopModalAsync();
             Application.Current.MainPage.Navigation.PopModalAsync();
             Application.Current.MainPage.Navigation.PopModalAsync();
             Application.Current.MainPage.Navigation.PopModalAsync();
-            return base.OnBackButtonPressed();
+            return true;
         }
     }
 }

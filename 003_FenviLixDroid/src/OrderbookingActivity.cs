@@ -357,9 +357,10 @@ namespace FenviLix.Droid
                 catch (Exception e)
                 {
                     DialogService.HideLoading();
+                    return;
                 }
-                // The sync date advances even when a write above failed and was caught, so a
-                // failed sync is not retried until the next 6-day or Sunday trigger.
+                // The sync date advances only when the writes above succeeded, so a failed sync
+                // is fetched again on the next load.
                 DealerInfo.LastSyncDate = DateTime.Now;
                 DependencyService.Get<ILoginInterface>().setLastSyncDate(DealerInfo.LastSyncDate);
             }
