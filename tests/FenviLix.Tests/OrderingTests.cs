@@ -141,8 +141,8 @@ namespace FenviLix.Tests
         [Fact]
         public void OrderBookingAddsPacksToTheServerCart()
         {
-            var om = PlaceOrder(Home("234567", "demo@123"));
-            var landing = om.Detail;
+            var main = Home("234567", "demo@123");
+            var landing = PlaceOrder(main).Detail;
             Pick(landing, Resource.Id.txtProduct, Resource.Id.txtShade, Resource.Id.lstPacks, "0057 INT EMULSION", "7204 BWHITE");
             Assert.Equal(new[] { "1L 0 ", "4L 0 ", "20L 0 120" }, Rows(landing, Resource.Id.lstPacks));
             Child<LinearLayout>(landing, Resource.Id.lstPacks, 2, Resource.Id.lytOffer).PerformClick();
@@ -164,8 +164,11 @@ namespace FenviLix.Tests
             Assert.Empty(Rows(landing, Resource.Id.lstPacks));
 
             V<ImageView>(landing, Resource.Id.btnIBScheme).PerformClick();
-            Wait<InBillSchemePage>();
+            string Nav(Page page) => ActivityHost.Run(() => ((Xamarin.Forms.FileImageSource)Device.Find<ReportToolBar>(page).imgNav.Source).File);
+            Assert.Equal("back.png", Nav(Wait<InBillSchemePage>()));
             CloseModals();
+            // The menu's own In-Bill Schemes page keeps its menu button after the booking's modal one.
+            Assert.Equal("menu.png", Nav(ReportsTests.Open(main, "IN-BILL SCHEMES")));
         }
 
         [Fact]

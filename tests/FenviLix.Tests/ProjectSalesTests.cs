@@ -457,6 +457,20 @@ namespace FenviLix.Tests
             before = Device.ToastCount;
             Assert.Empty(Search(track));
             Assert.True(Device.Toasted(before, "No records found."));
+
+            // A From calendar closed without a pick leaves the From date alone when To is picked.
+            string fromText = Text(track, Resource.Id.txtFromDate);
+            Click(track, Resource.Id.btnFromCalender);
+            ActivityHost.Run(() => ActivityHost.Dialogs.OfType<DatePickerDialog>().Single().Dismiss());
+            Click(track, Resource.Id.btnToCalender);
+            var to = today.AddDays(-1);
+            ActivityHost.Dialogs.OfType<DatePickerDialog>().Single().Pick(to.Year, to.Month - 1, to.Day);
+            Assert.Equal(new[] { fromText, to.ToString("dd/MM/yyyy") }, new[] { Text(track, Resource.Id.txtFromDate), Text(track, Resource.Id.txtToDate) });
+            // A date typed in another shape is refused with a message.
+            V<EditText>(track, Resource.Id.txtFromDate).Enter(today.AddDays(-3).ToString("dd-MM-yyyy"));
+            before = Device.ToastCount;
+            Click(track, Resource.Id.btnSubmit);
+            Assert.True(Device.Toasted(before, "Please enter dates as dd/MM/yyyy"));
         }
     }
 }

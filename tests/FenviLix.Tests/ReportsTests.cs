@@ -20,7 +20,7 @@ namespace FenviLix.Tests
         static readonly DateTime Today = DateTime.Today;
 
         /// <summary>Opens the drawer, goes back to the main menu if a sub-menu shows, taps My Reports, then the item.</summary>
-        static Page Open(frmMain main, string item)
+        internal static Page Open(frmMain main, string item)
         {
             ActivityHost.Run(() => main.IsPresented = true);
             if (main.Master is SubMasterPage open) Device.Tap(open.lytHeader);
@@ -161,6 +161,9 @@ namespace FenviLix.Tests
             Assert.True(Device.WaitFor(() => value("MTD TY :") == "32000"));
             Set(month, p => p.SelectedIndex = 1);
             Assert.True(Device.WaitFor(() => Device.Label(page, "No data found!") != null));
+            // The totals come back with the next month that has data.
+            Set(month, p => p.SelectedIndex = 0);
+            Assert.True(Device.WaitFor(() => value("MTD TY :") == "32000"));
         }
 
         [Fact]
@@ -208,6 +211,9 @@ namespace FenviLix.Tests
             var list = Device.Find<ListView>(page);
             var pickers = ActivityHost.Run(() => Device.All(page).OfType<Picker>().ToList());
             Assert.True(Device.WaitFor(() => !Device.All(page).OfType<CustomProgressBar>().Any()));
+            // It opens on the current month.
+            Assert.Equal(Today.Month - 1, ActivityHost.Run(() => pickers[1].SelectedIndex));
+            Assert.True(Shows<Schemes>(list, l => l.Count == 1));
             void Pick(DateTime m)
             {
                 Set(pickers[0], p => p.SelectedIndex = Today.Year - m.Year);
