@@ -20,7 +20,7 @@ namespace FenviLix
 
             // c2 is parsed without throwing; an unparseable BMARK_DATE leaves it at MinValue, and it is never shown.
             DateTime c2;
-            DateTime.TryParse(Convert.ToString(data.BMARK_DATE), out c2);
+            DateTime.TryParse(data.BMARK_DATE, out c2);
 
             DateTime c3 = Convert.ToDateTime(data.ACT_CLOSE_DATE);
 
