@@ -430,18 +430,16 @@ namespace FenviLix
                 }
 
             }
-            {
-                DealerInfo.lastLogin = attribs.LastLogin.ToString(Values.DateTimeFormat);
-                DealerInfo.displayName = attribs.dealerName;
-                DealerInfo.dealerCode = attribs.dealerCode.Trim();
-                DealerInfo.territoryCode = attribs.territoryCode.Trim();
-                DealerInfo.salesOffice = attribs.salesOfficeCode.Trim();
-                DealerInfo.plantCode = attribs.plantCode.Trim();
-                DealerInfo.state = attribs.state.Trim();
+            DealerInfo.lastLogin = attribs.LastLogin.ToString(Values.DateTimeFormat);
+            DealerInfo.displayName = attribs.dealerName;
+            DealerInfo.dealerCode = attribs.dealerCode.Trim();
+            DealerInfo.territoryCode = attribs.territoryCode.Trim();
+            DealerInfo.salesOffice = attribs.salesOfficeCode.Trim();
+            DealerInfo.plantCode = attribs.plantCode.Trim();
+            DealerInfo.state = attribs.state.Trim();
 
-                // Storing the row lets the next login for this user skip the online fetch.
-                defaultConn.Insert(attribs);
-            }
+            // Storing the row lets the next login for this user skip the online fetch.
+            defaultConn.Insert(attribs);
             return true;
 
         }
