@@ -93,13 +93,7 @@ namespace FenviLix
 			}
 			set
 			{ 
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						totalMTDLY_val = parsed;
-					else
-						totalMTDLY = parsed;
-				}
+				SetParsed (value, ref totalMTDLY_val, ref totalMTDLY);
 				OnPropertyChanged("Total_MTD_LY");
 			}
 		}
@@ -112,13 +106,7 @@ namespace FenviLix
 			}
 			set
 			{ 
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						totalMTDTY_val = parsed;
-					else
-						totalMTDTY = parsed;
-				}
+				SetParsed (value, ref totalMTDTY_val, ref totalMTDTY);
 				OnPropertyChanged("Total_MTD_TY");
 			}
 		}
@@ -131,13 +119,7 @@ namespace FenviLix
 			}
 			set
 			{ 
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						totalYTDLY_val = parsed;
-					else
-						totalYTDLY = parsed;
-				}
+				SetParsed (value, ref totalYTDLY_val, ref totalYTDLY);
 				OnPropertyChanged("Total_YTD_LY");
 			}
 		}
@@ -150,13 +132,7 @@ namespace FenviLix
 			}
 			set
 			{ 
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						totalYTDTY_val = parsed;
-					else
-						totalYTDTY = parsed;
-				}
+				SetParsed (value, ref totalYTDTY_val, ref totalYTDTY);
 				OnPropertyChanged("Total_YTD_TY");
 			}
 		}
@@ -172,13 +148,7 @@ namespace FenviLix
 				if (MTD_GROWTH == value)
 					return;
 				
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						avgMTDGrowth_val = parsed;
-					else
-						avgMTDGrowth = parsed;
-				}
+				SetParsed (value, ref avgMTDGrowth_val, ref avgMTDGrowth);
 				OnPropertyChanged ("MTD_GROWTH");
 			}
 		}
@@ -193,14 +163,23 @@ namespace FenviLix
 				if (YTD_GROWTH == value)
 					return;
 
-				double parsed;
-				if (double.TryParse (value, out parsed)) {
-					if (!IsVol)
-						avgYTDGrowth_val = parsed;
-					else
-						avgYTDGrowth = parsed;
-				}
+				SetParsed (value, ref avgYTDGrowth_val, ref avgYTDGrowth);
 				OnPropertyChanged ("YTD_GROWTH");
+			}
+		}
+
+		/// <summary>
+		/// Stores a total or growth typed as text into the value or volume field that IsVol selects;
+		/// text that is not a number leaves both as they are.
+		/// </summary>
+		void SetParsed (string value, ref double byValue, ref double byVolume)
+		{
+			double parsed;
+			if (double.TryParse (value, out parsed)) {
+				if (!IsVol)
+					byValue = parsed;
+				else
+					byVolume = parsed;
 			}
 		}
 
