@@ -284,8 +284,8 @@ namespace FenviLix
 
 
         /// <summary>
-        /// Returns the dealer codes linked to the logged-in user. The list is empty when there are
-        /// none, and null if the lookup throws.
+        /// Returns the dealer codes linked to the logged-in user. Until they are stored the list
+        /// holds the current dealer alone, and it is null if the lookup throws.
         /// </summary>
         public static List<string> GetSisterDealers ()
         {
@@ -298,6 +298,10 @@ namespace FenviLix
                 {
                     foreach (ParentSister res in parentSisters)
                         dealers.Add(res.DEALER_CODE);
+                }
+                else
+                {
+                    dealers.Add(DealerInfo.dealerCode);
                 }
                 return dealers;
             }

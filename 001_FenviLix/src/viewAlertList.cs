@@ -214,10 +214,7 @@ namespace FenviLix
                                 DialogService.ShowLoading("Fetching invoice from : "+db.DEALER_CODE);
                                 string customDate = invoicedate.ToString(Values.DateFormat);
 
-                                // The request uses the invoice number and date only, not
-                                // db.DEALER_CODE, so the account is only shown in the loading
-                                // message.
-                                var response = await OCCServices.getInvoice(invno, customDate);
+                                var response = await OCCServices.getInvoice(invno, customDate, db.DEALER_CODE);
 
                                 if (response == null)
                                 {

@@ -249,8 +249,7 @@ namespace FenviLix.Droid
 		{
 			var dealers = SharedClass.GetSisterDealers();
 
-			// The picker spans 0 to Count - 1 so each index maps to one displayed dealer; an empty
-			// dealer list would give a MaxValue of -1.
+			// The picker spans 0 to Count - 1 so each index maps to one displayed dealer.
 			pkr = new NumberPicker(this.activity)
 			{
 				MinValue = 0,

@@ -1,8 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using FenviLix.Droid;
+using FenviLix;
 
-[assembly: ExportRenderer(typeof(StackLayout), typeof(FooterStackRenderer))]
+[assembly: ExportRenderer(typeof(FooterStack), typeof(FooterStackRenderer))]
 namespace FenviLix.Droid
 {
     public class FooterStackRenderer : VisualElementRenderer<StackLayout>

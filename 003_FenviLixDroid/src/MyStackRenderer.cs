@@ -3,7 +3,7 @@ using Xamarin.Forms.Platform.Android;
 using FenviLix.Droid;
 using FenviLix;
 
-[assembly: ExportRenderer(typeof(StackLayout), typeof(MyStackRenderer))]
+[assembly: ExportRenderer(typeof(MyStack), typeof(MyStackRenderer))]
 namespace FenviLix.Droid
 {
     // MyStackRenderer class is currently written for the header of each order page

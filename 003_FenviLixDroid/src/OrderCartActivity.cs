@@ -420,7 +420,7 @@ namespace FenviLix.Droid
             var sisterDealers = SharedClass.GetSisterDealers();
             pkr = new NumberPicker(activity);
             pkr.MinValue = 0;
-            // The highest index is count minus one; an empty dealer list gives -1.
+            // The highest index is count minus one.
             pkr.MaxValue = sisterDealers.Count - 1;
             pkr.SetDisplayedValues(sisterDealers.ToArray());
             pkr.ShowDividers = ShowDividers.Middle;
@@ -940,15 +940,14 @@ namespace FenviLix.Droid
                 holder.lytOffer.Visibility = ViewStates.Invisible;
             }
 
-            // A row shows 0 unless it was changed with the steppers in this adapter, even when the
-            // pack already has a quantity.
+            // A quantity changed with the steppers in this adapter wins over the pack's own.
             if (dictPack.ContainsKey(position))
             {
                 holder.edtQuantitiy.Text = dictPack[position].ToString();
             }
             else
             {
-                holder.edtQuantitiy.Text = "0";
+                holder.edtQuantitiy.Text = pack.QUANTITY.ToString();
             }
             return view;
         }

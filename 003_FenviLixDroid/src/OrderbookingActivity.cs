@@ -428,8 +428,7 @@ namespace FenviLix.Droid
             List<string> arr = SharedClass.GetSisterDealers();
             pkr = new NumberPicker(activity);
             pkr.MinValue = 0;
-            // With no sister dealers this gives MaxValue -1 for an empty array. With one dealer
-            // the picker has a single fixed entry.
+            // With one dealer the picker has a single fixed entry.
             pkr.MaxValue = arr.Count - 1;
             pkr.SetDisplayedValues(arr.ToArray());
             pkr.ShowDividers = ShowDividers.Middle;

@@ -117,7 +117,7 @@ static class Db
         if (name == null) return null;
         var pk = Seed["packs"][k];
         return new Sku(code, p, s, k, (string)prod["alias"], name, (string)pk["name"], (double)pk["litres"], (int)pk["conv"],
-            (double)prod["price"] * (double)pk["litres"], (double)prod["rebate"], key);
+            (double)prod["price"] * (double)pk["litres"], (double)(prod["rebate"] is JsonObject r ? r[k] : prod["rebate"]), key);
     }
     public static IEnumerable<Sku> Packs(string p, string s) =>
         Pairs.Contains(p + s) || Prod(p)?["shades"] != null ? (Prod(p)?["packs"]?.AsArray() ?? new JsonArray()).Select(k => FindSku(p + s + k)).Where(x => x != null) : Enumerable.Empty<Sku>();

@@ -229,8 +229,10 @@ namespace FenviLix.Tests
             Assert.True(Device.Toasted(toasts, "Please wait or Refresh page"));
             Settle(home);
 
+            // 9301000020 is the sister account's invoice, found by asking for each linked account's invoices.
+            Assert.True(Device.WaitFor(() => Session.Field<MyPicker>(home, "picker").Items.Count == 2));
             foreach (var (order, invoice, lines) in new[] { ("0012345672", "9102000002", new[] { "EXT EMULSION BRILLIANT WHITE 10L 4 12400 2232 14632" }),
-                ("0012345671", "9101000001", new[] { "EXT EMULSION IVORY 4L 8 ", "INT EMULSION MINT GREEN 1L 6 " }) })
+                ("0012345671", "9101000001", new[] { "EXT EMULSION IVORY 4L 8 ", "INT EMULSION MINT GREEN 1L 6 " }), ("0012345695", "9301000020", new[] { "EXT EMULSION IVORY 1L 12 " }) })
             {
                 list = Device.Find<ListView>(DetailPage.Alerts);
                 int row = Rows(list).FindIndex(a => a.Contains("Inv. No.`" + invoice));

@@ -63,10 +63,13 @@ namespace FenviLix.Tests
             return Screen<PSDashboardDetail>();
         }
 
-        /// <summary>Dashboard, place-order tile, then DealerDetail with its STP list loaded.</summary>
-        View DealerDetail()
+        /// <summary>Dashboard, place-order tile, then DealerDetail with its STP list loaded; unless stored, the dealer database
+        /// holds no STP list first, as before the home has stored it.</summary>
+        View DealerDetail(bool stored = true)
         {
-            Click(Dashboard(), Resource.Id.imgPlaceOrder);
+            var dashboard = Dashboard();
+            if (!stored) ActivityHost.Run(() => Xamarin.Forms.DependencyService.Get<ISQLite>().GetConnection(DealerInfo.dealerCode).DeleteAll<STPData>());
+            Click(dashboard, Resource.Id.imgPlaceOrder);
             var dealer = Screen<DealerDetail>();
             Assert.True(Device.WaitFor(() => V<AutoCompleteTextView>(dealer, Resource.Id.txtSTP).DropDownItems.Count == 2));
             return dealer;
@@ -268,7 +271,7 @@ namespace FenviLix.Tests
         [Fact]
         public void DealerDetailWantsAnStpAndShowsThePlantOfTheOneChosen()
         {
-            var dealer = DealerDetail();
+            var dealer = DealerDetail(stored: false);
             ChooseStp(dealer, Green, "2001");
             ChooseStp(dealer, Lake, "2003");
             Click(dealer, Resource.Id.btnClearCart);
@@ -385,6 +388,8 @@ namespace FenviLix.Tests
             // 00127204420 (row 2): 20 tins at plant 2003, 50 at 2001; 00127204210 (row 0): none.
             var packs = Packs(OrderPage(dealer), "0012 EXT EMULSION", "7204 BWHITE");
             var row = packs.GetChildAt(2);
+            // Each pack shows its own SKU's rebate.
+            Assert.Equal(new[] { "12.5", "30" }, new[] { Text(packs.GetChildAt(0), Resource.Id.edit_rebate), Text(row, Resource.Id.edit_rebate) });
             foreach (var (quantity, light) in new[] { ("30", Resource.Drawable.amber), ("20", Resource.Drawable.green) })
             {
                 V<ImageButton>(row, Resource.Id.txt_edit).PerformClick();
@@ -393,6 +398,14 @@ namespace FenviLix.Tests
                 Assert.True(Loaded());
                 Assert.Equal(light, V<ImageView>(row, Resource.Id.img_stock_status).ImageResource);
             }
+            // While row 2 is open, row 0's edit tap leaves row 0 shut, and row 2's own tap commits it.
+            V<ImageButton>(row, Resource.Id.txt_edit).PerformClick();
+            V<ImageButton>(packs.GetChildAt(0), Resource.Id.txt_edit).PerformClick();
+            Assert.False(V<EditText>(packs.GetChildAt(0), Resource.Id.edit_pack_quantitiy).Enabled);
+            V<EditText>(row, Resource.Id.edit_pack_quantitiy).Enter("30");
+            V<ImageButton>(row, Resource.Id.txt_edit).PerformClick();
+            Assert.True(Loaded());
+            Assert.Equal(Resource.Drawable.amber, V<ImageView>(row, Resource.Id.img_stock_status).ImageResource);
             Plus(packs, 0);
             Assert.Equal(Resource.Drawable.red, V<ImageView>(packs.GetChildAt(0), Resource.Id.img_stock_status).ImageResource);
         }

@@ -155,9 +155,9 @@ namespace FenviLix.Services
             return GetList<OrderItemDetail>("orderDetails?dealerCode=" + Q(DealerInfo.dealerCode) + "&orderNo=" + Q(orderNo), "orderDetails");
         }
 
-        public static Task<List<Invoice>> getInvoice(string invoiceNo, string invoiceDate)
+        public static Task<List<Invoice>> getInvoice(string invoiceNo, string invoiceDate, string dealerCode = null)
         {
-            return GetList<Invoice>("invoice?dealerCode=" + Q(DealerInfo.dealerCode) + "&invoiceNo=" + Q(invoiceNo) + "&invoiceDate=" + Q(invoiceDate), "invoiceDetails");
+            return GetList<Invoice>("invoice?dealerCode=" + Q(dealerCode ?? DealerInfo.dealerCode) + "&invoiceNo=" + Q(invoiceNo) + "&invoiceDate=" + Q(invoiceDate), "invoiceDetails");
         }
 
         /************************ Master data, stock and rebates ************************/

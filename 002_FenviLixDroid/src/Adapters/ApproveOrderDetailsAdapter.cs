@@ -160,7 +160,7 @@ namespace FenviLix.Droid.Adapters
 
                 // Two-step edit: the first tap unlocks the quantity box, the second commits it.
                 // flag is shared by the whole adapter, so only one row can be in edit mode at a
-                // time, and a second tap on any row commits that row.
+                // time; while it is open, taps on other rows' edit buttons do nothing.
                 holder.btnEdit.Click += async (sender, e) =>
                 {
                    
@@ -173,7 +173,7 @@ namespace FenviLix.Droid.Adapters
                         holder.btnEdit.SetImageResource(Resource.Drawable.check);
                         flag = true;
                     }
-                    else if (flag)
+                    else if (holder.edtConfQnty.Enabled)
                     {
                         // Position comes from the EditText Tag, which GetView keeps equal to the
                         // button Tags.
@@ -205,10 +205,7 @@ namespace FenviLix.Droid.Adapters
                         {
                             cartItems[pos].quantity = orignalQ.ToString();
                         }
-                        // After a commit the line is marked with "21" and taken out of the list
-                        // whatever the new quantity, so an edited line no longer shows here.
-                        cartItems[pos].itemDelvBlock = "21";
-                        cartItems.Remove(cartItems[pos]);
+                        // After a commit the line stays in the list with its new quantity.
                         dictPack.Remove(pos);
                         holder.edtConfQnty.Enabled = false;
                         holder.btnEdit.SetImageResource(Resource.Drawable.pencil);

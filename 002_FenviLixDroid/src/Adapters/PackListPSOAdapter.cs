@@ -66,8 +66,8 @@ namespace FenviLix.Droid.Adapters
                 holder.edtQuantitiy.SetTextColor(Color.Black.ToAndroid());
 
 
-                // Two-step edit shared across all rows through one flag: the first tap unlocks the
-                // box, the next tap on any row commits that row.
+                // Two-step edit, one row at a time: the first tap unlocks the box, the next tap on
+                // the same row commits it; while a row is open, taps on other rows do nothing.
                 holder.btnEdit.Click += async (sender, e) =>
                 {
                     if (!flag)
@@ -77,7 +77,7 @@ namespace FenviLix.Droid.Adapters
                         flag = true;
                         holder.edtQuantitiy.RequestFocus();
                     }
-                    else if (flag)
+                    else if (holder.edtQuantitiy.Enabled)
                     {
 
                         int pos = (int)holder.btnEdit.Tag;

@@ -109,9 +109,8 @@ namespace FenviLix.Droid.Activities
             
             if (stp.Count() <= 0)
             {
-                // An empty STP table calls the contractor fetch, which fills the contractor table
-                // only, so the STP list stays empty.
-                await getContractorDetails();
+                // An empty STP table (the home has not stored it yet) fetches the list.
+                stpdata = await OCCServices.getAllSTPList(DealerInfo.dealerCode) ?? stpdata;
                 if (stpdata != null)
                 {
                     dealerDB.InsertAll(stpdata, true);

@@ -1078,10 +1078,10 @@ namespace FenviLix.Droid.Activities
                             {
                                 try
                                 {
-                                    // A pack whose rebate response has no entries gets an index
-                                    // error, and the catch sets its rebate to 0 instead of failing
-                                    // the whole list.
-                                    pck1.rebateAmt = reb.rebates[0].amount;
+                                    // Each pack takes the rebate entry of its own SKU; a pack with
+                                    // no entry gets an error, and the catch sets its rebate to 0
+                                    // instead of failing the whole list.
+                                    pck1.rebateAmt = reb.rebates.First(r => r.material == pck1.SKUID).amount;
 
                                 }
                                 catch (Exception ex)
@@ -1159,7 +1159,7 @@ namespace FenviLix.Droid.Activities
                             {
                                 try
                                 {
-                                    pck1.rebateAmt = reb.rebates[0].amount;
+                                    pck1.rebateAmt = reb.rebates.First(r => r.material == pck1.SKUID).amount;
 
                                 }
                                 catch (Exception ex)
@@ -1237,7 +1237,7 @@ namespace FenviLix.Droid.Activities
                             {
                                 try
                                 {
-                                    pck1.rebateAmt = reb.rebates[0].amount;
+                                    pck1.rebateAmt = reb.rebates.First(r => r.material == pck1.SKUID).amount;
 
                                 }
                                 catch (Exception ex)

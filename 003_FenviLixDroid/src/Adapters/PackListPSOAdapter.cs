@@ -88,7 +88,9 @@ namespace FenviLix.Droid.Adapters
                         flag = true;
                         holder.edtQuantitiy.RequestFocus();
                     }
-                    else if (flag == true)
+                    // Only the open row commits; while one is open, edit taps on other rows do
+                    // nothing.
+                    else if (holder.edtQuantitiy.Enabled)
                     {
                         // This reads the position set during binding. It must come from the Tag,
                         // because the row may have been recycled for another pack since the
